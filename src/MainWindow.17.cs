@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using File = System.IO.File;
-using WelneLix.Resources;
+using Resources;
 
 namespace WelneLix
 {

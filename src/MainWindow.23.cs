@@ -21,37 +21,6 @@ namespace WelneLix
     {
       
        
-		private Aspose.Email.PersonalInfo.Contact[] contacts;
-		private int completedJobs;
-		private TreeNode rootNode;
-		private TabControl mainTabs;
-		private Label accountLabel;
-		private TextBox credentialsTextBox;
-		private Label passwordLabel2;
-		private TextBox passwordTextBox;
-		private Label statusLabel2;
-		private ProgressBar progressBar;
-		private TreeView folderTree;
-		private CheckBox headerOptionCheckBox;
-		private TextBox domainTextBox;
-		private Label domainLabel;
-		private TextBox fileNameTextBox;
-		private Label hostLabel;
-		private CheckBox authOptionCheckBox;
-		private ContextMenuStrip accountMenu;
-		private Button exportButton;
-		private Label authInfoLabel;
-		private Label authDetailLabel;
-		private CheckBox anonymousCheckBox;
-		private CheckBox searchMailsCheckBox;
-		private DataGridView mappingGrid;
-		private CheckBox flattenFoldersCheckBox;
-		private CheckBox createIndexCheckBox;
-		private List<string> contactNames;
-		private List<string> displayItems;
-		private List<string> failedFiles;
-		private List<string> completedFiles;
-		private string messageBoxCaption;
 
 
 		private void OnUseCustomServerChanged(object sender, EventArgs e)

@@ -1,0 +1,75 @@
+// Stand-in for MailBee.NET's IMAP component (MailBee.ImapMail) and its global licence key, on
+// MailKit. The key in src is a placeholder and no key is checked here, so the Imap refuses to
+// start: Connect throws as MailBee's licence failure would. The members behind it are real IMAP
+// calls on MailKit (they fail while there is no connection).
+using System;
+using StubSupport;
+
+namespace MailBee
+{
+    public static class Global
+    {
+        public static string LicenseKey { get; set; }
+    }
+}
+
+namespace MailBee.ImapMail
+{
+    public class FolderCollection
+    {
+        internal FolderCollection(int count)
+        {
+            Count = count;
+        }
+
+        public int Count { get; }
+    }
+
+    public class Logger
+    {
+        public bool Enabled { get; set; }
+        public string Filename { get; set; }
+        public long MaxSize { get; set; }
+    }
+
+    public class Imap
+    {
+        readonly ImapSession session = new ImapSession();
+
+        public Logger Log { get; } = new Logger();
+
+        public bool Connect(string serverName, int port)
+        {
+            throw new InvalidOperationException("MailBee.NET IMAP: the license key is not valid (MailBee.Global.LicenseKey).");
+        }
+
+        public bool Login(string accountName, string password)
+        {
+            session.Login(accountName, password);
+            return true;
+        }
+
+        public bool SelectFolder(string folderName)
+        {
+            session.Select(folderName);
+            return true;
+        }
+
+        public FolderCollection DownloadFolders(bool subscribedOnly, string parentFolderName, string folderName)
+        {
+            return new FolderCollection(session.CountFolders(subscribedOnly, folderName));
+        }
+
+        public bool CreateFolder(string folderName)
+        {
+            session.Create(folderName);
+            return true;
+        }
+
+        public bool Disconnect()
+        {
+            session.Disconnect();
+            return true;
+        }
+    }
+}

@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using WelneLix;
+
+namespace WelneLix.Tests
+{
+	// Runs the real MainWindow on its own UI thread with a message loop, as the program does, and
+	// closes every message box it shows, keeping the box's text. Answer picks the button to press.
+	public sealed class Ui : IDisposable
+	{
+		public readonly MainWindow Form;
+		public readonly List<string> Messages = new List<string>();
+		public DialogResult Answer = DialogResult.OK;
+		private readonly Thread thread;
+		private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+		public Ui()
+		{
+			MainWindow form = null;
+			ManualResetEvent ready = new ManualResetEvent(false);
+			thread = new Thread(() =>
+			{
+				form = new MainWindow();
+				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+				timer.Tick += (s, e) => CloseMessageBoxes();
+				timer.Start();
+				form.Load += (s, e) => ready.Set();
+				Application.Run(form);
+			});
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.IsBackground = true;
+			thread.Start();
+			ready.WaitOne(30000);
+			Form = form;
+		}
+
+		private void CloseMessageBoxes()
+		{
+			foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+			{
+				lock (Messages)
+					Messages.Add((string)box.GetType().GetField("msgbox_text", Any).GetValue(box));
+				Button[] buttons = (Button[])box.GetType().GetField("buttons", Any).GetValue(box);
+				Button button = buttons.FirstOrDefault(b => b != null && b.DialogResult == Answer) ?? buttons.First(b => b != null);
+				button.PerformClick();
+			}
+		}
+
+		public T Get<T>(string name)
+		{
+			return Run(() => (T)Field(name).GetValue(Form));
+		}
+
+		public void Set(string name, object value)
+		{
+			Run(() => { Field(name).SetValue(Form, value); return 0; });
+		}
+
+		public T Control<T>(string name) where T : Control
+		{
+			return (T)Field(name).GetValue(Form);
+		}
+
+		public object Call(string method, params object[] args)
+		{
+			return Run(() => typeof(MainWindow).GetMethod(method, Any).Invoke(Form, args));
+		}
+
+		public T Run<T>(Func<T> action)
+		{
+			return (T)Form.Invoke(action);
+		}
+
+		public void Do(Action action)
+		{
+			Form.Invoke(action);
+		}
+
+		private static FieldInfo Field(string name)
+		{
+			return typeof(MainWindow).GetField(name, Any);
+		}
+
+		// Waits for the job's worker thread or background worker to end.
+		public void WaitForJob(int seconds = 120)
+		{
+			DateTime end = DateTime.Now.AddSeconds(seconds);
+			Thread.Sleep(300);
+			while (DateTime.Now < end)
+			{
+				Thread worker = Get<Thread>("workerThread");
+				bool busy = Run(() => new[] { "exportWorker", "exportWorker2", "loadWorker" }.Any(w => ((System.ComponentModel.BackgroundWorker)Field(w).GetValue(Form)).IsBusy));
+				if ((worker == null || !worker.IsAlive) && !busy)
+					return;
+				Thread.Sleep(200);
+			}
+			throw new TimeoutException("the job did not end");
+		}
+
+		public void Dispose()
+		{
+			try
+			{
+				Form.Invoke(new Action(() => { Form.Dispose(); Application.ExitThread(); }));
+			}
+			catch
+			{
+			}
+			thread.Join(5000);
+		}
+	}
+}
