@@ -30,7 +30,7 @@ namespace WelneLix
 						strTemp.ToLower().StartsWith(".box"))
 					{
 						string strName = String.Empty;
-						int index1 = strTemp.ToString().LastIndexOf('\\');
+						int index1 = strTemp.ToString().LastIndexOf(Path.DirectorySeparatorChar);
 						if (index1 != -1)
 						{
 							strName = strTemp.ToString().Substring(index1 + 1);
@@ -72,7 +72,7 @@ namespace WelneLix
 						if (bDatabase)
 						{
 							string strName = String.Empty;
-							int index1 = strTemp.ToString().LastIndexOf('\\');
+							int index1 = strTemp.ToString().LastIndexOf(Path.DirectorySeparatorChar);
 							if (index1 != -1)
 							{
 								strName = strTemp.ToString().Substring(index1 + 1);
@@ -94,7 +94,7 @@ namespace WelneLix
 				{
 					strTemp = strOtherFiles[iCtr];
 					string strName = String.Empty;
-					int index1 = strTemp.ToString().LastIndexOf('\\');
+					int index1 = strTemp.ToString().LastIndexOf(Path.DirectorySeparatorChar);
 					if (index1 != -1)
 					{
 						strName = strTemp.ToString().Substring(index1 + 1);
@@ -310,7 +310,7 @@ namespace WelneLix
 					int len = strTemp.Length;
 					if (strTemp.Length > 0)
 					{
-						int istrAt1 = strTemp[0].ToString().LastIndexOf('\\');
+						int istrAt1 = strTemp[0].ToString().LastIndexOf(Path.DirectorySeparatorChar);
 						if (istrAt1 != -1)
 						{
 							// All selected files come from one dialog folder, so the first file's
@@ -327,7 +327,7 @@ namespace WelneLix
 							{
 								fileName = strTemp[iCtr];
 								string strDbName = String.Empty;
-								int index1 = fileName.ToString().LastIndexOf('\\');
+								int index1 = fileName.ToString().LastIndexOf(Path.DirectorySeparatorChar);
 								if (index1 != -1)
 								{
 									strDbName = fileName.ToString().Substring(index1 + 1);
@@ -503,7 +503,7 @@ namespace WelneLix
 					int len = strTemp.Length;
 					if (len > 0)
 					{
-						int istrAt1 = strTemp[0].ToString().LastIndexOf('\\');
+						int istrAt1 = strTemp[0].ToString().LastIndexOf(Path.DirectorySeparatorChar);
 						if (istrAt1 != -1)
 						{
 							string strDisplayName = strTemp[0].Substring(0, istrAt1);

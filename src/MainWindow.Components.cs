@@ -52,6 +52,7 @@ namespace WelneLix
 			folderBrowser.ShowNewFolderButton = true;
 			exportWorker2.DoWork += OnProcessDoWork;
 			loadWorker.DoWork += OnFillTreeDoWork;
+			exportWorker.DoWork += OnLoadSelectedFileDoWork;
 
 			// Form frame: menu, header, tabs, footer buttons.
 			MenuStrip menu = new MenuStrip();
@@ -117,7 +118,7 @@ namespace WelneLix
 			treePanel.Controls.Add(folderTree); treePanel.Controls.Add(treeLabel); treePanel.Controls.Add(credentialsGroup);
 
 			// Page 4: output kind, destination or account, options and progress.
-			destinationPanel.Dock = DockStyle.Top; destinationPanel.Height = 158;
+			destinationPanel.Dock = DockStyle.Top; destinationPanel.Height = 100;
 			Put(destinationPanel, destinationLabel = new Label(), 10, 11, 105, 20, "Convert to:");
 			Put(destinationPanel, folderComboBox, 120, 8, 300, 22, null).DropDownStyle = ComboBoxStyle.DropDownList;
 			for (int i = 0; i <= 30; i++) folderComboBox.Items.Add(i.ToString());
@@ -126,16 +127,16 @@ namespace WelneLix
 			Put(destinationPanel, outputPathTextBox = new TextBox(), 120, 38, 520, 22, null);
 			Put(destinationPanel, browseButton2 = new Button(), 648, 36, 100, 26, "Browse...").Click += BrowseOutputPath;
 			Put(destinationPanel, outputPathLabel2 = new Label(), 10, 41, 105, 20, "").Visible = false;
-			Put(destinationPanel, accountLabel = new Label(), 10, 71, 105, 20, "Account:");
-			Put(destinationPanel, credentialsTextBox = new TextBox(), 120, 68, 260, 22, null);
-			Put(destinationPanel, passwordLabel2 = new Label(), 392, 71, 90, 20, "Password:");
-			Put(destinationPanel, passwordTextBox = new TextBox(), 488, 68, 260, 22, null).UseSystemPasswordChar = true;
-			Put(destinationPanel, passwordLabel = new Label(), 392, 71, 90, 20, "").Visible = false;
-			Put(destinationPanel, hostLabel = new Label(), 10, 101, 105, 20, "Server:");
-			Put(destinationPanel, fileNameTextBox = new TextBox(), 120, 98, 260, 22, null);
-			Put(destinationPanel, domainLabel = new Label(), 392, 101, 90, 20, "Port:");
-			Put(destinationPanel, domainTextBox = new TextBox(), 488, 98, 80, 22, null);
-			filterPanel.SetBounds(0, 126, 760, 30); destinationPanel.Controls.Add(filterPanel);
+			Put(destinationPanel, accountLabel = new Label(), 10, 41, 105, 20, "Account:");
+			Put(destinationPanel, credentialsTextBox = new TextBox(), 120, 38, 260, 22, null);
+			Put(destinationPanel, passwordLabel2 = new Label(), 392, 41, 90, 20, "Password:");
+			Put(destinationPanel, passwordTextBox = new TextBox(), 488, 38, 260, 22, null).UseSystemPasswordChar = true;
+			Put(destinationPanel, passwordLabel = new Label(), 392, 41, 90, 20, "").Visible = false;
+			Put(destinationPanel, hostLabel = new Label(), 10, 71, 105, 20, "Server:");
+			Put(destinationPanel, fileNameTextBox = new TextBox(), 120, 68, 260, 22, null);
+			Put(destinationPanel, domainLabel = new Label(), 392, 71, 90, 20, "Port:");
+			Put(destinationPanel, domainTextBox = new TextBox(), 488, 68, 80, 22, null);
+			filterPanel.SetBounds(0, 66, 390, 30); destinationPanel.Controls.Add(filterPanel);
 			Put(filterPanel, filterLabel = new Label(), 10, 5, 105, 20, "File names:");
 			Put(filterPanel, accountCombo, 120, 2, 260, 22, null).DropDownStyle = ComboBoxStyle.DropDownList;
 			for (int i = 0; i <= 9; i++) accountCombo.Items.Add("Name layout " + i);
@@ -148,7 +149,7 @@ namespace WelneLix
 			Put(optionsGroup, headerOptionCheckBox = new CheckBox(), 10, 20, 240, 22, "One output file per source");
 			Put(optionsGroup, dateOptionCheckBox = new CheckBox(), 10, 44, 130, 22, "Split at size:").CheckedChanged += OnCheckBoxChanged;
 			Put(optionsGroup, dateFormatComboBox, 142, 44, 100, 22, null).DropDownStyle = ComboBoxStyle.DropDownList;
-			dateFormatComboBox.Items.AddRange(new object[] { "2 GB", "5 GB", "10 GB", "20 GB", "30 GB", "40 GB" });
+			dateFormatComboBox.Items.AddRange(new object[] { "2 GB", "5 GB", "10 GB", "20 GB", "30 GB", "40 GB", "By year" });
 			dateFormatComboBox.Enabled = false;
 			dateFormatComboBox.SelectedIndexChanged += OnComboSelectionChanged;
 			Put(optionsGroup, singleFolderCheckBox = new CheckBox(), 10, 68, 240, 22, "All into one folder");
@@ -176,7 +177,8 @@ namespace WelneLix
 			Put(optionsGroup, preserveFoldersCheckBox = new CheckBox(), 510, 114, 240, 22, "Keep folders").Visible = false;
 			Put(optionsGroup, diagnosticsPanel, 506, 114, 246, 50, null);
 			Put(diagnosticsPanel, searchMailsCheckBox = new CheckBox(), 4, 0, 240, 22, "Pick user mailboxes...").CheckedChanged += OnSearchMailsChanged;
-			Put(diagnosticsPanel, diagnosticsLabel = new Label(), 4, 24, 240, 20, "");
+			searchMailsCheckBox.Visible = false;
+			Put(diagnosticsPanel, diagnosticsLabel = new Label(), 4, 24, 240, 20, "").Visible = false;
 
 			progressPanel.Dock = DockStyle.Bottom; progressPanel.Height = 36;
 			Put(progressPanel, progressBar, 10, 8, 420, 20, null).Visible = false;
@@ -208,9 +210,9 @@ namespace WelneLix
 			Put(settingsPanel, timeoutTextBox = new TextBox(), 180, 108, 300, 22, null);
 			Put(settingsPanel, timeoutLabel = new Label(), 490, 111, 100, 20, "").Visible = false;
 			Put(settingsPanel, logOnErrorCheckBox = new CheckBox(), 20, 138, 150, 22, "Date from:");
-			Put(settingsPanel, toDatePicker, 180, 138, 130, 22, null);
+			Put(settingsPanel, toDatePicker, 180, 138, 130, 22, null).Format = DateTimePickerFormat.Short;
 			Put(settingsPanel, certificateLabel = new Label(), 318, 141, 30, 20, "to:");
-			Put(settingsPanel, fromDatePicker, 350, 138, 130, 22, null);
+			Put(settingsPanel, fromDatePicker, 350, 138, 130, 22, null).Format = DateTimePickerFormat.Short;
 			Put(settingsPanel, useSslCheckBox = new CheckBox(), 20, 168, 150, 22, "Port:");
 			Put(settingsPanel, portTextBox = new TextBox(), 180, 168, 80, 22, null);
 			Put(settingsPanel, debugCheckBox = new CheckBox(), 20, 198, 150, 22, "Output name:");

@@ -6,6 +6,8 @@ using System.Threading;
 using System.Windows.Forms;
 using WelneLix;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace WelneLix.Tests
 {
 	// Runs the real MainWindow on its own UI thread with a message loop, as the program does, and
@@ -15,27 +17,35 @@ namespace WelneLix.Tests
 		public readonly MainWindow Form;
 		public readonly List<string> Messages = new List<string>();
 		public DialogResult Answer = DialogResult.OK;
-		private readonly Thread thread;
 		private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+		// One UI thread for the whole run: Mono's WinForms keeps the first UI thread's
+		// synchronization context, so a second UI thread would never see its workers complete.
+		private static Control host;
+		private static Ui current;
 
 		public Ui()
 		{
-			MainWindow form = null;
-			ManualResetEvent ready = new ManualResetEvent(false);
-			thread = new Thread(() =>
+			if (host == null)
 			{
-				form = new MainWindow();
-				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
-				timer.Tick += (s, e) => CloseMessageBoxes();
-				timer.Start();
-				form.Load += (s, e) => ready.Set();
-				Application.Run(form);
-			});
-			thread.SetApartmentState(ApartmentState.STA);
-			thread.IsBackground = true;
-			thread.Start();
-			ready.WaitOne(30000);
-			Form = form;
+				ManualResetEvent ready = new ManualResetEvent(false);
+				Thread thread = new Thread(() =>
+				{
+					host = new Control();
+					host.CreateControl();
+					IntPtr handle = host.Handle;
+					System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+					timer.Tick += (s, e) => { if (current != null) current.CloseMessageBoxes(); };
+					timer.Start();
+					ready.Set();
+					Application.Run();
+				});
+				thread.SetApartmentState(ApartmentState.STA);
+				thread.IsBackground = true;
+				thread.Start();
+				ready.WaitOne(30000);
+			}
+			current = this;
+			Form = (MainWindow)host.Invoke(new Func<MainWindow>(() => { MainWindow form = new MainWindow(); form.Show(); return form; }));
 		}
 
 		private void CloseMessageBoxes()
@@ -45,7 +55,7 @@ namespace WelneLix.Tests
 				lock (Messages)
 					Messages.Add((string)box.GetType().GetField("msgbox_text", Any).GetValue(box));
 				Button[] buttons = (Button[])box.GetType().GetField("buttons", Any).GetValue(box);
-				Button button = buttons.FirstOrDefault(b => b != null && b.DialogResult == Answer) ?? buttons.First(b => b != null);
+				Button button = buttons.FirstOrDefault(b => b != null && b.Text.Replace("&", "") == Answer.ToString()) ?? buttons.First(b => b != null);
 				button.PerformClick();
 			}
 		}
@@ -98,19 +108,14 @@ namespace WelneLix.Tests
 					return;
 				Thread.Sleep(200);
 			}
-			throw new TimeoutException("the job did not end");
+			throw new TimeoutException("the job did not end: thread " + (Get<Thread>("workerThread") != null) + " busy " + string.Join(",", new[] { "exportWorker", "exportWorker2", "loadWorker" }.Where(w => Run(() => ((System.ComponentModel.BackgroundWorker)Field(w).GetValue(Form)).IsBusy))));
 		}
 
 		public void Dispose()
 		{
-			try
-			{
-				Form.Invoke(new Action(() => { Form.Dispose(); Application.ExitThread(); }));
-			}
-			catch
-			{
-			}
-			thread.Join(5000);
+			Answer = DialogResult.No;
+			host.Invoke(new Action(() => Form.Dispose()));
+			current = null;
 		}
 	}
 }
