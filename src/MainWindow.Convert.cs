@@ -111,8 +111,20 @@ namespace WelneLix
 						Directory.CreateDirectory(folderPath);
 						mailMessage.Save(UniquePath(folderPath, GenerateRandomUpperName(12), ".eml"), SaveOptions.DefaultEml);
 						break;
-					default:
-						throw new NotImplementedException("ReadFolderStructure mode " + mode);
+					case 9:
+					case 22:
+						WriteArchiveMessage(mode, destPath, item.Key, baseName, mailMessage, mapiMessage);
+						break;
+					case 10:
+						WriteNotesDocument(name, item.Key, mailMessage, mapiMessage);
+						break;
+					case 11:
+					case 24:
+						UploadToExchange(mode, exchangeFolderInfo, item.Key, mailMessage, mapiMessage);
+						break;
+					case 21:
+						UploadToMailbox(destPath, item.Key, mailMessage, mapiMessage, imapClient, chilkatImapClient, mailBeeImapClient);
+						break;
 				}
 				SetStatusText(currentFolderName + ": " + messageCount);
 			}
