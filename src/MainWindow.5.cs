@@ -169,9 +169,57 @@ namespace WelneLix
                 mappingGrid.Rows[(int)accountMenu.Tag].Cells[1].Value = tsi.Text;
         }
 
-        public async void Office365Option()
+        /// <summary>
+        /// Signs in to Office 365 for the typed account (kind 14 with its password, kind 24 through
+        /// the sign-in window) and connects to Exchange Online with the token. It either lists all
+        /// mailboxes or starts the upload thread. Every failure shows the same message and resets the form.
+        /// </summary>
+        public void Office365Option()
         {
-            ResetControls();
+            string message = "Please enter valid Office 365 UserName" + (completedJobs == 14 ? " / Password." : ".");
+            try
+            {
+                if (credentialsTextBox.Text.Trim() == string.Empty || (completedJobs == 14 && passwordTextBox.Text.Trim() == string.Empty))
+                {
+                    MessageBox.Show(message, this.messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    this.ResetControls();
+                    return;
+                }
+                if (allMailboxesCheckBox.Checked)
+                    ShowProgress(0);
+                else
+                    ReportProgressStatus(-1);
+
+                string[] scopes = new string[] { "https://outlook.office365.com/.default" };
+                authApplication = Microsoft.Identity.Client.PublicClientApplicationBuilder.Create("YOUR_CLIENT_ID").WithTenantId(defaultTenantId).Build();
+                Microsoft.Identity.Client.AuthenticationResult result;
+                if (completedJobs == 14)
+                    result = authApplication.AcquireTokenByUsernamePassword(scopes, credentialsTextBox.Text, passwordTextBox.Text).ExecuteAsync().Result;
+                else
+                    result = authApplication.AcquireTokenInteractive(scopes).WithLoginHint(credentialsTextBox.Text).ExecuteAsync().Result;
+                oauthCredential = new Aspose.Email.Clients.OAuthNetworkCredential(result.AccessToken);
+                this.Client = Aspose.Email.Clients.Exchange.WebService.EWSClient.GetEWSClient(defaultTenantId, oauthCredential);
+                this.Client.UseSlashAsFolderSeparator = true;
+                mailboxInfo = this.Client.GetMailboxInfo(credentialsTextBox.Text);
+                activeMailboxInfo = mailboxInfo;
+
+                // As for the Exchange kinds, the mailbox list is shown for mapping instead of
+                // starting the upload thread.
+                isCancelRequested = allMailboxesCheckBox.Checked;
+                if (allMailboxesCheckBox.Checked)
+                {
+                    contacts = Client.GetMailboxes();
+                    ShowProgress(1);
+                    return;
+                }
+            }
+            catch (Exception)
+            {
+                MessageBox.Show(message, this.messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                this.ResetControls();
+                return;
+            }
+            StartWorkerThread();
         }
 
         /// <summary>
@@ -263,8 +311,10 @@ namespace WelneLix
 
                     if (i != -1)
                     {
-                        domain = credentialsTextBox.Text.Substring(0, i);
-                        username = this.credentialsTextBox.Text.Substring(i + 1);
+                        // domain\user has the domain first, user@domain has it last.
+                        bool atSign = credentialsTextBox.Text[i] == '@';
+                        domain = atSign ? credentialsTextBox.Text.Substring(i + 1) : credentialsTextBox.Text.Substring(0, i);
+                        username = atSign ? credentialsTextBox.Text.Substring(0, i) : this.credentialsTextBox.Text.Substring(i + 1);
                     }
                     else
                     {

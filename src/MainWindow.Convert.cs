@@ -126,7 +126,6 @@ namespace WelneLix
 						UploadToMailbox(destPath, item.Key, mailMessage, mapiMessage, imapClient, chilkatImapClient, mailBeeImapClient);
 						break;
 				}
-				SetStatusText(currentFolderName + ": " + messageCount);
 			}
 			if (mode == 6)
 				WriteReport(destPath, sourceName, reportRows);

@@ -120,9 +120,9 @@ namespace WelneLix
                                             {
                                                 // displayItems is read at the same index as
                                                 // contactNames, so the two lists must stay aligned.
-                                                // The value taken here is the address used for
-                                                // impersonation and mailbox lookup.
-                                                strServerName = displayItems[j];
+                                                // An item reads "name   (address)"; the address
+                                                // is used for impersonation and mailbox lookup.
+                                                strServerName = displayItems[j].Substring(displayItems[j].LastIndexOf('(') + 1).TrimEnd(')');
                                                 break;
                                             }
                                         }
@@ -423,7 +423,7 @@ namespace WelneLix
                                         {
                                             if (strSourceFile.IndexOf(contactNames[j], 0, strSourceFile.Length, StringComparison.OrdinalIgnoreCase) == 0 || contactNames[j].IndexOf(strSourceFile, 0, strSourceFile.Length, StringComparison.OrdinalIgnoreCase) == 0)
                                             {
-                                                strServerName = displayItems[j];
+                                                strServerName = displayItems[j].Substring(displayItems[j].LastIndexOf('(') + 1).TrimEnd(')');
                                                 break;
                                             }
                                         }

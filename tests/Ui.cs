@@ -55,7 +55,7 @@ namespace WelneLix.Tests
 				lock (Messages)
 					Messages.Add((string)box.GetType().GetField("msgbox_text", Any).GetValue(box));
 				Button[] buttons = (Button[])box.GetType().GetField("buttons", Any).GetValue(box);
-				Button button = buttons.FirstOrDefault(b => b != null && b.Text.Replace("&", "") == Answer.ToString()) ?? buttons.First(b => b != null);
+				Button button = new[] { Answer.ToString(), "OK", "No", "Cancel" }.Select(t => buttons.FirstOrDefault(b => b != null && b.Text.Replace("&", "") == t)).First(b => b != null);
 				button.PerformClick();
 			}
 		}
@@ -104,7 +104,8 @@ namespace WelneLix.Tests
 			{
 				Thread worker = Get<Thread>("workerThread");
 				bool busy = Run(() => new[] { "exportWorker", "exportWorker2", "loadWorker" }.Any(w => ((System.ComponentModel.BackgroundWorker)Field(w).GetValue(Form)).IsBusy));
-				if ((worker == null || !worker.IsAlive) && !busy)
+				bool boxOpen = Run(() => Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "MessageBoxForm"));
+				if ((worker == null || !worker.IsAlive) && !busy && !boxOpen)
 					return;
 				Thread.Sleep(200);
 			}

@@ -18,13 +18,6 @@ namespace Microsoft.Identity.Client
         public string ErrorCode { get; private set; }
     }
 
-    public class MsalUiRequiredException : MsalException
-    {
-        public MsalUiRequiredException(string errorCode, string message) : base(errorCode, message)
-        {
-        }
-    }
-
     public interface IAccount
     {
         string Username { get; }
@@ -66,11 +59,6 @@ namespace Microsoft.Identity.Client
             return this;
         }
 
-        public PublicClientApplicationBuilder WithRedirectUri(string redirectUri)
-        {
-            return this;
-        }
-
         public IPublicClientApplication Build()
         {
             return new PublicClientApplication();
@@ -107,7 +95,7 @@ namespace Microsoft.Identity.Client
             lock (accounts)
             {
                 if (account == null || !accounts.Contains(account))
-                    throw new MsalUiRequiredException("user_null", "No account or login hint was passed to AcquireTokenSilent");
+                    throw new MsalException("user_null", "No account or login hint was passed to AcquireTokenSilent");
             }
             return new AuthenticationResult(account);
         }

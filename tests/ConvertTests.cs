@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace WelneLix.Tests
+{
+	public class ConvertTests
+	{
+		// Scans a source of a.mbx and sub/b.mbx, picks the output kind and folder on page 4 and
+		// presses the action button, as a user would; returns when the job's worker has ended.
+		internal static Ui Convert(int kind, string output, Action<Ui> options = null)
+		{
+			Ui ui = new Ui();
+			SourceTests.ScanFolder(ui, Mail.SourceFolder());
+			ui.Call("NextStepClicked", null, EventArgs.Empty);
+			ui.Do(() => ui.Control<ComboBox>("folderComboBox").SelectedIndex = kind);
+			ui.Do(() => ui.Control<TextBox>("outputPathTextBox").Text = output);
+			if (options != null)
+				options(ui);
+			ui.Call("NextStepClicked", null, EventArgs.Empty);
+			ui.WaitForJob();
+			return ui;
+		}
+
+		private static string[] Files(string folder, string pattern)
+		{
+			return Directory.GetFiles(folder, pattern, SearchOption.AllDirectories);
+		}
+
+		[Theory]
+		[InlineData(1, "*.eml", 4)]
+		[InlineData(2, "*.msg", 4)]
+		[InlineData(3, "*.msg", 4)]
+		[InlineData(11, "*.msg", 4)]
+		[InlineData(12, "*.emlx", 4)]
+		[InlineData(16, "*.html", 4)]
+		[InlineData(19, "*.mhtml", 4)]
+		[InlineData(4, "*.eml", 4)]
+		[InlineData(5, "*.eml", 4)]
+		[InlineData(8, "*.csv", 2)]
+		[InlineData(9, "*.mhtml", 4)]
+		[InlineData(10, "*.html", 4)]
+		[InlineData(6, "*.mbox", 2)]
+		[InlineData(7, "*.mbox", 2)]
+		[InlineData(23, "*.mbox", 2)]
+		public void FileKindWritesEveryMessage(int kind, string pattern, int count)
+		{
+			string output = Mail.TempFolder();
+			using (Ui ui = Convert(kind, output))
+			{
+				Assert.Equal(count, Files(output, pattern).Length);
+				Assert.NotEmpty(ui.Messages);
+			}
+		}
+
+		[Fact]
+		public void SubjectFilterLeavesOutTheOtherMessages()
+		{
+			string output = Mail.TempFolder();
+			using (Ui ui = Convert(1, output, u => u.Do(() =>
+			{
+				u.Control<CheckBox>("hasAttachmentCheckBox").Checked = true;
+				u.Control<TextBox>("subjectFilterTextBox").Text = "two";
+			})))
+			{
+				string[] files = Files(output, "*.eml");
+				Assert.Equal(2, files.Length);
+				Assert.All(files, f => Assert.Contains("two", File.ReadAllText(f)));
+			}
+		}
+	}
+}
