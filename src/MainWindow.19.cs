@@ -446,6 +446,11 @@ namespace WelneLix
 					{
 					}
 				}
+				if(mboxWriter != null)
+				{
+					((MboxStorageWriter)mboxWriter).Dispose();
+					mboxWriter = null;
+				}
 				string strMessage;
 				if(cancelRequested)
 					strMessage = "Extraction Cancelled...";

@@ -16,7 +16,8 @@ namespace WelneLix.Tests
 			SourceTests.ScanFolder(ui, Mail.SourceFolder());
 			ui.Call("NextStepClicked", null, EventArgs.Empty);
 			ui.Do(() => ui.Control<ComboBox>("folderComboBox").SelectedIndex = kind);
-			ui.Do(() => ui.Control<TextBox>("outputPathTextBox").Text = output);
+			if (output != null)
+				ui.Do(() => ui.Control<TextBox>("outputPathTextBox").Text = output);
 			if (options != null)
 				options(ui);
 			ui.Call("NextStepClicked", null, EventArgs.Empty);

@@ -95,21 +95,25 @@ namespace WelneLix.Tests
 			return typeof(MainWindow).GetField(name, Any);
 		}
 
-		// Waits for the job's worker thread or background worker to end.
+		// Waits for the job's worker thread or background workers to end and its message boxes to
+		// close. The program clears workerThread before its last boxes, so every thread seen is kept.
 		public void WaitForJob(int seconds = 120)
 		{
 			DateTime end = DateTime.Now.AddSeconds(seconds);
-			Thread.Sleep(300);
-			while (DateTime.Now < end)
+			List<Thread> threads = new List<Thread>();
+			int quiet = 0;
+			while (quiet < 5)
 			{
+				if (DateTime.Now > end)
+					throw new TimeoutException("the job did not end");
 				Thread worker = Get<Thread>("workerThread");
-				bool busy = Run(() => new[] { "exportWorker", "exportWorker2", "loadWorker" }.Any(w => ((System.ComponentModel.BackgroundWorker)Field(w).GetValue(Form)).IsBusy));
-				bool boxOpen = Run(() => Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "MessageBoxForm"));
-				if ((worker == null || !worker.IsAlive) && !busy && !boxOpen)
-					return;
-				Thread.Sleep(200);
+				if (worker != null && !threads.Contains(worker))
+					threads.Add(worker);
+				bool busy = Run(() => new[] { "exportWorker", "exportWorker2", "loadWorker" }.Any(w => ((System.ComponentModel.BackgroundWorker)Field(w).GetValue(Form)).IsBusy)
+					|| Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "MessageBoxForm"));
+				quiet = busy || threads.Any(t => t.IsAlive) ? 0 : quiet + 1;
+				Thread.Sleep(100);
 			}
-			throw new TimeoutException("the job did not end: thread " + (Get<Thread>("workerThread") != null) + " busy " + string.Join(",", new[] { "exportWorker", "exportWorker2", "loadWorker" }.Where(w => Run(() => ((System.ComponentModel.BackgroundWorker)Field(w).GetValue(Form)).IsBusy))));
 		}
 
 		public void Dispose()
