@@ -42,6 +42,7 @@ namespace WelneLix
 				string baseName = BuildMessageFileName(mapiMessage, mailMessage, messageCount);
 				if (baseName.Length == 0)
 					baseName = messageCount.ToString();
+				NormalizeText(ref baseName);
 				baseName = SanitizeFileName(ref baseName);
 				switch (mode)
 				{
