@@ -537,8 +537,8 @@ namespace WelneLix
 
         /// <summary>
         /// Converts every source file into a package layout under the output folder, then zips the
-        /// whole output folder into archive.zip. If the zip succeeds, the unzipped folder is
-        /// removed.
+        /// whole output folder into a zip beside it, named after it. If the zip succeeds, the
+        /// unzipped folder is removed.
         /// </summary>
         private void ExportPackageAndArchive()
         {
@@ -653,7 +653,7 @@ namespace WelneLix
 
 
                 // ZIP THE FILES
-                    string zipfilename = outputPathTextBox.Text + @"\archive.zip";
+                    string zipfilename = outputPathTextBox.Text.TrimEnd('\\', '/') + ".zip";
 
                 try
                 {
@@ -670,8 +670,6 @@ namespace WelneLix
                         if (test1==true )
                         {
                             bool recurse = true;
-                            // The archive file is created inside the folder it packs, so this
-                            // wildcard also matches the archive's own path.
                             string destpath = outputPathTextBox.Text + @"\*";
                             test1 = zip.AppendFiles(destpath, recurse);
                             if (test1==true )

@@ -21,6 +21,7 @@ namespace WelneLix.Tests
 		// One UI thread for the whole run: Mono's WinForms keeps the first UI thread's
 		// synchronization context, so a second UI thread would never see its workers complete.
 		private static Control host;
+		private static readonly List<Form> closing = new List<Form>();
 		private static Ui current;
 
 		public Ui()
@@ -50,13 +51,15 @@ namespace WelneLix.Tests
 
 		private void CloseMessageBoxes()
 		{
-			foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+			foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && !closing.Contains(f)).ToList())
 			{
+				closing.Add(box);
 				lock (Messages)
 					Messages.Add((string)box.GetType().GetField("msgbox_text", Any).GetValue(box));
 				Button[] buttons = (Button[])box.GetType().GetField("buttons", Any).GetValue(box);
 				Button button = new[] { Answer.ToString(), "OK", "No", "Cancel" }.Select(t => buttons.FirstOrDefault(b => b != null && b.Text.Replace("&", "") == t)).First(b => b != null);
-				button.PerformClick();
+				// Clicked on the box's own thread: a worker's box runs its modal loop there.
+				box.BeginInvoke(new Action(button.PerformClick));
 			}
 		}
 
