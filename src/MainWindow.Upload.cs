@@ -1,12 +1,51 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using Aspose.Email;
+using Google.Apis.Gmail.v1.Data;
 
 namespace WelneLix
 {
 	public partial class MainWindow
 	{
+		/// <summary>
+		/// Mode 21: appends the message into the folder destPath that RunConversion2 made for the source
+		/// file (an empty destPath, with compression on, means the inbox), through whichever IMAP client
+		/// is given; with none given and a Gmail service signed in, inserts it under the label destPath.
+		/// </summary>
 		private void UploadToMailbox(string destPath, string folderName, Aspose.Email.MailMessage mailMessage, Aspose.Email.Mapi.MapiMessage mapiMessage, Aspose.Email.Clients.Imap.ImapClient imapClient, Chilkat.Imap chilkatImapClient, MailBee.ImapMail.Imap mailBeeImapClient)
 		{
-			throw new NotImplementedException();
+			string target = destPath.Length == 0 ? "INBOX" : destPath;
+			if (imapClient != null)
+			{
+				imapClient.AppendMessage(target, mailMessage);
+				return;
+			}
+			string emlPath = Path.GetTempFileName();
+			try
+			{
+				mailMessage.Save(emlPath, SaveOptions.DefaultEml);
+				if (chilkatImapClient != null)
+					chilkatImapClient.AppendMime(target, File.ReadAllText(emlPath));
+				else if (mailBeeImapClient != null)
+				{
+					MailBee.Mime.MailMessage message = new MailBee.Mime.MailMessage();
+					message.LoadMessage(emlPath);
+					mailBeeImapClient.UploadMessage(message, target);
+				}
+				else if (gmailService != null && gmailUserId.Length > 0)
+				{
+					string labelId = string.Empty;
+					if (!TryFindLabelId(gmailService, gmailUserId, target, ref labelId))
+						labelId = gmailService.Users.Labels.Create(new Label { Name = target }, gmailUserId).Execute().Id;
+					string raw = Convert.ToBase64String(File.ReadAllBytes(emlPath)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+					gmailService.Users.Messages.Insert(new Message { Raw = raw, LabelIds = new List<string> { labelId } }, gmailUserId).Execute();
+				}
+			}
+			finally
+			{
+				File.Delete(emlPath);
+			}
 		}
 	}
 }

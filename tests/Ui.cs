@@ -109,11 +109,12 @@ namespace WelneLix.Tests
 			{
 				if (DateTime.Now > end)
 					throw new TimeoutException("the job did not end");
-				Thread worker = Get<Thread>("workerThread");
+				// Read without the UI thread: every call into it is X traffic that can race the job's own windows.
+				Thread worker = (Thread)Field("workerThread").GetValue(Form);
 				if (worker != null && !threads.Contains(worker))
 					threads.Add(worker);
-				bool busy = Run(() => new[] { "exportWorker", "exportWorker2", "loadWorker" }.Any(w => ((System.ComponentModel.BackgroundWorker)Field(w).GetValue(Form)).IsBusy)
-					|| Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "MessageBoxForm"));
+				bool busy = new[] { "exportWorker", "exportWorker2", "loadWorker" }.Any(w => ((System.ComponentModel.BackgroundWorker)Field(w).GetValue(Form)).IsBusy)
+					|| Application.OpenForms.Cast<Form>().ToList().Any(f => f.GetType().Name == "MessageBoxForm");
 				quiet = busy || threads.Any(t => t.IsAlive) ? 0 : quiet + 1;
 				Thread.Sleep(100);
 			}

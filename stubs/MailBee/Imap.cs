@@ -1,4 +1,4 @@
-// Stand-in for MailBee.NET's IMAP component (MailBee.ImapMail) and its global licence key, on
+// Stand-in for MailBee.NET's IMAP component (MailBee.ImapMail), the message it uploads (MailBee.Mime) and its global licence key, on
 // MailKit. The key in src is a placeholder and no key is checked here, so the Imap refuses to
 // start: Connect throws as MailBee's licence failure would. The members behind it are real IMAP
 // calls on MailKit (they fail while there is no connection).
@@ -10,6 +10,20 @@ namespace MailBee
     public static class Global
     {
         public static string LicenseKey { get; set; }
+    }
+}
+
+namespace MailBee.Mime
+{
+    public class MailMessage
+    {
+        internal MimeKit.MimeMessage Mime { get; private set; }
+
+        public bool LoadMessage(string filename)
+        {
+            Mime = MimeKit.MimeMessage.Load(filename);
+            return true;
+        }
     }
 }
 
@@ -63,6 +77,12 @@ namespace MailBee.ImapMail
         public bool CreateFolder(string folderName)
         {
             session.Create(folderName);
+            return true;
+        }
+
+        public bool UploadMessage(MailBee.Mime.MailMessage msg, string folderName)
+        {
+            session.Append(folderName, msg.Mime);
             return true;
         }
 
