@@ -233,13 +233,14 @@ namespace WelneLix
 		}
 
 		/// <summary>
-		/// The report of mode 6: a header row of the chosen language's labels, then a row a message.
+		/// The report of mode 6: a header row (the chosen language's labels where it has them), then a row a message.
 		/// </summary>
 		private void WriteReport(string destPath, string sourceName, List<string> rows)
 		{
 			string subject = "Subject", from = "From", to = "To", cc = "Cc", date = "Date", size = "Size", error = "Error";
 			SetFolderLabels(ref subject, ref from, ref to, ref cc, ref date, ref size, ref error);
-			rows.Insert(0, string.Join(",", new[] { date, subject, from, to, cc, size, error }));
+			// In the order of BuildMessageRecord's eight fields; size and error have no field there.
+			rows.Insert(0, string.Join(",", new[] { date, subject, "Body", from, to, cc, "Attachments", "Attachment folder" }));
 			File.WriteAllLines(Path.Combine(destPath, sourceName + ".csv"), rows);
 		}
 	}
