@@ -592,14 +592,14 @@ namespace WelneLix
 			{
 				if(selectAllCheckBox.Checked)
 				{
-					int index = strSourceDirectory.ToString().LastIndexOf(@"\");
+					int index = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
 					if(index != -1)
 					{
 						outputPathTextBox.Text = strSourceDirectory.Substring(0,index);
 					}
 					else
 						outputPathTextBox.Text = strSourceDirectory;
-					notesFormName = "";
+					notesFormName = Resources.StringLookup.Get(7547);
 					browseButton2.Enabled = false;
 				}
 				else
@@ -621,7 +621,7 @@ namespace WelneLix
 
 
 					outputPathTextBox.Text = strDesktopPath;
-					notesFormName = "";
+					notesFormName = Resources.StringLookup.Get(7547);
 					browseButton2.Enabled = true;
 				}
 			}

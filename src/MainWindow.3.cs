@@ -567,7 +567,7 @@ namespace WelneLix
                         // used.
                         if (selectAllCheckBox.Checked)
                         {
-                            int lastSeparator = strSourceDirectory.ToString().LastIndexOf('\\');
+                            int lastSeparator = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
                             if (lastSeparator != -1)
                                 outputPathTextBox.Text = strSourceDirectory.Substring(0, lastSeparator);
                             else

@@ -98,7 +98,7 @@ namespace WelneLix
 			sourcePanel.Dock = DockStyle.Fill;
 			Put(sourcePanel, importLabel = new Label(), 16, 20, 700, 20, "Choose the folder that holds the mailbox files.");
 			Put(sourcePanel, mailboxLabel = new Label(), 16, 58, 100, 20, "Source folder:");
-			Put(sourcePanel, searchTextBox = new TextBox(), 120, 55, 500, 22, null);
+			Put(sourcePanel, searchTextBox = new TextBox(), 120, 55, 500, 22, null); searchTextBox.ReadOnly = true;
 			Put(sourcePanel, browseButton = new Button(), 630, 53, 100, 26, "Browse...").Click += BrowseSourceFolder;
 			Put(sourcePanel, serverLabel = new Label(), 16, 95, 300, 20, "").Visible = false;
 			Put(sourcePanel, sourceCheckBox = new CheckBox(), 120, 90, 300, 22, "Source option").Visible = false;

@@ -34,7 +34,7 @@ namespace WelneLix
 				MapiMessage mapiMessage = item.Value;
 				MailMessage mailMessage = mapiMessage.ToMailMessage();
 				string sender = mailMessage.From.Count == 0 ? string.Empty : mailMessage.From[0].Address;
-				if (!MatchesFilter(mapiMessage, sender, mailMessage.Date))
+				if (customPathCheckBox.Checked && !MatchesFilter(mapiMessage, sender, mailMessage.Date))
 					continue;
 				messageCount++;
 				currentFolderName = item.Key;

@@ -107,7 +107,7 @@ namespace WelneLix
                             folderInfo_Read = null;
 
                             String strSrcFolderName = String.Empty;
-                            nMediaNameIndex = strSourceDirectory.ToString().LastIndexOf('\\');
+                            nMediaNameIndex = strSourceDirectory.ToString().LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                             if (nMediaNameIndex != -1)
                             {
                                 strSrcFolderName = strSourceDirectory.ToString().Substring(nMediaNameIndex + 1);

@@ -10,10 +10,10 @@ namespace WelneLix.Tests
 	{
 		// Scans a source of a.mbx and sub/b.mbx, picks the output kind and folder on page 4 and
 		// presses the action button, as a user would; returns when the job's worker has ended.
-		internal static Ui Convert(int kind, string output, Action<Ui> options = null)
+		internal static Ui Convert(int kind, string output, Action<Ui> options = null, string source = null)
 		{
 			Ui ui = new Ui();
-			SourceTests.ScanFolder(ui, Mail.SourceFolder());
+			SourceTests.ScanFolder(ui, source ?? Mail.SourceFolder());
 			ui.Call("NextStepClicked", null, EventArgs.Empty);
 			ui.Do(() => ui.Control<ComboBox>("folderComboBox").SelectedIndex = kind);
 			if (output != null)
@@ -56,19 +56,34 @@ namespace WelneLix.Tests
 			}
 		}
 
-		[Fact]
-		public void SubjectFilterLeavesOutTheOtherMessages()
+		// The Settings tab's filters count only with "Use the settings below" ticked.
+		[Theory]
+		[InlineData(true, 2)]
+		[InlineData(false, 4)]
+		public void SubjectFilterAppliesOnlyWithTheSettingsSwitch(bool useSettings, int count)
 		{
 			string output = Mail.TempFolder();
 			using (Ui ui = Convert(1, output, u => u.Do(() =>
 			{
+				u.Control<CheckBox>("customPathCheckBox").Checked = useSettings;
 				u.Control<CheckBox>("hasAttachmentCheckBox").Checked = true;
 				u.Control<TextBox>("subjectFilterTextBox").Text = "two";
 			})))
 			{
 				string[] files = Files(output, "*.eml");
-				Assert.Equal(2, files.Length);
-				Assert.All(files, f => Assert.Contains("two", File.ReadAllText(f)));
+				Assert.Equal(count, files.Length);
+				Assert.Equal(useSettings, files.All(f => File.ReadAllText(f).Contains("two")));
+			}
+		}
+
+		// "Save beside the source folder" puts the output in the source folder's parent.
+		[Fact]
+		public void SaveBesideTheSourceFolderWritesIntoItsParent()
+		{
+			string parent = Mail.TempFolder();
+			using (Ui ui = Convert(1, null, u => u.Do(() => u.Control<CheckBox>("selectAllCheckBox").Checked = true), Mail.SourceFolder(Path.Combine(parent, "box"))))
+			{
+				Assert.Equal(4, Files(parent, "*.eml").Length);
 			}
 		}
 	}

@@ -29,10 +29,11 @@ namespace WelneLix.Tests
 			File.WriteAllText(path, sb.ToString());
 		}
 
-		// A source folder holding a.mbx and sub/b.mbx.
-		public static string SourceFolder()
+		// A source folder holding a.mbx and sub/b.mbx; a new temporary one unless folder is given.
+		public static string SourceFolder(string folder = null)
 		{
-			string folder = TempFolder();
+			folder = folder ?? TempFolder();
+			Directory.CreateDirectory(folder);
 			WriteMbox(Path.Combine(folder, "a.mbx"), "Alpha");
 			Directory.CreateDirectory(Path.Combine(folder, "sub"));
 			WriteMbox(Path.Combine(folder, "sub", "b.mbx"), "Beta");

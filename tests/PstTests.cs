@@ -28,7 +28,10 @@ namespace WelneLix.Tests
 			{
 				Assert.Equal(new[] { "Alpha one", "Alpha two", "Beta one", "Beta two" }, Subjects(output).OrderBy(s => s));
 				using (PersonalStorage pst = PersonalStorage.FromFile(output, false))
+				{
 					Assert.Equal(new[] { "a.mbx", "b.mbx" }, All(pst.RootFolder).Where(f => f.GetContents().Count > 0).Select(f => f.DisplayName).OrderBy(n => n));
+					Assert.Equal(Path.GetFileName(ui.Get<string>("strSourceDirectory")), pst.RootFolder.GetSubFolders().Single().DisplayName);
+				}
 				Assert.NotEmpty(ui.Messages);
 			}
 		}

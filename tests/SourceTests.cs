@@ -8,7 +8,7 @@ namespace WelneLix.Tests
 {
 	public class SourceTests
 	{
-		// Walks the wizard to page 3 with folder as the source, as a user typing it in would.
+		// Walks the wizard to page 3 with folder as the source, as the Browse dialog sets it.
 		internal static void ScanFolder(Ui ui, string folder)
 		{
 			ui.Do(() => ui.Control<TextBox>("searchTextBox").Text = folder);
@@ -24,6 +24,7 @@ namespace WelneLix.Tests
 			string folder = Mail.SourceFolder();
 			using (Ui ui = new Ui())
 			{
+				Assert.True(ui.Control<TextBox>("searchTextBox").ReadOnly);
 				ScanFolder(ui, folder);
 				string[] paths = ui.Run(() => ui.Control<TreeView>("folderTree").Nodes.Cast<TreeNode>().SelectMany(Flatten).Select(n => n.FullPath).ToArray());
 				Assert.Contains(paths, p => p.EndsWith("\\a.mbx"));
