@@ -27,6 +27,17 @@ namespace WelneLix
 			FolderInfo pstFolder = null;
 			string pstFolderKey = null;
 			int pstYear = 0;
+			// "One file per source (all)" hands no folder: the messages go into the root of the store at
+			// currentPstPath, which the first source creates, without the source's folder levels.
+			PersonalStorage flatStore = null;
+			if (mode == 0 && folderInfo == null)
+			{
+				bool exists = File.Exists(currentPstPath);
+				flatStore = exists ? PersonalStorage.FromFile(currentPstPath, true) : PersonalStorage.Create(currentPstPath, FileFormatVersion.Unicode);
+				if (!exists)
+					flatStore.Store.ChangeDisplayName(currentDisplayName);
+				folderInfo = flatStore.RootFolder;
+			}
 			foreach (KeyValuePair<string, MapiMessage> item in ReadSourceMessages(srcFile, sourceName))
 			{
 				if (cancelRequested)
@@ -47,12 +58,10 @@ namespace WelneLix
 				switch (mode)
 				{
 					case 0:
-						if (folderInfo == null)
-							break;
 						if (item.Key != pstFolderKey)
 						{
 							pstFolderKey = item.Key;
-							pstFolder = item.Key == sourceName ? folderInfo : PstFolderChain(folderInfo, item.Key);
+							pstFolder = item.Key == sourceName || flatStore != null ? folderInfo : PstFolderChain(folderInfo, item.Key);
 						}
 						if (dateOptionCheckBox.Checked && folderLevel == 6)
 						{
@@ -80,7 +89,9 @@ namespace WelneLix
 						break;
 					case 3:
 					case 23:
-						using (MboxrdStorageWriter writer = new MboxrdStorageWriter(Path.Combine(destPath, item.Key + ".mbox"), true))
+						string mboxPath = Path.Combine(destPath, item.Key.Replace('\\', Path.DirectorySeparatorChar) + ".mbox");
+						Directory.CreateDirectory(Path.GetDirectoryName(mboxPath));
+						using (MboxrdStorageWriter writer = new MboxrdStorageWriter(mboxPath, true))
 							writer.WriteMessage(mailMessage);
 						break;
 					case 4:
@@ -128,6 +139,8 @@ namespace WelneLix
 						break;
 				}
 			}
+			if (flatStore != null)
+				flatStore.Dispose();
 			if (mode == 6)
 				WriteReport(destPath, sourceName, reportRows);
 			SetStatusMessage(srcMboxFiles.IndexOf(srcFile) + 1);

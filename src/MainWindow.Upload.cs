@@ -12,12 +12,21 @@ namespace WelneLix
 		/// Mode 21: appends the message into the folder destPath that RunConversion2 made for the source
 		/// file (an empty destPath, with compression on, means the inbox), through whichever IMAP client
 		/// is given; with none given and a Gmail service signed in, inserts it under the label destPath.
+		/// A folder of a PST goes into a subfolder (a nested label) of that name, made when missing.
 		/// </summary>
 		private void UploadToMailbox(string destPath, string folderName, Aspose.Email.MailMessage mailMessage, Aspose.Email.Mapi.MapiMessage mapiMessage, Aspose.Email.Clients.Imap.ImapClient imapClient, Chilkat.Imap chilkatImapClient, MailBee.ImapMail.Imap mailBeeImapClient)
 		{
 			string target = destPath.Length == 0 ? "INBOX" : destPath;
+			string sourceName = Path.GetFileNameWithoutExtension(currentMboxFile.Substring(currentMboxFile.LastIndexOf('\\') + 1));
+			bool subfolder = folderName != sourceName;
 			if (imapClient != null)
 			{
+				if (subfolder)
+				{
+					target += imapClient.Delimiter + folderName.Replace("\\", imapClient.Delimiter);
+					if (!imapClient.ExistFolder(target))
+						imapClient.CreateFolder(target);
+				}
 				imapClient.AppendMessage(target, mailMessage);
 				return;
 			}
@@ -26,15 +35,30 @@ namespace WelneLix
 			{
 				mailMessage.Save(emlPath, SaveOptions.DefaultEml);
 				if (chilkatImapClient != null)
+				{
+					if (subfolder)
+					{
+						target += chilkatImapClient.SeparatorChar + folderName.Replace("\\", chilkatImapClient.SeparatorChar);
+						chilkatImapClient.CreateMailbox(target);
+					}
 					chilkatImapClient.AppendMime(target, File.ReadAllText(emlPath));
+				}
 				else if (mailBeeImapClient != null)
 				{
+					if (subfolder)
+					{
+						target += mailBeeImapClient.GetFolderDelimiter() + folderName.Replace("\\", mailBeeImapClient.GetFolderDelimiter());
+						if (mailBeeImapClient.DownloadFolders(false, null, target).Count == 0)
+							mailBeeImapClient.CreateFolder(target);
+					}
 					MailBee.Mime.MailMessage message = new MailBee.Mime.MailMessage();
 					message.LoadMessage(emlPath);
 					mailBeeImapClient.UploadMessage(message, target);
 				}
 				else if (gmailService != null && gmailUserId.Length > 0)
 				{
+					if (subfolder)
+						target += "/" + folderName.Replace('\\', '/');
 					string labelId = string.Empty;
 					if (!TryFindLabelId(gmailService, gmailUserId, target, ref labelId))
 						labelId = gmailService.Users.Labels.Create(new Label { Name = target }, gmailUserId).Execute().Id;

@@ -56,6 +56,19 @@ namespace WelneLix.Tests
 			}
 		}
 
+		[Fact]
+		public void Kind6WritesAPstsCheckedFoldersAndSubfolders()
+		{
+			string output = Mail.TempFolder();
+			using (Convert(6, output, SourceTests.UncheckJunk, Mail.PstFolder()))
+			{
+				string[] files = Files(output, "*.mbox");
+				Assert.Equal(new[] { "Inbox.mbox", "Projects.mbox" }, files.Select(Path.GetFileName).OrderBy(f => f));
+				Assert.Equal("Inbox", Path.GetFileName(Path.GetDirectoryName(files.Single(f => f.EndsWith("Projects.mbox")))));
+				Assert.Equal(2, File.ReadAllLines(files.Single(f => f.EndsWith("Inbox.mbox"))).Count(l => l.StartsWith("Subject:")));
+			}
+		}
+
 		// The Settings tab's filters count only with "Use the settings below" ticked.
 		[Theory]
 		[InlineData(true, 2)]

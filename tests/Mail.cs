@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using Aspose.Email;
+using Aspose.Email.Mapi;
+using Aspose.Email.Storage.Mbox;
+using Aspose.Email.Storage.Pst;
 
 namespace WelneLix.Tests
 {
@@ -37,6 +42,26 @@ namespace WelneLix.Tests
 			WriteMbox(Path.Combine(folder, "a.mbx"), "Alpha");
 			Directory.CreateDirectory(Path.Combine(folder, "sub"));
 			WriteMbox(Path.Combine(folder, "sub", "b.mbx"), "Beta");
+			return folder;
+		}
+
+		// A source folder holding box.pst: Inbox with "Pst one" and "Pst two", Inbox\Projects with "Pst one", Junk with "Pst two".
+		public static string PstFolder()
+		{
+			string folder = TempFolder(), mbox = Path.Combine(TempFolder(), "m.mbx");
+			WriteMbox(mbox, "Pst");
+			List<MapiMessage> messages = new List<MapiMessage>();
+			using (MboxrdStorageReader reader = new MboxrdStorageReader(mbox))
+				for (MailMessage message; (message = reader.ReadNextMessage()) != null;)
+					messages.Add(MapiMessage.FromMailMessage(message));
+			using (PersonalStorage pst = PersonalStorage.Create(Path.Combine(folder, "box.pst"), FileFormatVersion.Unicode))
+			{
+				FolderInfo inbox = pst.RootFolder.AddSubFolder("Inbox");
+				inbox.AddMessage(messages[0]);
+				inbox.AddMessage(messages[1]);
+				inbox.AddSubFolder("Projects").AddMessage(messages[0]);
+				pst.RootFolder.AddSubFolder("Junk").AddMessage(messages[1]);
+			}
 			return folder;
 		}
 	}

@@ -48,6 +48,26 @@ namespace WelneLix.Tests
 			}
 		}
 
+		// "One file per source (all)" writes every message into the root of the store, one store or one a source.
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void OneFilePerSourceAllWritesIntoTheStoreRoot(bool perSource)
+		{
+			string folder = Mail.TempFolder();
+			using (ConvertTests.Convert(0, Path.Combine(folder, "out.pst"), u => u.Do(() =>
+			{
+				u.Control<CheckBox>("flattenFoldersCheckBox").Checked = true;
+				u.Control<CheckBox>("headerOptionCheckBox").Checked = perSource;
+			})))
+			{
+				string[] stores = Directory.GetFiles(folder);
+				Assert.Equal(perSource ? 2 : 1, stores.Length);
+				Assert.Equal(4, stores.Sum(s => Subjects(s).Count));
+				Assert.All(stores, s => { using (PersonalStorage pst = PersonalStorage.FromFile(s, false)) Assert.Equal(4 / stores.Length, pst.RootFolder.GetContents().Count); });
+			}
+		}
+
 		[Fact]
 		public void YearOptionWritesAStorePerYear()
 		{

@@ -51,6 +51,12 @@ namespace WelneLix.Tests
 			}
 		}
 
+		// Unchecks the tree node of a PST's Junk folder; the job reads the tree when it runs.
+		internal static void UncheckJunk(Ui ui)
+		{
+			ui.Do(() => ui.Control<TreeView>("folderTree").Nodes.Cast<TreeNode>().SelectMany(Flatten).Single(n => n.Text == "Junk").Checked = false);
+		}
+
 		private static System.Collections.Generic.IEnumerable<TreeNode> Flatten(TreeNode node)
 		{
 			return new[] { node }.Concat(node.Nodes.Cast<TreeNode>().SelectMany(Flatten));

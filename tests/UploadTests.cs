@@ -115,6 +115,21 @@ namespace WelneLix.Tests
 		}
 
 		[Fact]
+		public void Kind27PutsAPstsCheckedFoldersIntoSubfolders()
+		{
+			string name = NewName();
+			using (Ui ui = Upload(Mail.PstFolder(), 27, name, Boxes("user1", "secret"), false))
+			{
+				SourceTests.UncheckJunk(ui);
+				Run(ui, "NextStepClicked");
+				Dictionary<string, string[]> folders = ReadBack("user1", name);
+				Assert.Equal(2, folders.Count);
+				Assert.Equal(new[] { "Pst one", "Pst two" }, folders.Single(f => f.Key.EndsWith("Inbox")).Value);
+				Assert.Equal(new[] { "Pst one" }, folders.Single(f => f.Key.EndsWith("Inbox.Projects")).Value);
+			}
+		}
+
+		[Fact]
 		public void AWrongPasswordOrAnEmptyFieldShowsTheMessageAndUploadsNothing()
 		{
 			string name = NewName();

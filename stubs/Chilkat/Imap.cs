@@ -12,6 +12,8 @@ namespace Chilkat
         public bool Ssl { get; set; }
         public int Port { get; set; } = 143;
 
+        public string SeparatorChar { get { return session.Delimiter; } }
+
         public bool UnlockComponent(string unlockCode)
         {
             return false;

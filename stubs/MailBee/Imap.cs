@@ -63,6 +63,11 @@ namespace MailBee.ImapMail
             return true;
         }
 
+        public string GetFolderDelimiter()
+        {
+            return session.Delimiter;
+        }
+
         public bool SelectFolder(string folderName)
         {
             session.Select(folderName);

@@ -38,6 +38,8 @@ namespace Aspose.Email.Clients.Imap
             return session;
         }
 
+        public string Delimiter { get { return Open().Delimiter; } }
+
         public ImapFolderInfo GetFolderInfo(string folderName)
         {
             if (Open().Find(folderName) == null)

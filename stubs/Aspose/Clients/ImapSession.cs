@@ -28,6 +28,8 @@ namespace StubSupport
             client.Authenticate(user, password);
         }
 
+        public string Delimiter { get { return client.PersonalNamespaces[0].DirectorySeparator.ToString(); } }
+
         public IMailFolder Find(string path)
         {
             try { return client.GetFolder(path); }
