@@ -158,7 +158,9 @@ namespace WelneLix
 							
 								if(lastIndex!=-1)
 								{
-									strFileName=SelectedPath.Substring(lastIndex+1);	
+									// Keyed as the upload workers look a file up: by the first folder below
+									// the source folder, or by its own name when it lies directly in it.
+									strFileName=SelectedPath.Substring(strSourceDirectory.Length+1).Split('\\')[0];
 
 									foundmatch=false;
 

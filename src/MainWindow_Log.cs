@@ -120,9 +120,10 @@ namespace WelneLix
                                             {
                                                 // displayItems is read at the same index as
                                                 // contactNames, so the two lists must stay aligned.
-                                                // An item reads "name   (address)"; the address
-                                                // is used for impersonation and mailbox lookup.
-                                                strServerName = displayItems[j].Substring(displayItems[j].LastIndexOf('(') + 1).TrimEnd(')');
+                                                // An item reads "name   (address)" or, when picked,
+                                                // "name  ( 'address' )"; the address alone is used
+                                                // for impersonation and mailbox lookup.
+                                                strServerName = displayItems[j].Substring(displayItems[j].LastIndexOf('(') + 1).TrimEnd(')').Trim(' ', '\'');
                                                 break;
                                             }
                                         }
@@ -423,7 +424,7 @@ namespace WelneLix
                                         {
                                             if (strSourceFile.IndexOf(contactNames[j], 0, strSourceFile.Length, StringComparison.OrdinalIgnoreCase) == 0 || contactNames[j].IndexOf(strSourceFile, 0, strSourceFile.Length, StringComparison.OrdinalIgnoreCase) == 0)
                                             {
-                                                strServerName = displayItems[j].Substring(displayItems[j].LastIndexOf('(') + 1).TrimEnd(')');
+                                                strServerName = displayItems[j].Substring(displayItems[j].LastIndexOf('(') + 1).TrimEnd(')').Trim(' ', '\'');
                                                 break;
                                             }
                                         }

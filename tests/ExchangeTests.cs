@@ -74,24 +74,59 @@ namespace WelneLix.Tests
 			}
 		}
 
-		[Fact]
-		public void Kind24SignsInMapsTwoSourcesToTwoMailboxesAndUploadsEach()
+		// A user's folder below the source folder maps to that user's mailbox, as a file directly in it does.
+		[Theory]
+		[InlineData(24, "")]
+		[InlineData(25, "secret")]
+		public void AllMailboxesMapsEachUserFolderOrFileToItsMailboxAndUploadsEach(int kind, string password)
 		{
 			string store = Store("admin@example.com", "alice@example.com", "bob@example.com");
 			string source = Mail.TempFolder();
-			Mail.WriteMbox(Path.Combine(source, "alice.mbx"), "Alpha");
+			Directory.CreateDirectory(Path.Combine(source, "alice"));
+			Mail.WriteMbox(Path.Combine(source, "alice", "Inbox.mbx"), "Alpha");
 			Mail.WriteMbox(Path.Combine(source, "bob.mbx"), "Beta");
-			using (Ui ui = Start(source, 24, "admin@example.com", "", true))
+			using (Ui ui = Start(source, kind, "admin@example.com", password, true))
 			{
 				DataGridView grid = ui.Control<DataGridView>("mappingGrid");
-				Assert.Equal(new[] { "alice@example.com   (alice@example.com)", "bob@example.com   (bob@example.com)" },
-					ui.Run(() => grid.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[1].Value).ToArray()));
+				Assert.Equal(new[] { "alice:alice@example.com   (alice@example.com)", "bob.mbx:bob@example.com   (bob@example.com)" },
+					ui.Run(() => grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + ":" + r.Cells[1].Value).OrderBy(r => r).ToArray()));
+				ui.Call("OnStartProcessClick", null, EventArgs.Empty);
+				ui.WaitForJob();
+				WaitForMessage(ui, "Migration has been successfully completed.");
+				Assert.Equal(new[] { "Alpha one", "Alpha two" }, Subjects(Path.Combine(store, "alice@example.com"), "_Inbox.mbx"));
+				Assert.Equal(new[] { "Beta one", "Beta two" }, Subjects(Path.Combine(store, "bob@example.com"), "_bob.mbx"));
+				Assert.Empty(Directory.GetFiles(Path.Combine(store, "admin@example.com"), "*.eml", SearchOption.AllDirectories));
+			}
+		}
+
+		// "Pick user mailboxes...": the grid maps each source to the picked mailbox of its user.
+		[Fact]
+		public void PickedMailboxesGetTheirUsersSources()
+		{
+			string store = Store("admin@example.com", "alice@example.com", "bob@example.com", "carol@example.com");
+			string source = Mail.TempFolder();
+			Mail.WriteMbox(Path.Combine(source, "alice.mbx"), "Alpha");
+			Mail.WriteMbox(Path.Combine(source, "bob.mbx"), "Beta");
+			using (Ui ui = Start(source, 26, "admin@example.com", "secret", true))
+			{
+				ui.Form.BeginInvoke(new Action(() => ui.Control<CheckBox>("searchMailsCheckBox").Checked = true));
+				SearchMails dialog = null;
+				for (int i = 0; i < 100 && dialog == null; i++, Thread.Sleep(100))
+					dialog = ui.Run(() => Application.OpenForms.OfType<SearchMails>().FirstOrDefault());
+				Assert.NotNull(dialog);
+				ui.Do(() =>
+				{
+					CheckedListBox list = UploadTests.Field<CheckedListBox>(dialog, "mailboxList");
+					for (int i = 0; i < list.Items.Count; i++)
+						list.SetItemChecked(i, list.Items[i].ToString().StartsWith("alice") || list.Items[i].ToString().StartsWith("bob"));
+					UploadTests.Field<Button>(dialog, "okButton").PerformClick();
+				});
+				ui.WaitForJob();
 				ui.Call("OnStartProcessClick", null, EventArgs.Empty);
 				ui.WaitForJob();
 				WaitForMessage(ui, "Migration has been successfully completed.");
 				Assert.Equal(new[] { "Alpha one", "Alpha two" }, Subjects(Path.Combine(store, "alice@example.com"), "_alice.mbx"));
 				Assert.Equal(new[] { "Beta one", "Beta two" }, Subjects(Path.Combine(store, "bob@example.com"), "_bob.mbx"));
-				Assert.Empty(Directory.GetFiles(Path.Combine(store, "admin@example.com"), "*.eml", SearchOption.AllDirectories));
 			}
 		}
 

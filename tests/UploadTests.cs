@@ -154,13 +154,14 @@ namespace WelneLix.Tests
 		}
 
 		[Fact]
-		public void BatchModeUploadsEachMailboxToItsAccount()
+		public void BatchModeUploadsEachMailboxToItsAccountASubfolderByItsName()
 		{
 			// The target folder keeps its default name here (the custom name option resets the form when the
 			// mapping tab is left), so the mailbox files have names of their own.
 			string name = NewName(), source = Mail.TempFolder();
 			Mail.WriteMbox(Path.Combine(source, "a" + name + ".mbx"), "Alpha");
-			Mail.WriteMbox(Path.Combine(source, "c" + name + ".mbx"), "Gamma");
+			Directory.CreateDirectory(Path.Combine(source, "c" + name));
+			Mail.WriteMbox(Path.Combine(source, "c" + name, "c" + name + ".mbx"), "Gamma");
 			using (Ui ui = Upload(source, 27, null, new Dictionary<string, string>(), false))
 			{
 				// Ticking batch mode shows the BatchModeTarget dialog modally; a user fills it and presses OK.
@@ -215,7 +216,7 @@ namespace WelneLix.Tests
 				Assert.Equal(new[] { Resources.StringLookup.Get(25049) }, ui.Messages);
 		}
 
-		private static T Field<T>(Form form, string name)
+		internal static T Field<T>(Form form, string name)
 		{
 			return (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
 		}
