@@ -57,6 +57,18 @@ namespace WelneLix.Tests
 		}
 
 		[Fact]
+		public void Kind2WritesOutlookMsgFiles()
+		{
+			string output = Mail.TempFolder();
+			using (Convert(2, output))
+			{
+				var msg = Assert.Single(Files(output, "*.msg").Select(f => new MsgReader.Outlook.Storage.Message(f, FileAccess.Read)), m => m.Subject == "Alpha two");
+				Assert.Equal("carol@example.com", msg.Sender.Email);
+				Assert.Equal("note.txt", ((MsgReader.Outlook.Storage.Attachment)Assert.Single(msg.Attachments)).FileName);
+			}
+		}
+
+		[Fact]
 		public void SubjectFilterLeavesOutTheOtherMessages()
 		{
 			string output = Mail.TempFolder();

@@ -1,5 +1,5 @@
-// Stand-in for Aspose.Email.Mapi: MapiMessage wraps a MimeKit.MimeMessage (MSG is kept as MIME bytes), its attachments
-// are the message's non-body MIME parts; MapiContact and MapiCalendar are plain holders of the fields the program reads.
+// Stand-in for Aspose.Email.Mapi: MapiMessage wraps a MimeKit.MimeMessage (Save writes an Outlook MSG through MsgKit),
+// its attachments are the message's non-body MIME parts; MapiContact and MapiCalendar are plain holders of the fields the program reads.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,7 +46,28 @@ namespace Aspose.Email.Mapi
 
         public MailMessage ToMailMessage() { return MailMessage.FromMime(mime); }
 
-        public void Save(string path) { mime.WriteTo(path); }
+        public void Save(string path)
+        {
+            MailboxAddress from = mime.From.Mailboxes.FirstOrDefault();
+            using (var email = new MsgKit.Email(new MsgKit.Sender(from?.Address, from?.Name), mime.Subject))
+            {
+                foreach (MailboxAddress m in mime.To.Mailboxes)
+                    email.Recipients.AddTo(m.Address, m.Name);
+                foreach (MailboxAddress m in mime.Cc.Mailboxes)
+                    email.Recipients.AddCc(m.Address, m.Name);
+                email.BodyText = mime.TextBody;
+                email.BodyHtml = mime.HtmlBody;
+                email.SentOn = mime.Date.UtcDateTime;
+                foreach (MapiAttachment a in Attachments)
+                {
+                    var stream = new MemoryStream();
+                    Attachment.WriteContent(a.entity, stream);
+                    stream.Position = 0;
+                    email.Attachments.Add(stream, a.LongFileName);
+                }
+                email.Save(path);
+            }
+        }
 
         public override string Subject { get { return mime.Subject ?? string.Empty; } }
 
@@ -85,7 +106,7 @@ namespace Aspose.Email.Mapi
 
     public class MapiAttachment
     {
-        private readonly MimeEntity entity;
+        internal readonly MimeEntity entity;
 
         internal MapiAttachment(MimeEntity e)
         {
