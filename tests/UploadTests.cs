@@ -10,15 +10,15 @@ using Xunit;
 
 namespace WelneLix.Tests
 {
-	// Uploads to the local dovecot (tests/imap-server.sh: user1..user3, password "secret") through kind 27,
-	// and to the local Gmail store (WELNELIX_GMAIL_STORE) through kind 13.
+	// Uploads to the local dovecot (tests/imap-server.sh: user1..user3, password "secret") through kinds 27, 29
+	// and 15, and to the local Gmail store (WELNELIX_GMAIL_STORE) through kind 13.
 	public class UploadTests
 	{
 		// Walks to page 4 with source, picks kind, names the target folder (the options' custom name; none
 		// if name is null) and fills the boxes; start (if true) presses the action button and waits for the job.
 		private static Ui Upload(string source, int kind, string name, Dictionary<string, string> boxes, bool start = true)
 		{
-			if (kind == 27)
+			if (kind != 13)
 				MakeInboxes();
 			Ui ui = new Ui();
 			SourceTests.ScanFolder(ui, source);
@@ -53,6 +53,15 @@ namespace WelneLix.Tests
 			watch.Join();
 			if (seen != null)
 				Assert.True(seen.Join(120000));
+		}
+
+		// Kinds 15, 29 and 30 connect to a host the code takes from a lookup: WELNELIX_IMAP_HOST points the
+		// IMAP stand-in at the local server for the call.
+		private static Ui UploadByLookupHost(int kind, string name)
+		{
+			Environment.SetEnvironmentVariable("WELNELIX_IMAP_HOST", "127.0.0.1");
+			try { return Upload(Mail.SourceFolder(), kind, name, new Dictionary<string, string> { { "credentialsTextBox", "user1" }, { "passwordTextBox", "secret" } }); }
+			finally { Environment.SetEnvironmentVariable("WELNELIX_IMAP_HOST", null); }
 		}
 
 		private static Dictionary<string, string> Boxes(string user, string password, string host = "127.0.0.1", string port = "143")
@@ -111,6 +120,32 @@ namespace WelneLix.Tests
 				Assert.Contains(new[] { "Beta one", "Beta two" }, folders.Values);
 				Assert.Equal(4, folders.Values.Sum(v => v.Length));
 				Assert.Contains(ui.Messages, m => m.StartsWith(Resources.StringLookup.Get(28400) + Resources.StringLookup.Get(30812)));
+			}
+		}
+
+		[Fact]
+		public void Kind29UploadsEveryMessageIntoTheFolderItMakesOnTheHostTheSettingNames()
+		{
+			string name = NewName();
+			using (Ui ui = UploadByLookupHost(29, name))
+			{
+				Dictionary<string, string[]> folders = ReadBack("user1", name);
+				Assert.Equal(new[] { name }, folders.Keys);
+				Assert.Equal(new[] { "Alpha one", "Alpha two", "Beta one", "Beta two" }, folders[name]);
+			}
+		}
+
+		// Kind 15's first login adds its suffix to the name; the server refuses it, and the retry logs in as typed.
+		[Fact]
+		public void Kind15LogsInWithTheNameAsTypedAfterItsFirstTry()
+		{
+			string name = NewName();
+			using (Ui ui = UploadByLookupHost(15, name))
+			{
+				Dictionary<string, string[]> folders = ReadBack("user1", name);
+				Assert.Equal(2, folders.Count);
+				Assert.Equal(new[] { "Alpha one", "Alpha two" }, folders[name + Resources.StringLookup.Get(24856) + "a.mbx"]);
+				Assert.Equal(new[] { "Beta one", "Beta two" }, folders[name + Resources.StringLookup.Get(24856) + "b.mbx"]);
 			}
 		}
 

@@ -1,6 +1,8 @@
 #!/usr/bin/env bash
 # Starts Debian's dovecot on 127.0.0.1 (IMAP 143, IMAPS 993) with test accounts user1..user3, password "secret",
-# for the upload tests and tries. Run as root; stops a dovecot it started before.
+# for the upload tests and tries. Run as root; stops a dovecot it started before. A refused login is answered at
+# once and adds no penalty to the next one (anvil-auth-penalty off), so a program's retry with another name
+# does not time out.
 set -euo pipefail
 dir=/tmp/welnelix-imap
 mkdir -p "$dir/mail"
@@ -29,6 +31,12 @@ userdb {
   args = $dir/passwd
 }
 log_path = $dir/dovecot.log
+auth_failure_delay = 0
+service anvil {
+  unix_listener anvil-auth-penalty {
+    mode = 0
+  }
+}
 CONF
 dovecot -c "$dir/dovecot.conf" stop 2>/dev/null || true
 sleep 1

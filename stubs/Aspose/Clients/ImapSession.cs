@@ -1,5 +1,6 @@
 // Shared IMAP session on MailKit for the IMAP stand-ins (Aspose.Email's ImapClient, Chilkat's Imap,
-// MailBee's Imap). A server certificate that cannot be verified is accepted only when the host is
+// MailBee's Imap). When WELNELIX_IMAP_HOST is set, Connect goes to that host in place of the one it is
+// given. A server certificate that cannot be verified is accepted only when the host connected to is
 // 127.0.0.1, ::1 or localhost. Folder paths are full names with the server's own separator.
 using System;
 using System.Net.Security;
@@ -18,6 +19,7 @@ namespace StubSupport
 
         public void Connect(string host, int port, bool ssl)
         {
+            host = Environment.GetEnvironmentVariable("WELNELIX_IMAP_HOST") ?? host;
             bool local = host == "127.0.0.1" || host == "::1" || string.Equals(host, "localhost", StringComparison.OrdinalIgnoreCase);
             client.ServerCertificateValidationCallback = (s, c, ch, e) => e == SslPolicyErrors.None || local;
             client.Connect(host, port, ssl ? SecureSocketOptions.SslOnConnect : SecureSocketOptions.Auto);
