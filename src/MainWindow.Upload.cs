@@ -19,14 +19,17 @@ namespace WelneLix
 			string target = destPath.Length == 0 ? "INBOX" : destPath;
 			string sourceName = Path.GetFileNameWithoutExtension(currentMboxFile.Substring(currentMboxFile.LastIndexOf('\\') + 1));
 			bool subfolder = folderName != sourceName;
+			if (subfolder)
+			{
+				// The server's separator through the given client; Gmail nests labels with '/'.
+				string delimiter = imapClient != null ? imapClient.Delimiter : chilkatImapClient != null ? chilkatImapClient.SeparatorChar
+					: mailBeeImapClient != null ? mailBeeImapClient.GetFolderDelimiter() : "/";
+				target += delimiter + folderName.Replace("\\", delimiter);
+			}
 			if (imapClient != null)
 			{
-				if (subfolder)
-				{
-					target += imapClient.Delimiter + folderName.Replace("\\", imapClient.Delimiter);
-					if (!imapClient.ExistFolder(target))
-						imapClient.CreateFolder(target);
-				}
+				if (subfolder && !imapClient.ExistFolder(target))
+					imapClient.CreateFolder(target);
 				imapClient.AppendMessage(target, mailMessage);
 				return;
 			}
@@ -37,28 +40,19 @@ namespace WelneLix
 				if (chilkatImapClient != null)
 				{
 					if (subfolder)
-					{
-						target += chilkatImapClient.SeparatorChar + folderName.Replace("\\", chilkatImapClient.SeparatorChar);
 						chilkatImapClient.CreateMailbox(target);
-					}
 					chilkatImapClient.AppendMime(target, File.ReadAllText(emlPath));
 				}
 				else if (mailBeeImapClient != null)
 				{
-					if (subfolder)
-					{
-						target += mailBeeImapClient.GetFolderDelimiter() + folderName.Replace("\\", mailBeeImapClient.GetFolderDelimiter());
-						if (mailBeeImapClient.DownloadFolders(false, null, target).Count == 0)
-							mailBeeImapClient.CreateFolder(target);
-					}
+					if (subfolder && mailBeeImapClient.DownloadFolders(false, null, target).Count == 0)
+						mailBeeImapClient.CreateFolder(target);
 					MailBee.Mime.MailMessage message = new MailBee.Mime.MailMessage();
 					message.LoadMessage(emlPath);
 					mailBeeImapClient.UploadMessage(message, target);
 				}
 				else if (gmailService != null && gmailUserId.Length > 0)
 				{
-					if (subfolder)
-						target += "/" + folderName.Replace('\\', '/');
 					string labelId = string.Empty;
 					if (!TryFindLabelId(gmailService, gmailUserId, target, ref labelId))
 						labelId = gmailService.Users.Labels.Create(new Label { Name = target }, gmailUserId).Execute().Id;
