@@ -235,7 +235,7 @@ namespace WelneLix
 			removeColumn.HeaderText = ""; removeColumn.Text = "..."; removeColumn.UseColumnTextForButtonValue = true; removeColumn.FillWeight = 20;
 			gridPanel.Controls.Add(mappingGrid);
 			resultsTab.Controls.Add(gridPanel); resultsTab.Controls.Add(resultsPanel);
-			mainTabs.SelectedIndexChanged += UpdateButtonLabel;
+			mainTabs.Click += UpdateButtonLabel;
 			ResumeLayout(false);
 			PerformLayout();
 		}

@@ -24,8 +24,8 @@ namespace WelneLix.Tests
 			return store;
 		}
 
-		// Scans source, picks the kind on page 4, types the account and presses the action button.
-		private static Ui Start(string source, int kind, string user, string password, bool allMailboxes = false)
+		// Scans source, picks the kind on page 4, types the account (and the output name, if any) and presses the action button.
+		private static Ui Start(string source, int kind, string user, string password, bool allMailboxes = false, string name = null)
 		{
 			Ui ui = new Ui();
 			SourceTests.ScanFolder(ui, source);
@@ -37,6 +37,9 @@ namespace WelneLix.Tests
 				ui.Control<TextBox>("passwordTextBox").Text = password;
 				ui.Control<TextBox>("fileNameTextBox").Text = "mail.example.com";
 				ui.Control<CheckBox>("allMailboxesCheckBox").Checked = allMailboxes;
+				ui.Control<CheckBox>("customPathCheckBox").Checked = name != null;
+				ui.Control<CheckBox>("debugCheckBox").Checked = name != null;
+				ui.Control<TextBox>("customPathTextBox").Text = name ?? string.Empty;
 			});
 			ui.Call("NextStepClicked", null, EventArgs.Empty);
 			ui.WaitForJob();
@@ -74,18 +77,20 @@ namespace WelneLix.Tests
 			}
 		}
 
-		// A user's folder below the source folder maps to that user's mailbox, as a file directly in it does.
+		// A user's folder below the source folder maps to that user's mailbox, as a file directly in it does;
+		// an output name set in the options does not stop Start.
 		[Theory]
-		[InlineData(24, "")]
-		[InlineData(25, "secret")]
-		public void AllMailboxesMapsEachUserFolderOrFileToItsMailboxAndUploadsEach(int kind, string password)
+		[InlineData(24, "", null)]
+		[InlineData(25, "secret", null)]
+		[InlineData(25, "secret", "Imported")]
+		public void AllMailboxesMapsEachUserFolderOrFileToItsMailboxAndUploadsEach(int kind, string password, string name)
 		{
 			string store = Store("admin@example.com", "alice@example.com", "bob@example.com");
 			string source = Mail.TempFolder();
 			Directory.CreateDirectory(Path.Combine(source, "alice"));
 			Mail.WriteMbox(Path.Combine(source, "alice", "Inbox.mbx"), "Alpha");
 			Mail.WriteMbox(Path.Combine(source, "bob.mbx"), "Beta");
-			using (Ui ui = Start(source, kind, "admin@example.com", password, true))
+			using (Ui ui = Start(source, kind, "admin@example.com", password, true, name))
 			{
 				DataGridView grid = ui.Control<DataGridView>("mappingGrid");
 				Assert.Equal(new[] { "alice:alice@example.com   (alice@example.com)", "bob.mbx:bob@example.com   (bob@example.com)" },
