@@ -41,11 +41,11 @@ namespace WelneLix
                 char d = ',';
                 try
                 {
-                    CSVfilecontent += c.ToString() + cank.NameInfo.DisplayNamePrefix + c.ToString() + d.ToString();
-                    CSVfilecontent += c.ToString() + cank.NameInfo.GivenName + c.ToString() + d.ToString();
-                    CSVfilecontent += c.ToString() + cank.NameInfo.MiddleName + c.ToString() + d.ToString();
-                    CSVfilecontent += c.ToString() + cank.NameInfo.Surname + c.ToString() + d.ToString();
-                    CSVfilecontent += c.ToString() + cank.NameInfo.Generation + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.NameInfo.DisplayNamePrefix?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.NameInfo.GivenName?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.NameInfo.MiddleName?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.NameInfo.Surname?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.NameInfo.Generation?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
                 }
                 catch
                 {
@@ -56,9 +56,9 @@ namespace WelneLix
 
                 try
                 {
-                    CSVfilecontent += c.ToString() + cank.ProfessionalInfo.CompanyName + c.ToString() + d.ToString();
-                    CSVfilecontent += c.ToString() + cank.ProfessionalInfo.DepartmentName + c.ToString() + d.ToString();
-                    CSVfilecontent += c.ToString() + cank.ProfessionalInfo.Title + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.ProfessionalInfo.CompanyName?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.ProfessionalInfo.DepartmentName?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.ProfessionalInfo.Title?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
                 }
                 catch
                 {
@@ -69,7 +69,7 @@ namespace WelneLix
                 // the one on the next line leave two empty columns before the work city.
                 try
                 {
-                    CSVfilecontent += c.ToString() + cank.PhysicalAddresses.WorkAddress.Street + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.PhysicalAddresses.WorkAddress.Street?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
                 }
                 catch
                 {
@@ -78,10 +78,10 @@ namespace WelneLix
                 CSVfilecontent += d.ToString();
                 try
                 {
-                    CSVfilecontent += c.ToString() + cank.PhysicalAddresses.WorkAddress.City + c.ToString() + d.ToString();
-                    CSVfilecontent += c.ToString() + cank.PhysicalAddresses.WorkAddress.StateOrProvince + c.ToString() + d.ToString();
-                    CSVfilecontent += c.ToString() + cank.PhysicalAddresses.WorkAddress.PostalCode + c.ToString() + d.ToString();
-                    CSVfilecontent += c.ToString() + cank.PhysicalAddresses.WorkAddress.Country + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.PhysicalAddresses.WorkAddress.City?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.PhysicalAddresses.WorkAddress.StateOrProvince?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.PhysicalAddresses.WorkAddress.PostalCode?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.PhysicalAddresses.WorkAddress.Country?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
                 }
                 catch
                 {
@@ -93,7 +93,7 @@ namespace WelneLix
                 // state or province, postal code and country.
                 try
                 {
-                    CSVfilecontent += c.ToString() + cank.PhysicalAddresses.HomeAddress.Street + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.PhysicalAddresses.HomeAddress.Street?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
                 }
                 catch
                 {
@@ -102,10 +102,10 @@ namespace WelneLix
                 CSVfilecontent += d.ToString();
                 try
                 {
-                    CSVfilecontent += c.ToString() + cank.PhysicalAddresses.HomeAddress.City + c.ToString() + d.ToString();
-                    CSVfilecontent += c.ToString() + cank.PhysicalAddresses.HomeAddress.StateOrProvince + c.ToString() + d.ToString();
-                    CSVfilecontent += c.ToString() + cank.PhysicalAddresses.HomeAddress.PostalCode + c.ToString() + d.ToString();
-                    CSVfilecontent += c.ToString() + cank.PhysicalAddresses.HomeAddress.Country + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.PhysicalAddresses.HomeAddress.City?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.PhysicalAddresses.HomeAddress.StateOrProvince?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.PhysicalAddresses.HomeAddress.PostalCode?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.PhysicalAddresses.HomeAddress.Country?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
                 }
                 catch
                 {
@@ -125,8 +125,8 @@ namespace WelneLix
                 {
                     // Fax and business phone share one block, so if reading the fax throws, the
                     // business phone is not read and both columns are written empty.
-                    CSVfilecontent += c.ToString() + cank.ElectronicAddresses.BusinessFax.FaxNumber + c.ToString() + d.ToString();
-                    CSVfilecontent += c.ToString() + cank.Telephones.BusinessTelephoneNumber + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.ElectronicAddresses.BusinessFax.FaxNumber?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.Telephones.BusinessTelephoneNumber?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
                 }
                 catch
                 {
@@ -142,14 +142,14 @@ namespace WelneLix
                 CSVfilecontent += d.ToString();
                 try
                 {
-                    CSVfilecontent += c.ToString() + cank.Telephones.HomeTelephoneNumber + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.Telephones.HomeTelephoneNumber?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
                 }
                 catch { CSVfilecontent += c.ToString() + c.ToString() + d.ToString(); }
                 CSVfilecontent += d.ToString();
                 CSVfilecontent += d.ToString();
                 try
                 {
-                    CSVfilecontent += c.ToString() + cank.Telephones.MobileTelephoneNumber + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.Telephones.MobileTelephoneNumber?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
                 }
                 catch
                 {
@@ -170,7 +170,7 @@ namespace WelneLix
                 CSVfilecontent += d.ToString(); CSVfilecontent += d.ToString();
                 try
                 {
-                    CSVfilecontent += c.ToString() + cank.ElectronicAddresses.Email1.EmailAddress + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.ElectronicAddresses.Email1.EmailAddress?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
                 }
                 catch
                 {
@@ -204,7 +204,7 @@ namespace WelneLix
                 CSVfilecontent += d.ToString(); CSVfilecontent += d.ToString();
                 try
                 {
-                    CSVfilecontent += c.ToString() + cank.PersonalInfo.Notes + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.PersonalInfo.Notes?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
                 }
                 catch
                 {
