@@ -232,7 +232,7 @@ namespace WelneLix
                 char d = ',';
                 try
                 {
-                    CSVfilecontent += c.ToString() + cank.Subject + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + cank.Subject?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
                 }
                 catch
                 {
@@ -298,7 +298,7 @@ namespace WelneLix
                     // reaches the catch and is written as an empty quoted field. Billing, location
                     // and mileage behave the same way.
                     string b = cank.ReminderFileParameter;
-                    CSVfilecontent += c.ToString() + b.ToString() + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + b.ToString().Replace("\"", "\"\"") + c.ToString() + d.ToString();
 
                 }
                 catch
@@ -312,7 +312,7 @@ namespace WelneLix
                 try
                 {
                     string b = cank.Billing;
-                    CSVfilecontent += c.ToString() + b.ToString() + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + b.ToString().Replace("\"", "\"\"") + c.ToString() + d.ToString();
 
                 }
                 catch
@@ -326,7 +326,7 @@ namespace WelneLix
                     // on strr[0], and the catch writes an empty field. For example, the categories
                     // Work and Travel give "Work",
                     string[] strr = cank.Categories;
-                    CSVfilecontent += c.ToString() + strr[0] + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + strr[0]?.Replace("\"", "\"\"") + c.ToString() + d.ToString();
 
                 }
                 catch
@@ -337,7 +337,7 @@ namespace WelneLix
                 try
                 {
                     string b = cank.Location;
-                    CSVfilecontent += c.ToString() + b.ToString() + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + b.ToString().Replace("\"", "\"\"") + c.ToString() + d.ToString();
 
                 }
 
@@ -349,7 +349,7 @@ namespace WelneLix
                 try
                 {
                     string b = cank.Mileage;
-                    CSVfilecontent += c.ToString() + b.ToString() + c.ToString() + d.ToString();
+                    CSVfilecontent += c.ToString() + b.ToString().Replace("\"", "\"\"") + c.ToString() + d.ToString();
                 }
 
                 catch
