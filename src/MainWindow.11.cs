@@ -157,7 +157,7 @@ namespace WelneLix
                         intNewPos = intNewPos + strNew.Length;
                         strVCard = strVCard.Remove(intOldPos, intNewPos - intOldPos);
                         string strrAddHomeRes = string.Empty;
-                        strrAddHomeRes = strOld + "\\\"" + strBody + strNew;
+                        strrAddHomeRes = strOld + strNew + "\\\"" + strBody;
                         strVCard = strVCard.Insert(intOldPos, strrAddHomeRes);
                     }
                 }
@@ -191,8 +191,8 @@ namespace WelneLix
                     if (strBody.Length > 0)
                     {
                         strBody = strBody.Replace("\"", "\\/");
-                        string strOld = "TEL;HOME:";
-                        string strNew = "TEL;WORK:";
+                        string strOld = "TEL;WORK:";
+                        string strNew = "TEL;WORK;FAX:";
                         int intOldPos = strVCard.IndexOf(strOld, 0);
                         int intNewPos = strVCard.IndexOf(strNew, intOldPos);
                         intNewPos = intNewPos + strNew.Length;
@@ -342,8 +342,8 @@ namespace WelneLix
                     if (strBody.Length > 0)
                     {
                         strBody = strBody.Replace("\"", "\\/");
-                        string strOld = "TEL;CELL:";
-                        string strNew = "TEL;HOME:";
+                        string strOld = "TEL;HOME:";
+                        string strNew = "TEL;WORK:";
                         int intOldPos = strVCard.IndexOf(strOld, 0);
                         int intNewPos = strVCard.IndexOf(strNew, intOldPos);
                         intNewPos = intNewPos + strNew.Length;
