@@ -231,6 +231,7 @@ namespace WelneLix
                     if (strBody.Length > 0)
                     {
                         strBody = strBody.Replace("\"", "\\/");
+                        strBody = strBody.Replace("\r\n", " ").Replace("\r", " ").Replace("\n", " ");
                         // The start marker repeats the encoding parameter. It has to match the
                         // template exactly, or this step does nothing.
                         string strOld = "ADR;WORK;ENCODING=QUOTED-PRINTABLE;ENCODING=QUOTED-PRINTABLE:";
