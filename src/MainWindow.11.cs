@@ -45,7 +45,7 @@ namespace WelneLix
                             strVCard = strVCard.Remove(intOldPosff, intNewPosff - intOldPosff);
                             string strrAddHomeRes = string.Empty;
                             strBody = strBody.Replace("\\", " ");
-                            strBody = strBody.Replace("\r\n", " ");
+                            strBody = strBody.Replace("\r\n", " ").Replace("\r", " ").Replace("\n", " ");
                             // The markers are put back around the value so a later block can find
                             // them again. This keeps each field step repeatable on the same card.
                             strrAddHomeRes = strOldff + "\\\"" + strBody + strNewff;
@@ -72,9 +72,9 @@ namespace WelneLix
                             strVCard = strVCard.Remove(intOldPosff, intNewPosff - intOldPosff);
                             string strrAddHomeRes = string.Empty;
                             strBody = strBody.Replace("\\", " ");
-                            // Only CRLF pairs are flattened. A lone CR or LF stays in the text and
-                            // breaks the value onto a new card line.
-                            strBody = strBody.Replace("\r\n", " ");
+                            // CRLF pairs and lone CR or LF are flattened, so the value stays on
+                            // one card line.
+                            strBody = strBody.Replace("\r\n", " ").Replace("\r", " ").Replace("\n", " ");
                             strrAddHomeRes = strOldff + "\\\"" + strBody + strNewff;
                             strVCard = strVCard.Insert(intOldPosff, strrAddHomeRes);
                         }
