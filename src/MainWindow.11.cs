@@ -7,9 +7,9 @@ namespace WelneLix
     public partial class MainWindow : Form
     {
         /// <summary>
-        /// Builds one card per call from the template and adds it to the output file. Any failure,
-        /// including a missing template, is swallowed, so the caller gets no signal and
-        /// progressCount is not advanced.
+        /// Builds one card per call from the template and adds it to the output file. A field that
+        /// cannot be placed is skipped; a failure to read the template or to write the file is
+        /// passed on to the caller, and progressCount is not advanced.
         /// </summary>
         private void ExportContact(MapiContact oOutlookContactItem, string strOutFilePathName)
         {
@@ -399,9 +399,9 @@ namespace WelneLix
                         progressCount++;
                     }
                 }
-                catch { }
+                catch { throw; }
             }
-            catch { }
+            catch { throw; }
         }
     }
 }
