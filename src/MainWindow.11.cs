@@ -7,9 +7,9 @@ namespace WelneLix
     public partial class MainWindow : Form
     {
         /// <summary>
-        /// Builds one card per call from the template and adds it to the output file. Any failure,
-        /// including a missing template, is swallowed, so the caller gets no signal and
-        /// progressCount is not advanced.
+        /// Builds one card per call from the template and adds it to the output file. A field that
+        /// cannot be placed is skipped; a failure to read the template or to write the file is
+        /// passed on to the caller, and progressCount is not advanced.
         /// </summary>
         private void ExportContact(MapiContact oOutlookContactItem, string strOutFilePathName)
         {
@@ -45,7 +45,7 @@ namespace WelneLix
                             strVCard = strVCard.Remove(intOldPosff, intNewPosff - intOldPosff);
                             string strrAddHomeRes = string.Empty;
                             strBody = strBody.Replace("\\", " ");
-                            strBody = strBody.Replace("\r\n", " ");
+                            strBody = strBody.Replace("\r\n", " ").Replace("\r", " ").Replace("\n", " ");
                             // The markers are put back around the value so a later block can find
                             // them again. This keeps each field step repeatable on the same card.
                             strrAddHomeRes = strOldff + "\\\"" + strBody + strNewff;
@@ -72,9 +72,9 @@ namespace WelneLix
                             strVCard = strVCard.Remove(intOldPosff, intNewPosff - intOldPosff);
                             string strrAddHomeRes = string.Empty;
                             strBody = strBody.Replace("\\", " ");
-                            // Only CRLF pairs are flattened. A lone CR or LF stays in the text and
-                            // breaks the value onto a new card line.
-                            strBody = strBody.Replace("\r\n", " ");
+                            // CRLF pairs and lone CR or LF are flattened, so the value stays on
+                            // one card line.
+                            strBody = strBody.Replace("\r\n", " ").Replace("\r", " ").Replace("\n", " ");
                             strrAddHomeRes = strOldff + "\\\"" + strBody + strNewff;
                             strVCard = strVCard.Insert(intOldPosff, strrAddHomeRes);
                         }
@@ -157,7 +157,7 @@ namespace WelneLix
                         intNewPos = intNewPos + strNew.Length;
                         strVCard = strVCard.Remove(intOldPos, intNewPos - intOldPos);
                         string strrAddHomeRes = string.Empty;
-                        strrAddHomeRes = strOld + "\\\"" + strBody + strNew;
+                        strrAddHomeRes = strOld + strNew + "\\\"" + strBody;
                         strVCard = strVCard.Insert(intOldPos, strrAddHomeRes);
                     }
                 }
@@ -191,8 +191,8 @@ namespace WelneLix
                     if (strBody.Length > 0)
                     {
                         strBody = strBody.Replace("\"", "\\/");
-                        string strOld = "TEL;HOME:";
-                        string strNew = "TEL;WORK:";
+                        string strOld = "TEL;WORK:";
+                        string strNew = "TEL;WORK;FAX:";
                         int intOldPos = strVCard.IndexOf(strOld, 0);
                         int intNewPos = strVCard.IndexOf(strNew, intOldPos);
                         intNewPos = intNewPos + strNew.Length;
@@ -231,6 +231,7 @@ namespace WelneLix
                     if (strBody.Length > 0)
                     {
                         strBody = strBody.Replace("\"", "\\/");
+                        strBody = strBody.Replace("\r\n", " ").Replace("\r", " ").Replace("\n", " ");
                         // The start marker repeats the encoding parameter. It has to match the
                         // template exactly, or this step does nothing.
                         string strOld = "ADR;WORK;ENCODING=QUOTED-PRINTABLE;ENCODING=QUOTED-PRINTABLE:";
@@ -342,8 +343,8 @@ namespace WelneLix
                     if (strBody.Length > 0)
                     {
                         strBody = strBody.Replace("\"", "\\/");
-                        string strOld = "TEL;CELL:";
-                        string strNew = "TEL;HOME:";
+                        string strOld = "TEL;HOME:";
+                        string strNew = "TEL;WORK:";
                         int intOldPos = strVCard.IndexOf(strOld, 0);
                         int intNewPos = strVCard.IndexOf(strNew, intOldPos);
                         intNewPos = intNewPos + strNew.Length;
@@ -398,9 +399,9 @@ namespace WelneLix
                         progressCount++;
                     }
                 }
-                catch { }
+                catch { throw; }
             }
-            catch { }
+            catch { throw; }
         }
     }
 }
