@@ -415,6 +415,8 @@ namespace WelneLix
                     }
                     imap.Disconnect();
                 }
+                else
+                    tryFlag = true;
             }
             catch (Exception)
             {
@@ -487,6 +489,8 @@ namespace WelneLix
                         }
                         imap.Disconnect();
                     }
+                    else
+                        tryFlag = true;
                 }
                 catch
                 {
@@ -550,6 +554,8 @@ namespace WelneLix
                         }
                         imap.Disconnect();
                     }
+                    else
+                        tryFlag = true;
 
                 }
                 catch
