@@ -276,10 +276,10 @@ namespace WelneLix
                                 // folderName is reset because the first attempt may already have
                                 // added the prefix to it.
                                 folderName = outputPathTextBox.Text;
-                                // imapClient is null here if the constructor above threw. Dispose
-                                // would then throw, and control drops straight into the inner
-                                // catch.
-                                imapClient.Dispose();
+                                // imapClient is null here if the constructor above threw, so it
+                                // is disposed only when it was made.
+                                if (imapClient != null)
+                                    imapClient.Dispose();
                                 imapClient = new Aspose.Email.Clients.Imap.ImapClient(host,
                                     imapPort,
                                     imapUser, imapPassword);
@@ -332,6 +332,8 @@ namespace WelneLix
                                         MessageBox.Show(
                                             Resources.StringLookup.Get(27463),
                                             messageBoxCaption, errorButtons, MessageBoxIcon.Exclamation);
+                                    if (imapClient != null)
+                                        imapClient.Dispose();
                                     // Every failure exit unticks the anonymous box and resets the
                                     // controls, so the form is left ready for a new try.
                                     anonymousCheckBox.Checked = false;
@@ -346,7 +348,8 @@ namespace WelneLix
                                     folderName = outputPathTextBox.Text;
                                     // This is the last attempt for kind 30. It repeats the same
                                     // login and folder creation steps against the third host.
-                                    imapClient.Dispose();
+                                    if (imapClient != null)
+                                        imapClient.Dispose();
                                     imapClient = new Aspose.Email.Clients.Imap.ImapClient(host,
                                         imapPort,
                                         imapUser, imapPassword);
@@ -395,6 +398,8 @@ namespace WelneLix
                                             Resources.StringLookup.Get(27463),
                                             messageBoxCaption, fallbackButtons, MessageBoxIcon.Exclamation);
                                     }
+                                    if (imapClient != null)
+                                        imapClient.Dispose();
                                     anonymousCheckBox.Checked = false;
                                     ResetControls();
                                     return;

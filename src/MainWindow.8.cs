@@ -214,13 +214,14 @@ namespace WelneLix
                                 imap = new Chilkat.Imap();
 
                                 success = imap.UnlockComponent(StringLookup.GetString(25651));
-                                // A failed unlock ends the whole run without ResetControls, unlike
-                                // the login-failure path below.
+                                // A failed unlock ends the whole run and resets the controls, as
+                                // the login-failure path below does.
                                 if (success == false)
                                 {
                                     MessageBoxButtons buttons = MessageBoxButtons.OK;
                                     DialogResult result;
                                     result = MessageBox.Show(StringLookup.GetString(25706), messageBoxCaption, buttons, MessageBoxIcon.Error);
+                                    ResetControls();
                                     return;
                                 }
                             }
@@ -229,6 +230,7 @@ namespace WelneLix
                                 MessageBoxButtons buttons = MessageBoxButtons.OK;
                                 DialogResult result;
                                 result = MessageBox.Show(StringLookup.GetString(25706), messageBoxCaption, buttons, MessageBoxIcon.Error);
+                                ResetControls();
                                 return;
                             }
 

@@ -48,13 +48,14 @@ namespace WelneLix
                     try
                     {
                         imap = new Chilkat.Imap();
-                        // If the component will not unlock, no connection is tried and no controls
+                        // If the component will not unlock, no connection is tried and the controls
                         // are reset.
                         bool unlocked = imap.UnlockComponent(StringLookup.mkString(25651));
                         if (!unlocked)
                         {
                             System.Windows.Forms.MessageBoxButtons messageBoxButton = System.Windows.Forms.MessageBoxButtons.OK;
                             System.Windows.Forms.DialogResult result = System.Windows.Forms.MessageBox.Show(StringLookup.mkString(25706), messageBoxCaption, messageBoxButton, System.Windows.Forms.MessageBoxIcon.Hand);
+                            ResetControls();
                             return;
                         }
                     }
@@ -62,6 +63,7 @@ namespace WelneLix
                     {
                         System.Windows.Forms.MessageBoxButtons messageBoxButton = System.Windows.Forms.MessageBoxButtons.OK;
                         System.Windows.Forms.MessageBox.Show(StringLookup.mkString(25706), messageBoxCaption, messageBoxButton, System.Windows.Forms.MessageBoxIcon.Hand);
+                        ResetControls();
                         return;
                     }
                     try
@@ -121,8 +123,7 @@ namespace WelneLix
                         if (hostSuccess)
                         {
                             loginSuccess = imap.Login(UID, imapPassword);
-                            if (loginSuccess)
-                                imap.Disconnect();
+                            imap.Disconnect();
                         }
                         // Only job 30 gets more chances: two further servers, tried in this order,
                         // with the same credentials and port 993. Every other provider goes
