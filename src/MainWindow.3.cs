@@ -445,6 +445,7 @@ namespace WelneLix
                         // folder. Selection 21 uses the local one instead.
                         string profilesPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
                         profilesPath += StringLookup.Get(19645);
+                        notesFormName = StringLookup.Get(7547);
                         // When the profiles folder is missing, the user is warned and the handler
                         // returns at once. Nothing below runs, so isMboxSelected stays false and
                         // outputPathTextBox keeps the empty text set at the top.
@@ -473,7 +474,6 @@ namespace WelneLix
                         catch
                         {
                         }
-                        notesFormName = StringLookup.Get(7547);
                         DirectoryInfo profilesDirectory = new DirectoryInfo(profilesPath);
                         string profileDirectory = string.Empty;
                         // The IsNullOrEmpty check rejects a name the read above left empty or
@@ -524,12 +524,12 @@ namespace WelneLix
                         filterLabel.Visible = false;
                         string localPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
                         localPath += StringLookup.Get(20138);
+                        notesFormName = StringLookup.Get(7547);
                         // Both the base folder and the appended subfolder must exist before
                         // isMboxSelected is set. If either is missing, this branch shows no
                         // message and leaves the output path empty.
                         if (Directory.Exists(localPath))
                         {
-                            notesFormName = StringLookup.Get(7547);
                             localPath += StringLookup.Get(19931);
                             if (Directory.Exists(localPath))
                             {

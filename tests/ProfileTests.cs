@@ -44,14 +44,16 @@ namespace WelneLix.Tests
 			}
 		}
 
+		// Without a profile the user is warned, then browses for a folder, which Browse makes notesFilePath.
 		[Fact]
-		public void Kind20WithoutAProfileWarns()
+		public void Kind20WithoutAProfileWarnsAndWritesIntoTheBrowsedFolder()
 		{
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Mail.TempFolder(), "none"));
-			using (Ui ui = new Ui())
+			string folder = Path.Combine(Mail.TempFolder(), "picked");
+			using (Ui ui = ConvertTests.Convert(20, folder, u => u.Set("notesFilePath", folder)))
 			{
-				ui.Do(() => ui.Control<System.Windows.Forms.ComboBox>("folderComboBox").SelectedIndex = 20);
-				Assert.Equal(new[] { Lookup(19688) }, ui.Messages);
+				Assert.Equal(Lookup(19688), ui.Messages[0]);
+				AssertMboxFiles(folder);
 			}
 		}
 
