@@ -223,8 +223,8 @@ namespace WelneLix
 								// Each source name is tested against every destination: first the
 								// full name case-sensitively, then case-insensitively, then only
 								// the part before '@', or before the first '.' when there is no
-								// '@'. Because continue does not leave the inner loop, the last
-								// matching destination wins.
+								// '@'. A full-name match breaks the loop, so the first such
+								// destination is kept; of the part matches, the last one wins.
 								for (int i = 0; i < contactNames.Count; ++i)
 								{
 									try
@@ -238,12 +238,12 @@ namespace WelneLix
 												if (destmail.Contains(srsmail))
 												{
 													mappingGrid.Rows[i].Cells[1].Value = destmail;
-													continue;
+													break;
 												}
 												else if (destmail.IndexOf(srsmail, 0, StringComparison.OrdinalIgnoreCase) != -1)
 												{
 													mappingGrid.Rows[i].Cells[1].Value = destmail;
-													continue;
+													break;
 												}
 												else
 												{

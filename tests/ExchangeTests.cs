@@ -77,15 +77,15 @@ namespace WelneLix.Tests
 			}
 		}
 
-		// A user's folder below the source folder maps to that user's mailbox, as a file directly in it does;
-		// an output name set in the options does not stop Start.
+		// A user's folder below the source folder maps to that user's mailbox, as a file directly in it does,
+		// and not to a later mailbox whose name holds it in other case; an output name set in the options does not stop Start.
 		[Theory]
 		[InlineData(24, "", null)]
 		[InlineData(25, "secret", null)]
 		[InlineData(25, "secret", "Imported")]
 		public void AllMailboxesMapsEachUserFolderOrFileToItsMailboxAndUploadsEach(int kind, string password, string name)
 		{
-			string store = Store("admin@example.com", "alice@example.com", "bob@example.com");
+			string store = Store("admin@example.com", "alice@example.com", "Alice_Martin@example.com", "bob@example.com");
 			string source = Mail.TempFolder();
 			Directory.CreateDirectory(Path.Combine(source, "alice"));
 			Mail.WriteMbox(Path.Combine(source, "alice", "Inbox.mbx"), "Alpha");
