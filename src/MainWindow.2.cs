@@ -545,6 +545,7 @@ namespace WelneLix
 									// same name plus a suffix is created beside it and becomes the
 									// output path.
 									FileStream mboxStream=File.Create(currentMboxPath);
+									mboxStream.Dispose();
 
 									currentMboxPath=notesFilePath+Resources.StringLookup.Get(7541)+Resources.StringLookup.Get(7609)+strMboxTime+Resources.StringLookup.Get(7628);
 									Directory.CreateDirectory(currentMboxPath);

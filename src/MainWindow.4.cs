@@ -144,6 +144,7 @@ namespace WelneLix
 											}
 										}
 									}
+									frm.Dispose();
 								}
 
 								// If the dialog was not shown or produced no items, every contact

@@ -101,9 +101,8 @@ namespace WelneLix
 		{
 			try
 			{
-				// String.Trim returns a new string and the result is discarded here, so leading
-				// and trailing spaces stay in the name.
-				srcString.Trim();
+				// Leading and trailing spaces are trimmed from the name.
+				srcString = srcString.Trim();
 				srcString = srcString.Replace(':','_');
 				srcString = srcString.Replace('*','_');
 				srcString = srcString.Replace('?','_');
@@ -135,9 +134,8 @@ namespace WelneLix
 				if(mes.Subject.ToString().Length != 0 )
 				{
 					subject = mes.Subject.ToString();
-					// The trimmed result is discarded, as in SanitizeFileName, so the subject
-					// keeps its outer spaces.
-					subject.Trim();
+					// The subject is trimmed, as in SanitizeFileName.
+					subject = subject.Trim();
 					subject = subject.Replace(':','_');
 					subject = subject.Replace('*','_');
 					subject = subject.Replace('?','_');
@@ -158,7 +156,7 @@ namespace WelneLix
 				if(mes.From.ToString().Length != 0)
 				{
 					strFrom = mes.From.ToString();
-					string strFromSafe = strFrom.Trim();
+					strFrom = strFrom.Trim();
 					strFrom = strFrom.Replace(':','_');
 					strFrom = strFrom.Replace('*','_');
 					strFrom = strFrom.Replace('?','_');
