@@ -299,7 +299,7 @@ namespace WelneLix
                     }
                     catch { }
 
-                    string url = "https://" + this.fileNameTextBox.Text + "/ews/exchange.asmx";
+                    string url = "https://" + this.fileNameTextBox.Text.Trim() + "/ews/exchange.asmx";
 
                     int i = this.credentialsTextBox.Text.IndexOf("\\");
                     if (i == -1)
@@ -347,8 +347,8 @@ namespace WelneLix
                     activeMailboxInfo = mailboxInfo;
 
                     // After the mailbox list loads, the method returns without starting the upload
-                    // thread. If GetMailboxes throws, that error is swallowed and the upload
-                    // thread starts anyway.
+                    // thread. If GetMailboxes throws, that error goes to the catch below, which
+                    // shows the message and resets the form.
                     if (allMailboxesCheckBox.Checked)
                     {
                         try
@@ -358,7 +358,7 @@ namespace WelneLix
                             ShowProgress(1);
                             return;
                         }
-                        catch { }
+                        catch { throw; }
                     }
                     else
                         isCancelRequested = false;
@@ -366,9 +366,8 @@ namespace WelneLix
                 }
                 catch (Exception)
                 {
-                    // The connect errors are handled here only while Client is still null. If the
-                    // client exists, execution falls through and starts the upload thread.
-                    if (this.Client == null)
+                    // A connect error, before or after Client is made, shows the message and resets
+                    // the form, so the upload thread never starts on a client that failed.
                     {
                         string message = "Please enter valid UserName / Password and Exchange Server name.";
                         MessageBoxButtons messageBoxButton = MessageBoxButtons.OK;

@@ -274,12 +274,13 @@ namespace WelneLix
                                 }
                                 catch
                                 {
+                                    throw;
                                 }
                             }
                         }
                         currentMboxFile = srcMboxFiles[t].ToString();
-                        // This runs even when the single-mailbox branch's folder calls failed,
-                        // because those throw to the per-file catch first. The first argument is
+                        // This never runs after a failed folder call in either branch, because
+                        // those throw to the per-file catch first. The first argument is
                         // 11 here and 24 in UploadMboxFiles, and that is the only difference in
                         // their calls.
                         ReadFolderStructure(11, null, "", srcMboxFiles[t].ToString(), "", exchangeFolder, null, null, null);
@@ -325,16 +326,16 @@ namespace WelneLix
                 // again even while the message is still shown.
                 ResetControls();
                 TopMostMessageBox.Show(strMessage, messageBoxCaption);
-                // The answer to this prompt is not read, and the log opens below whether or not
-                // the prompt appears.
+                // The log opens below unless the user answers No to this prompt.
+                DialogResult dr = DialogResult.Yes;
                 if (outlookNotInstalled)
                 {
                     strMessage = "Do you want to view migration report?";
-                    DialogResult dr = TopMostMessageBox.Show(strMessage, messageBoxCaption);
+                    dr = TopMostMessageBox.Show(strMessage, messageBoxCaption, MessageBoxButtons.YesNo);
                 }
                 // The log is opened in Notepad only if it exists in the installation directory.
                 string fileToStart = strInstallationPath + "\\LatestMBOX_Migrator.log";
-                if (File.Exists(fileToStart))
+                if (dr == DialogResult.Yes && File.Exists(fileToStart))
                     Process.Start("Notepad.exe", fileToStart);
             }
             catch (Exception exc)
@@ -545,6 +546,7 @@ namespace WelneLix
                                 }
                                 catch
                                 {
+                                    throw;
                                 }
                             }
                         }
@@ -588,13 +590,14 @@ namespace WelneLix
                 }
                 ResetControls();
                 TopMostMessageBox.Show(strMessage, messageBoxCaption);
+                DialogResult dr = DialogResult.Yes;
                 if (outlookNotInstalled)
                 {
                     strMessage = "Do you want to view migration report?";
-                    DialogResult dr = TopMostMessageBox.Show(strMessage, messageBoxCaption);
+                    dr = TopMostMessageBox.Show(strMessage, messageBoxCaption, MessageBoxButtons.YesNo);
                 }
                 string fileToStart = strInstallationPath + "\\LatestMBOX_Migrator.log";
-                if (File.Exists(fileToStart))
+                if (dr == DialogResult.Yes && File.Exists(fileToStart))
                     Process.Start("Notepad.exe", fileToStart);
             }
             catch (Exception exc)

@@ -104,6 +104,24 @@ namespace WelneLix.Tests
 			}
 		}
 
+		// A folder the server refuses (a file holds its name) stops the run with the server's error.
+		[Theory]
+		[InlineData(24, "")]
+		[InlineData(25, "secret")]
+		public void AllMailboxesStopsWithTheErrorOfAFolderTheServerRefuses(int kind, string password)
+		{
+			string store = Store("admin@example.com", "bob@example.com");
+			string source = Mail.TempFolder();
+			Mail.WriteMbox(Path.Combine(source, "bob.mbx"), "Beta");
+			using (Ui ui = Start(source, kind, "admin@example.com", password, true))
+			{
+				File.WriteAllText(Path.Combine(store, "bob@example.com", ui.Run(() => ui.Control<TextBox>("outputPathTextBox").Text) + "_bob.mbx"), "");
+				ui.Call("OnStartProcessClick", null, EventArgs.Empty);
+				ui.WaitForJob();
+				Assert.Contains(ui.Messages, m => m.Contains("_bob.mbx"));
+			}
+		}
+
 		// "Pick user mailboxes...": the grid maps each source to the picked mailbox of its user.
 		[Fact]
 		public void PickedMailboxesGetTheirUsersSources()
@@ -140,9 +158,13 @@ namespace WelneLix.Tests
 		[InlineData(25, "bob@example.com", "wrong", "Please enter valid UserName / Password and Exchange Server name.")]
 		[InlineData(24, "", "", "Please enter valid Office 365 UserName.")]
 		[InlineData(14, "bob@example.com", "", "Please enter valid Office 365 UserName / Password.")]
-		public void AnEmptyFieldOrARefusedSignInShowsTheMessage(int kind, string user, string password, string message)
+		[InlineData(25, "bob@example.com", "secret", "Please enter valid UserName / Password and Exchange Server name.", true)]
+		public void AnEmptyFieldOrARefusedSignInShowsTheMessage(int kind, string user, string password, string message, bool noMailboxInfo = false)
 		{
-			Store("bob@example.com");
+			// noMailboxInfo: the sign-in is taken, but the mailbox info fails (a file holds the Inbox's name).
+			string store = Store("bob@example.com");
+			if (noMailboxInfo)
+				File.WriteAllText(Path.Combine(store, "bob@example.com", "Inbox"), "");
 			using (Ui ui = Start(Mail.SourceFolder(), kind, user, password))
 			{
 				Assert.Equal(new[] { message }, ui.Messages);
