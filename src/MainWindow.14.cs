@@ -4,8 +4,8 @@
  * MatchesFilter reads the subject, the sender and the received time passed in by the caller, and
  * the recipients from the message. It turns each checked box into one criterion and passes the
  * message only when every enabled criterion matches. ConnectExchangeClient replaces the shared
- * Client and mailboxInfo fields. Every failure in these methods is swallowed without being
- * reported.
+ * Client and mailboxInfo fields and passes a failed sign-in or mailbox lookup to its caller.
+ * Every failure in the other methods is swallowed without being reported.
  */
 using System;
 using System.IO;
@@ -69,9 +69,9 @@ namespace WelneLix
             }
 
             DateTime messageDateTime = receivedTime;
-            // When receivedTime prints as the default DateTime in this text form, the day part of
-            // the message's DeliveryTime is used instead.
-            if (receivedTime.ToString() != "1/1/0001 12:00:00 AM")
+            // When receivedTime is the default DateTime, the day part of the message's
+            // DeliveryTime is used instead.
+            if (receivedTime != DateTime.MinValue)
                 messageDateTime = receivedTime;
             else
                 messageDateTime = message.DeliveryTime.Date;
@@ -85,9 +85,9 @@ namespace WelneLix
                 // failed criterion.
                 if(hasAttachmentCheckBox.Checked) {
                     totalCriterias++;
-                    // Reserved characters become underscores before comparing, so filter text
-                    // containing them cannot match. For example, the filter "re:" against the
-                    // subject "Re: hi" compares with "re_ hi" and fails.
+                    // Reserved characters become underscores in the subject and in the filter
+                    // text before comparing. For example, the filter "re:" against the subject
+                    // "Re: hi" compares "re_" with "re_ hi" and matches.
                     if (messageSubject.Length > 0) {
                         messageSubject = messageSubject.Replace(":", "_");
                         messageSubject = messageSubject.Replace("*", "_");
@@ -102,6 +102,7 @@ namespace WelneLix
                         messageSubject = messageSubject.Replace("\n", "_");
                     }
                     String filterSubjectContains = subjectFilterTextBox.Text.ToString();
+                    SanitizeFileName(ref filterSubjectContains);
                     if (messageSubject.Length > 0 && filterSubjectContains.Length > 0) {
                         // Case-insensitive substring test: filter "HI" matches subject "oh hi
                         // there".
@@ -133,6 +134,7 @@ namespace WelneLix
                     }
 
                     String filterFromContains = proxyTextBox.Text.ToString();
+                    SanitizeFileName(ref filterFromContains);
                     if (messageSender.Length > 0 && filterFromContains.Length > 0) {
                         if (messageSender.ToLower().IndexOf(filterFromContains.ToLower(), 0) != -1) {
                             matchingCriterias++;
@@ -162,6 +164,7 @@ namespace WelneLix
                     }
 
                     String filterToContains = timeoutTextBox.Text.ToString();
+                    SanitizeFileName(ref filterToContains);
                     if (messageTo.Length > 0 && filterToContains.Length > 0) {
                         if (messageTo.ToLower().IndexOf(filterToContains.ToLower(), 0) != -1) {
                             matchingCriterias++;
@@ -238,12 +241,13 @@ namespace WelneLix
                     Client = Aspose.Email.Clients.Exchange.WebService.EWSClient.GetEWSClient(defaultTenantId, credentialsTextBox.Text, passwordTextBox.Text);
 
                 // Folder paths for this client use "/" as the separator. mailboxInfo is then
-                // loaded for the address in credentialsTextBox. If any step fails, Client and
-                // mailboxInfo may stay unset.
+                // loaded for the address in credentialsTextBox. If any step fails, the error
+                // goes to the caller, as Client and mailboxInfo may stay unset.
                 Client.UseSlashAsFolderSeparator = true;
                 mailboxInfo = Client.GetMailboxInfo(credentialsTextBox.Text);
             }
             catch {
+                throw;
             }
         }
     }
