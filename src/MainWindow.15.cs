@@ -33,7 +33,7 @@ namespace WelneLix
 	            var accounts = authApplication.GetAccountsAsync().Result;
 	            // Force refresh makes every connection request a new token rather than reuse a
 	            // cached one; if no account is cached, FirstOrDefault passes null and the silent
-	            // call throws, which the outer catch swallows.
+	            // call throws, which the outer catch passes to the caller.
 	            var result = authApplication.AcquireTokenSilent(scopes, accounts.FirstOrDefault()).WithForceRefresh(true).ExecuteAsync().Result;
 	            var authHeader = result.AccessToken;
 	            oauthCredential = new Aspose.Email.Clients.OAuthNetworkCredential(authHeader);
@@ -41,10 +41,9 @@ namespace WelneLix
 	            // OAuth path and the password overload is never reached here.
 	            if (oauthCredential != null) Client = EWSClient.GetEWSClient(defaultTenantId, oauthCredential);
                 else  Client = EWSClient.GetEWSClient(defaultTenantId, credentialsTextBox.Text, passwordTextBox.Text);
-                // Folder paths built below use "\\" after conversion, yet the client is set to
-                // treat "/" as the separator; the two calendar and contact branches toggle this
-                // off briefly.
-                Client.UseSlashAsFolderSeparator = true;
+                // Folder paths built below use "\\" after conversion, so the client splits them
+                // at "\\", not at "/".
+                Client.UseSlashAsFolderSeparator = false;
                 // mailboxInfo supplies every well-known folder URI used below, so it must be
                 // fetched before any folder lookup; impersonation may replace it next.
                 mailboxInfo = Client.GetMailboxInfo(credentialsTextBox.Text);
@@ -61,8 +60,8 @@ namespace WelneLix
                             try
                             {
                                 // A failed impersonation is ignored and the mailbox info lookup
-                                // still runs for that address; if that also fails, mailboxInfo
-                                // stays the signed-in user's.
+                                // still runs for that address; if that also fails, the error
+                                // goes to the caller.
                                 Client.ImpersonateUser(ItemChoice.SmtpAddress, impersonationAddress);
                             }
                             catch (Exception)
@@ -74,6 +73,7 @@ namespace WelneLix
                         }
                         catch
                         {                            
+                            throw;
                         }
                     }
                 }
@@ -116,29 +116,27 @@ namespace WelneLix
                             // unchanged.
                             if(sourceFolder1.Length > 0)
                                 destinationFolder = sourceFolder1;
-                            // The left side is lowercased but each literal holds capitals, so
-                            // these EndsWith tests only match the all-lowercase literals such as
-                            // "\\sent items"; names like "Personal_Inbox" fall through to the
-                            // path-based branches below.
-                            if (destinationFolder1.ToLower().EndsWith("Personal_Notes"))
+                            // The left side is lowercased and so is each literal, so names like
+                            // "Personal_Inbox" or "\\sent items" map to their well-known folder.
+                            if (destinationFolder1.ToLower().EndsWith("personal_notes"))
                                 folderInfo = Client.GetFolderInfo(mailboxInfo.NotesUri);
-                            else if (destinationFolder1.ToLower().EndsWith("Personal_Tasks"))
+                            else if (destinationFolder1.ToLower().EndsWith("personal_tasks"))
                                 folderInfo = Client.GetFolderInfo(mailboxInfo.TasksUri);
-                            else if (destinationFolder1.ToLower().EndsWith("Personal_Inbox"))
+                            else if (destinationFolder1.ToLower().EndsWith("personal_inbox"))
                                 folderInfo = Client.GetFolderInfo(mailboxInfo.InboxUri);
-                            else if (destinationFolder1.ToLower().EndsWith("Personal_DeletedItems"))
+                            else if (destinationFolder1.ToLower().EndsWith("personal_deleteditems"))
                                 folderInfo = Client.GetFolderInfo(mailboxInfo.DeletedItemsUri);
-                            else if (destinationFolder1.ToLower().EndsWith("Personal_Draft"))
+                            else if (destinationFolder1.ToLower().EndsWith("personal_draft"))
                                 folderInfo = Client.GetFolderInfo(mailboxInfo.DraftsUri);
-                            else if (destinationFolder1.ToLower().EndsWith("Personal_SentItems") || destinationFolder1.ToLower().EndsWith("\\sent items"))
+                            else if (destinationFolder1.ToLower().EndsWith("personal_sentitems") || destinationFolder1.ToLower().EndsWith("\\sent items"))
                                 folderInfo = Client.GetFolderInfo(mailboxInfo.SentItemsUri);
-                            else if (destinationFolder1.ToLower().EndsWith("Personal_Outbox"))
+                            else if (destinationFolder1.ToLower().EndsWith("personal_outbox"))
                                 folderInfo = Client.GetFolderInfo(mailboxInfo.OutboxUri);
-                            else if (destinationFolder1.ToLower().EndsWith("Personal_Journal"))
+                            else if (destinationFolder1.ToLower().EndsWith("personal_journal"))
                                 folderInfo = Client.GetFolderInfo(mailboxInfo.JournalUri);
-                            else if (destinationFolder1.ToLower().EndsWith("Personal_Calendar") && !(destinationFolder1.ToLower().EndsWith("\\birthdays")))
+                            else if (destinationFolder1.ToLower().EndsWith("personal_calendar") && !(destinationFolder1.ToLower().EndsWith("\\birthdays")))
                                 folderInfo = Client.GetFolderInfo(mailboxInfo.CalendarUri);
-                            else if (destinationFolder1.ToLower().EndsWith("Personal_Contacts") && !(destinationFolder1.ToLower().EndsWith("\\suggested contact")))
+                            else if (destinationFolder1.ToLower().EndsWith("personal_contacts") && !(destinationFolder1.ToLower().EndsWith("\\suggested contact")))
                                 folderInfo = Client.GetFolderInfo(mailboxInfo.ContactsUri);
                             else
                             {
@@ -251,9 +249,9 @@ namespace WelneLix
                                     bool b_calendar = Client.FolderExists(mailboxInfo.CalendarUri, folder, out folderInfo);
                                     if (folderInfo == null)
                                     {
-                                        // Slash separation is turned off only around this
-                                        // CreateFolder call and turned back on after it, so later
-                                        // folder lookups keep treating "/" as the separator.
+                                        // Slash separation, already off, is set off for this
+                                        // CreateFolder call and turned on after it; no later
+                                        // folder lookup in this call follows.
                                         Client.UseSlashAsFolderSeparator = false;
                                         folderInfo = Client.CreateFolder(mailboxInfo.CalendarUri, folder, ExchangeFolderType.Appointment);
                                         Client.UseSlashAsFolderSeparator = true;
@@ -280,7 +278,7 @@ namespace WelneLix
                                     if (folderInfo == null)
                                     {
                                         // As in the calendar branch, slash separation is switched
-                                        // off only for the typed CreateFolder and restored right
+                                        // off for the typed CreateFolder and turned on right
                                         // after.
                                         Client.UseSlashAsFolderSeparator = false;
                                         folderInfo = Client.CreateFolder(mailboxInfo.ContactsUri, folder, ExchangeFolderType.Contact);
@@ -310,7 +308,7 @@ namespace WelneLix
                         }
                         catch
                         {
-
+                            throw;
                         }
                     }
                     else
@@ -346,10 +344,12 @@ namespace WelneLix
                 }
                 catch
                 {
+                    throw;
                 }
             }
             catch
             {                
+                throw;
             }
         }
         #endregion
