@@ -11,17 +11,19 @@ namespace WelneLix
 	{
 		/// <summary>
 		/// Converts each selected source file into an MBOX folder under the output path, then moves
-		/// TempFolder into "Extracted Files", writes a timestamped result log, deletes TempFolder,
-		/// reports the outcome and opens the output folder.
+		/// TempFolder into "Extracted Files", writes a timestamped result log, deletes TempFolder
+		/// once moved, reports the outcome and opens the output folder.
 		/// </summary>
 		void ConvertAllMboxFiles()
 		{
 			try
 			{
+				string strFailedFiles = string.Empty;
+				bool bMoved = false;
 				for (int i=0;i<srcMboxFiles.Count;i++)
 				{
-					// Each file has its own try, so a failure on one file is swallowed and the
-					// loop goes on to the next file.
+					// Each file has its own try, so a failure on one file is noted for the final
+					// message and the loop goes on to the next file.
 					try
 					{
 						// Cancellation is checked only between files; a file already being read
@@ -70,8 +72,9 @@ namespace WelneLix
 					
 						#endregion
 					}
-					catch
+					catch(Exception ex)
 					{
+						strFailedFiles += "\n"+srcMboxFiles[i].ToString()+" : "+ex.Message;
 					}
 				}
 
@@ -82,9 +85,10 @@ namespace WelneLix
 					SetStatusMessage(-3);	
 					string strTempFolderPath = outputPathTextBox.Text+@"\TempFolder";
 					string strDestinationFolderPath = outputPathTextBox.Text+@"\Extracted Files";
-					// The move must come before the TempFolder delete below, or the staged files
-					// would be deleted instead of kept.
+					// The move must come before the TempFolder delete below, which runs only
+					// when the move succeeded, so staged files are never deleted instead of kept.
 					FMove(strTempFolderPath,strDestinationFolderPath);
+					bMoved = true;
 				}
 				catch(Exception ex)
 				{
@@ -119,7 +123,8 @@ namespace WelneLix
 					{
 						string strTempFolderPath = outputPathTextBox.Text+@"\TempFolder";
 						SetStatusMessage(-2);
-						Directory.Delete(strTempFolderPath,true);
+						if(bMoved)
+							Directory.Delete(strTempFolderPath,true);
 					}
 					catch
 					{
@@ -128,11 +133,13 @@ namespace WelneLix
 				#endregion
 				
 				// Any failure in the move, the log or the delete has already been swallowed, so
-				// this still reports success unless cancelRequested is set.
+				// this still reports success unless cancelRequested is set or a file failed.
 				string strMessage;
 
 				if(cancelRequested)
 					strMessage = "Extraction Cancelled...";
+				else if(strFailedFiles.Length > 0)
+					strMessage = "Extraction Completed with errors..."+strFailedFiles;
 				else
 					strMessage = "Extraction Successfully Completed...";
 				

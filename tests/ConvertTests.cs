@@ -56,6 +56,20 @@ namespace WelneLix.Tests
 			}
 		}
 
+		// A source gone since the scan is named in the final message; a TempFolder that was not moved stays.
+		[Fact]
+		public void Kind23ReportsAFailedSourceAndKeepsAnUnmovedTempFolder()
+		{
+			string output = Mail.TempFolder(), kept = Path.Combine(output, "TempFolder", "keep.txt"), gone = null;
+			Directory.CreateDirectory(Path.GetDirectoryName(kept));
+			File.WriteAllText(kept, "kept");
+			using (Ui ui = Convert(23, output, u => File.Delete((gone = u.Get<System.Collections.ArrayList>("srcMboxFiles")[0].ToString()).Replace('\\', '/'))))
+			{
+				Assert.True(File.Exists(kept));
+				Assert.Contains(ui.Messages, m => m.StartsWith("Extraction Completed with errors...\n" + gone));
+			}
+		}
+
 		[Fact]
 		public void Kind6WritesAPstsCheckedFoldersAndSubfolders()
 		{
