@@ -404,6 +404,7 @@ namespace WelneLix
 			try
 			{
 				int _strSourceDirectoryLength=strSourceDirectory.Length;
+				string strFailedFiles = string.Empty;
 
 				for (int i=0;i<srcMboxFiles.Count;i++)
 				{					
@@ -426,31 +427,28 @@ namespace WelneLix
 							// When the path has no backslash, the destination path stays empty and
 							// ReadFolderStructure is called with an empty folder.
 							strDestinationMBOXFilePath = outputPathTextBox.Text+@"\"+strTrimmedFileName+"_MBOX";
-							// A new writer is made only when the "_MBOX" folder is new and no file
-							// is at the target path; otherwise the writer from the earlier file is
-							// used again.
+							// Each file gets a writer on its own target path; when the "_MBOX"
+							// folder or the file is already there, the file is appended to.
 							if(!Directory.Exists(strDestinationMBOXFilePath))
 							{
 								DirectoryInfo mboxDirectoryInfo = Directory.CreateDirectory(strDestinationMBOXFilePath);
-								this.currentMboxPath = outputPathTextBox.Text+@"\"+strTrimmedFileName;
-								if(!File.Exists(currentMboxPath))
-								{
-									// The earlier writer is disposed before it is replaced, so its
-									// file is closed and not left open.
-									if(mboxWriter != null)
-									{
-										((MboxStorageWriter)mboxWriter).Dispose();
-										mboxWriter = null;
-									}
-									mboxWriter = new MboxrdStorageWriter(currentMboxPath, false);
-								}
-							}							
+							}
+							this.currentMboxPath = outputPathTextBox.Text+@"\"+strTrimmedFileName;
+							// The earlier writer is disposed before it is replaced, so its
+							// file is closed and not left open.
+							if(mboxWriter != null)
+							{
+								((MboxStorageWriter)mboxWriter).Dispose();
+								mboxWriter = null;
+							}
+							mboxWriter = new MboxrdStorageWriter(currentMboxPath, File.Exists(currentMboxPath));
 						}
 						ReadFolderStructure(12,null, strDestinationMBOXFilePath, srcMboxFiles[i].ToString(), "", null, null, null, null);
 						#endregion
 					}
-					catch
+					catch(Exception ex)
 					{
+						strFailedFiles += "\n"+srcMboxFiles[i].ToString()+" : "+ex.Message;
 					}
 				}
 				if(mboxWriter != null)
@@ -461,6 +459,8 @@ namespace WelneLix
 				string strMessage;
 				if(cancelRequested)
 					strMessage = "Extraction Cancelled...";
+				else if(strFailedFiles.Length > 0)
+					strMessage = "Extraction Completed with errors..."+strFailedFiles;
 				else
 					strMessage = "Extraction Successfully Completed...";
 				

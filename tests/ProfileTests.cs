@@ -69,5 +69,21 @@ namespace WelneLix.Tests
 				Assert.NotEmpty(ui.Messages);
 			}
 		}
+
+		// zz/a.mbx comes after sub/b.mbx and shares a.mbx's MBOX file.
+		[Fact]
+		public void Kind21WritesSameNamedSourcesIntoOneMboxFile()
+		{
+			string data = Path.Combine(Mail.TempFolder(), "local");
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
+			string profile = data + Lookup(20138) + Lookup(19931);
+			Directory.CreateDirectory(data + Lookup(20138));
+			Directory.CreateDirectory(profile);
+			string source = Mail.SourceFolder();
+			Directory.CreateDirectory(Path.Combine(source, "zz"));
+			Mail.WriteMbox(Path.Combine(source, "zz", "a.mbx"), "Gamma");
+			using (ConvertTests.Convert(21, null, null, source))
+				Assert.Contains("Subject: Gamma one", File.ReadAllText(Directory.GetFiles(Path.GetDirectoryName(profile), "a.mbx", SearchOption.AllDirectories).Single()));
+		}
 	}
 }
