@@ -543,6 +543,7 @@ namespace WelneLix
         private void ExportPackageAndArchive()
         {
             bool zipSuccess = false;
+            string strFailedFiles = string.Empty;
 
 
             try
@@ -606,7 +607,7 @@ namespace WelneLix
                 for (i = 0; i < srcMboxFiles.Count; i++)
                 {
                     // Each source file is wrapped on its own so that one failed file does not stop
-                    // the rest or skip the zip step; the failure is dropped without a log entry.
+                    // the rest or skip the zip step; the failure is listed in the final message.
                     try
                     {
                         if (cancelRequested)
@@ -644,9 +645,9 @@ namespace WelneLix
 
                         ReadFolderStructure(22, null, dstIMAPCheckmarkFolder, srcMboxFiles[i].ToString(), "", null, null, null, null);
                     }
-                    catch
+                    catch (Exception ex)
                     {
-
+                        strFailedFiles += "\r\n " + srcMboxFiles[i].ToString() + " : " + ex.Message;
                     }
                 }
 
@@ -678,10 +679,10 @@ namespace WelneLix
                             }
                         }
 
-                        // WriteZipAndClose runs even when NewZip or AppendFiles failed, and its
-                        // result is not read; only zipSuccess, set from AppendFiles, decides
-                        // whether the folder is deleted and which path is reported.
-                        test1 =zip.WriteZipAndClose();
+                        // WriteZipAndClose runs even when NewZip or AppendFiles failed; zipSuccess,
+                        // set from AppendFiles and then from WriteZipAndClose, decides whether the
+                        // folder is deleted and which path is reported.
+                        zipSuccess = zip.WriteZipAndClose() && zipSuccess;
 
 
 
@@ -693,7 +694,7 @@ namespace WelneLix
                             {
                                 // Deletes the whole output folder and everything under it,
                                 // including any files that were there before the run. This runs
-                                // only when AppendFiles succeeded; a failed delete is ignored, so
+                                // only when the zip was written; a failed delete is ignored, so
                                 // the folder and the zip can both remain.
                                 System.IO.Directory.Delete(outputPathTextBox.Text, true);
                             }
@@ -709,6 +710,8 @@ namespace WelneLix
 
 
                     }
+                    if (!zipSuccess)
+                        MessageBox.Show("ZIP file could not be created");
                 }
                 catch
                 {
@@ -723,6 +726,8 @@ namespace WelneLix
                     strNotify = "******* MIGRATION COMPLETE*******";
                 else
                     strNotify = "******* MIGRATION CANCELLED*******";
+                if (strFailedFiles.Length > 0)
+                    strNotify = strNotify + "\r\n\r\n Failed Files :" + strFailedFiles;
 
 
                // After a successful zip, the archive path is shown instead of the deleted folder.

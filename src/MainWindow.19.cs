@@ -190,6 +190,7 @@ namespace WelneLix
 		{
 			try
 			{
+				bool bArchiveFailed = false;
 				for (int i=0;i<srcMboxFiles.Count;i++)
 				{
 					if(cancelRequested==true)
@@ -226,8 +227,8 @@ namespace WelneLix
 							SetStatusMessage(-1);
 							Chilkat.Tar tarGZ = new Chilkat.Tar();
 							bool success;
-							// When unlocking fails, nothing is written and no error is shown; the
-							// folder stays and the loop moves on.
+							// When unlocking fails, nothing is written; the folder stays, the
+							// failure is reported at the end and the loop moves on.
 							success = tarGZ.UnlockComponent("CHILKAT_UNLOCK_CODE");
 							if (success == true)
 							{
@@ -257,6 +258,8 @@ namespace WelneLix
 									}
 								}
 							}
+							if (success != true)
+								bArchiveFailed = true;
 						}
 						catch
 						{
@@ -272,6 +275,8 @@ namespace WelneLix
 				string strMessage;
 				if(cancelRequested)
 					strMessage = "Extraction Cancelled...";
+				else if(bArchiveFailed)
+					strMessage = "Extraction Completed, but the tar.gz archive could not be created...";
 				else
 					strMessage = "Extraction Successfully Completed...";
 				

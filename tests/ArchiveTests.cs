@@ -16,7 +16,7 @@ namespace WelneLix.Tests
 				Assert.Equal(2, Directory.GetFiles(Path.Combine(packed, "a.mbx", "a"), "*.msg").Length);
 				Assert.Equal(2, Directory.GetFiles(Path.Combine(packed, "b.mbx", "b"), "*.msg").Length);
 				Assert.Empty(Directory.GetFiles(Path.GetDirectoryName(output), "*.tar.gz"));
-				Assert.Contains(ui.Messages, m => m.StartsWith("Extraction Successfully Completed..."));
+				Assert.Contains(ui.Messages, m => m.StartsWith("Extraction Completed, but the tar.gz archive could not be created..."));
 			}
 		}
 
@@ -46,7 +46,7 @@ namespace WelneLix.Tests
 			{
 				string mail = output + Resources.StringLookup.GetString(42245);
 				Assert.Equal(2, Directory.GetFiles(mail, "*.emlx", SearchOption.AllDirectories).Length);
-				Assert.Contains(ui.Messages, m => m.StartsWith("******* MIGRATION COMPLETE*******"));
+				Assert.Contains(ui.Messages, m => m.StartsWith("******* MIGRATION COMPLETE*******") && m.Contains("Failed Files :"));
 			}
 		}
 	}
