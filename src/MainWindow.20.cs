@@ -10,8 +10,9 @@ namespace WelneLix
 	{
 		/// <summary>
 		/// Recursively adds every mailbox or database file in path under tn, then a folder node for
-		/// each subfolder that holds such a file at any depth. Stops taking files once isCancelled
-		/// is set; any IO error ends the scan of this level silently.
+		/// each subfolder that holds such a file at any depth. Stops taking files and folders once
+		/// isCancelled is set; a subfolder with a folder below it that cannot be read is scanned
+		/// level by level; any other IO error ends the scan of this level silently.
 		/// </summary>
 		private void ScanDirectory(string path, System.Windows.Forms.TreeNode tn)
 		{
@@ -92,6 +93,8 @@ namespace WelneLix
 				strOtherFiles = Directory.GetDirectories(path, "*", SearchOption.TopDirectoryOnly);
 				for (int iCtr = 0; iCtr < strOtherFiles.Length; iCtr++)
 				{
+					if (isCancelled)
+						break;
 					strTemp = strOtherFiles[iCtr];
 					string strName = String.Empty;
 					int index1 = strTemp.ToString().LastIndexOf(Path.DirectorySeparatorChar);
@@ -102,12 +105,22 @@ namespace WelneLix
 					// Searches the whole subtree, so a folder appears only when some file beneath
 					// it, at any depth, qualifies. On deep trees this rereads the same files once
 					// per ancestor level.
-					string[] strNserfiles = Directory.GetFiles(strTemp, "*", SearchOption.AllDirectories);
-					if (strNserfiles.Length > 0)
+					string[] strNserfiles = new string[0];
+					bool bNserFound = false;
+					try
+					{
+						strNserfiles = Directory.GetFiles(strTemp, "*", SearchOption.AllDirectories);
+					}
+					catch (UnauthorizedAccessException)
+					{
+						// A folder below cannot be read, so the whole listing fails: this folder
+						// is then scanned level by level, like any other.
+						bNserFound = true;
+					}
+					if (strNserfiles.Length > 0 || bNserFound)
 					{
 						// The first qualifying file is enough; the loop breaks so the remaining
 						// files are not opened.
-						bool bNserFound = false;
 						for (int iIndex = 0; iIndex < strNserfiles.Length; iIndex++)
 						{
 							string strName1 = strNserfiles[iIndex];

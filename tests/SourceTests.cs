@@ -51,6 +51,20 @@ namespace WelneLix.Tests
 			}
 		}
 
+		// Yes on the stop question ends a running scan's walk through subfolders too.
+		[Fact]
+		public void CancelledScanAddsNoFolders()
+		{
+			using (Ui ui = new Ui())
+			{
+				ui.Answer = DialogResult.Yes;
+				ui.Call("OnStopScanClick", null, EventArgs.Empty);
+				TreeNode root = ui.Run(() => ui.Control<TreeView>("folderTree").Nodes.Add("root"));
+				ui.Call("ScanDirectory", Mail.SourceFolder(), root);
+				Assert.Equal(0, ui.Run(() => root.Nodes.Count));
+			}
+		}
+
 		// Unchecks the tree node of a PST's Junk folder; the job reads the tree when it runs.
 		internal static void UncheckJunk(Ui ui)
 		{
