@@ -11,17 +11,19 @@ namespace WelneLix
 	{
 		/// <summary>
 		/// Converts each selected source file into an MBOX folder under the output path, then moves
-		/// TempFolder into "Extracted Files", writes a timestamped result log, deletes TempFolder,
-		/// reports the outcome and opens the output folder.
+		/// TempFolder into "Extracted Files", writes a timestamped result log, deletes TempFolder
+		/// once moved, reports the outcome and opens the output folder.
 		/// </summary>
 		void ConvertAllMboxFiles()
 		{
 			try
 			{
+				string strFailedFiles = string.Empty;
+				bool bMoved = false;
 				for (int i=0;i<srcMboxFiles.Count;i++)
 				{
-					// Each file has its own try, so a failure on one file is swallowed and the
-					// loop goes on to the next file.
+					// Each file has its own try, so a failure on one file is noted for the final
+					// message and the loop goes on to the next file.
 					try
 					{
 						// Cancellation is checked only between files; a file already being read
@@ -70,8 +72,9 @@ namespace WelneLix
 					
 						#endregion
 					}
-					catch
+					catch(Exception ex)
 					{
+						strFailedFiles += "\n"+srcMboxFiles[i].ToString()+" : "+ex.Message;
 					}
 				}
 
@@ -82,9 +85,10 @@ namespace WelneLix
 					SetStatusMessage(-3);	
 					string strTempFolderPath = outputPathTextBox.Text+@"\TempFolder";
 					string strDestinationFolderPath = outputPathTextBox.Text+@"\Extracted Files";
-					// The move must come before the TempFolder delete below, or the staged files
-					// would be deleted instead of kept.
+					// The move must come before the TempFolder delete below, which runs only
+					// when the move succeeded, so staged files are never deleted instead of kept.
 					FMove(strTempFolderPath,strDestinationFolderPath);
+					bMoved = true;
 				}
 				catch(Exception ex)
 				{
@@ -119,7 +123,8 @@ namespace WelneLix
 					{
 						string strTempFolderPath = outputPathTextBox.Text+@"\TempFolder";
 						SetStatusMessage(-2);
-						Directory.Delete(strTempFolderPath,true);
+						if(bMoved)
+							Directory.Delete(strTempFolderPath,true);
 					}
 					catch
 					{
@@ -128,11 +133,13 @@ namespace WelneLix
 				#endregion
 				
 				// Any failure in the move, the log or the delete has already been swallowed, so
-				// this still reports success unless cancelRequested is set.
+				// this still reports success unless cancelRequested is set or a file failed.
 				string strMessage;
 
 				if(cancelRequested)
 					strMessage = "Extraction Cancelled...";
+				else if(strFailedFiles.Length > 0)
+					strMessage = "Extraction Completed with errors..."+strFailedFiles;
 				else
 					strMessage = "Extraction Successfully Completed...";
 				
@@ -183,6 +190,7 @@ namespace WelneLix
 		{
 			try
 			{
+				bool bArchiveFailed = false;
 				for (int i=0;i<srcMboxFiles.Count;i++)
 				{
 					if(cancelRequested==true)
@@ -219,8 +227,8 @@ namespace WelneLix
 							SetStatusMessage(-1);
 							Chilkat.Tar tarGZ = new Chilkat.Tar();
 							bool success;
-							// When unlocking fails, nothing is written and no error is shown; the
-							// folder stays and the loop moves on.
+							// When unlocking fails, nothing is written; the folder stays, the
+							// failure is reported at the end and the loop moves on.
 							success = tarGZ.UnlockComponent("CHILKAT_UNLOCK_CODE");
 							if (success == true)
 							{
@@ -250,6 +258,8 @@ namespace WelneLix
 									}
 								}
 							}
+							if (success != true)
+								bArchiveFailed = true;
 						}
 						catch
 						{
@@ -265,6 +275,8 @@ namespace WelneLix
 				string strMessage;
 				if(cancelRequested)
 					strMessage = "Extraction Cancelled...";
+				else if(bArchiveFailed)
+					strMessage = "Extraction Completed, but the tar.gz archive could not be created...";
 				else
 					strMessage = "Extraction Successfully Completed...";
 				
@@ -397,6 +409,7 @@ namespace WelneLix
 			try
 			{
 				int _strSourceDirectoryLength=strSourceDirectory.Length;
+				string strFailedFiles = string.Empty;
 
 				for (int i=0;i<srcMboxFiles.Count;i++)
 				{					
@@ -419,31 +432,28 @@ namespace WelneLix
 							// When the path has no backslash, the destination path stays empty and
 							// ReadFolderStructure is called with an empty folder.
 							strDestinationMBOXFilePath = outputPathTextBox.Text+@"\"+strTrimmedFileName+"_MBOX";
-							// A new writer is made only when the "_MBOX" folder is new and no file
-							// is at the target path; otherwise the writer from the earlier file is
-							// used again.
+							// Each file gets a writer on its own target path; when the "_MBOX"
+							// folder or the file is already there, the file is appended to.
 							if(!Directory.Exists(strDestinationMBOXFilePath))
 							{
 								DirectoryInfo mboxDirectoryInfo = Directory.CreateDirectory(strDestinationMBOXFilePath);
-								this.currentMboxPath = outputPathTextBox.Text+@"\"+strTrimmedFileName;
-								if(!File.Exists(currentMboxPath))
-								{
-									// The earlier writer is disposed before it is replaced, so its
-									// file is closed and not left open.
-									if(mboxWriter != null)
-									{
-										((MboxStorageWriter)mboxWriter).Dispose();
-										mboxWriter = null;
-									}
-									mboxWriter = new MboxrdStorageWriter(currentMboxPath, false);
-								}
-							}							
+							}
+							this.currentMboxPath = outputPathTextBox.Text+@"\"+strTrimmedFileName;
+							// The earlier writer is disposed before it is replaced, so its
+							// file is closed and not left open.
+							if(mboxWriter != null)
+							{
+								((MboxStorageWriter)mboxWriter).Dispose();
+								mboxWriter = null;
+							}
+							mboxWriter = new MboxrdStorageWriter(currentMboxPath, File.Exists(currentMboxPath));
 						}
 						ReadFolderStructure(12,null, strDestinationMBOXFilePath, srcMboxFiles[i].ToString(), "", null, null, null, null);
 						#endregion
 					}
-					catch
+					catch(Exception ex)
 					{
+						strFailedFiles += "\n"+srcMboxFiles[i].ToString()+" : "+ex.Message;
 					}
 				}
 				if(mboxWriter != null)
@@ -454,6 +464,8 @@ namespace WelneLix
 				string strMessage;
 				if(cancelRequested)
 					strMessage = "Extraction Cancelled...";
+				else if(strFailedFiles.Length > 0)
+					strMessage = "Extraction Completed with errors..."+strFailedFiles;
 				else
 					strMessage = "Extraction Successfully Completed...";
 				
