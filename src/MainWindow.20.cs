@@ -349,7 +349,7 @@ namespace WelneLix
 								// every occurrence, not just the last one.
 								if (strDbName.Length > 5)
 								{
-									string spstfneder = strDbName.Substring(strDbName.Length - 5, 5);
+									string spstfneder = strDbName.Substring(strDbName.Length - 4, 4);
 									if (spstfneder == ".nsf")
 										strDbName = strDbName.Replace(".nsf", "");
 								}
