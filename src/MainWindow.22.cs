@@ -23,21 +23,19 @@ namespace WelneLix
                 {
                     // This inner catch covers only the decoding stage. A malformed segment
                     // therefore does not stop the replacement list below from running.
+                    string decoded = "";
                     try
                     {
-                        // This check ignores letter case, but the loop below searches with the
-                        // default culture-sensitive comparison. If the marker appears only in
-                        // another case, the loop never runs and value is left unchanged.
+                        // This check and the loop below both ignore letter case.
                         if (value.IndexOf(StringLookup.Get(44030), 0, StringComparison.OrdinalIgnoreCase) >= 0)
                         {
-                            string decoded = "";
                             int start = 0;
                             // Every pass searches from index 0. This works only because each pass
-                            // cuts value down to start at the end marker, so the start marker just
-                            // handled is gone.
-                            while (value.IndexOf(StringLookup.Get(44030), 0) != -1)
+                            // cuts value down to the text after the end marker, so the start marker
+                            // just handled is gone.
+                            while (value.IndexOf(StringLookup.Get(44030), 0, StringComparison.OrdinalIgnoreCase) != -1)
                             {
-                                start = value.IndexOf(StringLookup.Get(44030), 0);
+                                start = value.IndexOf(StringLookup.Get(44030), 0, StringComparison.OrdinalIgnoreCase);
                                 if (start != -1)
                                 {
                                     // The end marker is searched from the start marker's position,
@@ -53,17 +51,16 @@ namespace WelneLix
                                         // start, the length is negative and Substring throws.
                                         string segment = value.Substring(start + 10, end - (start + 10));
                                         // FromBase64String throws FormatException for invalid
-                                        // Base64. The inner catch then drops every segment decoded
-                                        // so far, but value stays cut at the last processed end
-                                        // marker.
+                                        // Base64. The inner catch then puts the segments decoded so
+                                        // far back in front of the rest, which stays undecoded.
                                         byte[] bytes = Convert.FromBase64String(segment);
                                         // The decoded bytes are read as UTF-8 whatever charset the
                                         // message declares. Invalid sequences become replacement
                                         // characters rather than raising an error.
                                         string chunk = Encoding.UTF8.GetString(bytes);
-                                        segment = chunk;
-                                        // Decoded segments are joined in the order found, with
-                                        // nothing between them.
+                                        segment = value.Substring(0, start) + chunk;
+                                        // Decoded segments are joined in the order found, each
+                                        // after the plain text that comes before it.
                                         if (decoded == "")
                                         {
                                             decoded = segment;
@@ -72,10 +69,9 @@ namespace WelneLix
                                         {
                                             decoded += segment;
                                         }
-                                        // The end marker is kept at the front of the remainder.
-                                        // Only text before it, including the start marker, is
-                                        // discarded.
-                                        value = value.Substring(end);
+                                        // The remainder starts after the end marker; the text
+                                        // before it is now in decoded.
+                                        value = value.Substring(end + StringLookup.Get(44051).Length);
                                     }
                                     else
                                     {
@@ -85,16 +81,15 @@ namespace WelneLix
                                     }
                                 }
                             }
-                            // If anything decoded, value becomes only the joined decoded text.
-                            // Everything outside the segments, markers included, is dropped. If
-                            // nothing decoded, value keeps its cut-down or original form.
+                            // If anything decoded, value becomes the joined text followed by the
+                            // rest after the last end marker; only the markers are dropped.
                             if (decoded.Length > 0)
                             {
-                                value = decoded;
+                                value = decoded + value;
                             }
                         }
                     }
-                    catch { }
+                    catch { value = decoded + value; }
 
                     // The first list runs only when this marker is present. The marker is searched
                     // after decoding, so it may come from the decoded text. The search is
@@ -345,7 +340,7 @@ namespace WelneLix
                         value = value.Replace(StringLookup.Get(44056), "");
                     }
                 }
-                else if (value.IndexOf(StringLookup.Get(34435), 0) > 0)
+                else if (value.IndexOf(StringLookup.Get(34435), 0) >= 0)
                 {
                     // Many pairs here map onto the same replacement values as the first list. The
                     // two lists therefore yield matching output for equivalent sequences in the
