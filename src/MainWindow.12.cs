@@ -1,9 +1,9 @@
 /*
  * Writes every file and subfolder under a source folder into one ZIP64 archive on a single
  * FileStream. The first loop writes one entry per path in enumeration order: a local header with
- * CRC, sizes and name, then the raw bytes. It also records where each header began. The second
- * loop walks the same path array again to write matching central directory records, pairing each
- * with its saved offset by position. The ZIP64 end record, its locator and the classic end record
+ * CRC, sizes and name, then the raw bytes. It also records where each header began; an entry that
+ * fails is cut off the stream with its offset. The second loop walks the paths the first one wrote
+ * to write matching central directory records, pairing each with its saved offset by position. The ZIP64 end record, its locator and the classic end record
  * then point back at the central directory's start and length.
  */
 using System;
@@ -27,6 +27,7 @@ namespace WelneLix
             // Holds the stream position of every local header in write order; the second loop
             // reads it back by index, and its Count becomes the entry total in the end records.
             List<long> l = new List<long>();
+            List<string> done = new List<string>();
             // AllDirectories returns both files and folders at every depth; an empty folder gives
             // an empty array, and the archive then holds only end records whose directory offset
             // and size are both 0.
@@ -37,6 +38,7 @@ namespace WelneLix
             byte[] sig = new byte[] { 80, 75, 3, 4, 45, 0, 0, 8, 0, 0 };
             foreach(string en in ent)
             {
+                long off = fs.Position;
                 try
                 {
                     System.IO.FileInfo fi = new System.IO.FileInfo(en);
@@ -51,7 +53,6 @@ namespace WelneLix
                     // file.
                     if((fi.Attributes & System.IO.FileAttributes.Directory) == System.IO.FileAttributes.Directory) fname = fname + "/";
                     //add local file header
-                    long off = fs.Position;
                     // The offset is taken before any header byte is written, so it points at the
                     // signature, which is what the central record must store.
                     l.Add(off);
@@ -89,7 +90,7 @@ namespace WelneLix
                             fs.Write(bt, 0, 4);
                         }
                     }
-                    catch { }
+                    catch { throw; }
                     // Setting both 32-bit size fields to all ones tells readers to take the real
                     // sizes from the ZIP64 extra field after the name.
                     byte[] sd = new byte[] { 0xff, 0xff, 0xff, 0xff, 0xff, 0xff, 0xff, 0xff };
@@ -138,9 +139,14 @@ namespace WelneLix
                         byte[] bt = System.IO.File.ReadAllBytes(enn);
                         fs.Write(bt, 0, bt.Length);
                     }
+                    done.Add(en);
                 }
                 catch
-                {}
+                {
+                    // A failed entry leaves neither bytes nor an offset behind.
+                    fs.SetLength(off);
+                    l.Remove(off);
+                }
             }
             // This is the start of the central directory, which the ZIP64 end record stores later.
             long off1 = fs.Position;
@@ -148,10 +154,11 @@ namespace WelneLix
             // and method; the flags and method match the local header.
             byte[] sct = new byte[] { 80, 75, 1, 2, 45, 0, 0x0A, 0, 0, 8, 0, 0 };
             int j = 0;
-            // This loop must visit entries in the same order as the first one, so that index j
+            // This loop visits the entries the first one wrote, in its order, so that index j
             // lines up with the offsets saved in l.
-            foreach (string en in ent)
+            foreach (string en in done)
             {
+                long pos = fs.Position;
                 try
                 {
                     System.IO.FileInfo fi = new System.IO.FileInfo(en);
@@ -196,7 +203,7 @@ namespace WelneLix
                             fs.Write(bt, 0, 4);
                         }
                     }
-                    catch { }
+                    catch { throw; }
                     byte[] sd = new byte[] { 0xff, 0xff, 0xff, 0xff, 0xff, 0xff, 0xff, 0xff };
                     fs.Write(sd, 0, 8);
                     // Describe the size of the entry, file name and extra
@@ -252,7 +259,11 @@ namespace WelneLix
 
                 }
                 catch
-                { }
+                {
+                    // A record that fails is cut off, and its entry leaves the count.
+                    fs.SetLength(pos);
+                    l.RemoveAt(j);
+                }
             }
             // off2 marks the end of the central directory and the start of the ZIP64 end record.
             // off2 minus off1 is the directory size, and off2 itself goes into the locator.
