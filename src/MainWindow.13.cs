@@ -46,7 +46,7 @@ namespace WelneLix
                     for (int i = 0; i < attachmentCollection.Count; i++)
                     {
                         MapiAttachment att = attachmentCollection[i];
-                        if (MAPIMessage.BodyHtml.Contains(att.DisplayName))
+                        if (MAPIMessage.BodyHtml != null && att.DisplayName != null && MAPIMessage.BodyHtml.Contains(att.DisplayName))
                         {
                             try
                             {
@@ -108,7 +108,7 @@ namespace WelneLix
                                                     StringLookup.GetString(34248) + strImageTag + StringLookup.GetString(34248) + StringLookup.GetString(28003);
                                     attSource = attSource +
                                                 StringLookup.GetString(37244) +
-                                                StringLookup.GetString(34248) + att.MimeTag.ToString() + StringLookup.GetString(34248) + StringLookup.GetString(28003);
+                                                StringLookup.GetString(34248) + att.MimeTag + StringLookup.GetString(34248) + StringLookup.GetString(28003);
                                     attSource = attSource +
                                                 StringLookup.GetString(37295) +
                                                 StringLookup.GetString(34248) + fileName + StringLookup.GetString(34248) + StringLookup.GetString(28003);
@@ -423,6 +423,8 @@ namespace WelneLix
             }
             catch
             {
+                // A page that cannot be copied from the template or written fails the job.
+                throw;
             }
         }
 

@@ -81,6 +81,36 @@ namespace WelneLix.Tests
 			}
 		}
 
+		// An HTML message with an unnamed inline image still gets its attachment's link in the page.
+		[Fact]
+		public void Kind16LinksAttachmentsBesideAnUnnamedInlinePart()
+		{
+			string source = Mail.TempFolder(), output = Mail.TempFolder();
+			File.WriteAllText(Path.Combine(source, "h.mbx"), "From a@example.com Mon Jan  6 10:00:00 2020\nFrom: a@example.com\nSubject: Pic\n"
+				+ "MIME-Version: 1.0\nContent-Type: multipart/mixed; boundary=\"b\"\n\n--b\nContent-Type: text/html\n\n<p>hi <img src=\"cid:i1\"></p>\n"
+				+ "--b\nContent-Type: image/png\nContent-ID: <i1>\nContent-Transfer-Encoding: base64\n\niVBORw0K\n"
+				+ "--b\nContent-Type: text/plain; name=\"note.txt\"\nContent-Disposition: attachment; filename=\"note.txt\"\n\nx\n--b--\n\n");
+			using (Convert(16, output, null, source))
+				Assert.Contains("note.txt", File.ReadAllText(Assert.Single(Files(output, "*.html"))));
+		}
+
+		// Without its page template, kind 16 does not report a completed conversion.
+		[Fact]
+		public void Kind16WithoutItsTemplateDoesNotReportSuccess()
+		{
+			string template = Resources.StringLookup.Get(7541) + Resources.StringLookup.Get(36791);
+			File.Move(template, template + ".off");
+			try
+			{
+				using (Ui ui = Convert(16, Mail.TempFolder()))
+					Assert.DoesNotContain(ui.Messages, m => m.StartsWith(Resources.MessageBoxResources.CreatingConversion));
+			}
+			finally
+			{
+				File.Move(template + ".off", template);
+			}
+		}
+
 		// The Settings tab's filters count only with "Use the settings below" ticked.
 		[Theory]
 		[InlineData(true, 2)]
