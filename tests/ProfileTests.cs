@@ -57,14 +57,21 @@ namespace WelneLix.Tests
 			}
 		}
 
-		[Fact]
-		public void Kind21WritesAnMboxFilePerSourceIntoTheLocalProfile()
+		// Lays out the local profile that kind 21 writes into, under a new XDG_DATA_HOME.
+		private static string LocalProfile()
 		{
 			string data = Path.Combine(Mail.TempFolder(), "local");
 			Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
 			string profile = data + Lookup(20138) + Lookup(19931);
 			Directory.CreateDirectory(data + Lookup(20138));
 			Directory.CreateDirectory(profile);
+			return profile;
+		}
+
+		[Fact]
+		public void Kind21WritesAnMboxFilePerSourceIntoTheLocalProfile()
+		{
+			string profile = LocalProfile();
 			using (Ui ui = ConvertTests.Convert(21, null))
 			{
 				AssertMboxFiles(profile);
@@ -76,11 +83,7 @@ namespace WelneLix.Tests
 		[Fact]
 		public void Kind21WritesSameNamedSourcesIntoOneMboxFile()
 		{
-			string data = Path.Combine(Mail.TempFolder(), "local");
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
-			string profile = data + Lookup(20138) + Lookup(19931);
-			Directory.CreateDirectory(data + Lookup(20138));
-			Directory.CreateDirectory(profile);
+			string profile = LocalProfile();
 			string source = Mail.SourceFolder();
 			Directory.CreateDirectory(Path.Combine(source, "zz"));
 			Mail.WriteMbox(Path.Combine(source, "zz", "a.mbx"), "Gamma");
