@@ -25,9 +25,7 @@ namespace WelneLix
 
 				System.Windows.Forms.MessageBoxButtons buttons =  System.Windows.Forms.MessageBoxButtons.OK;
 
-				System.Windows.Forms.DialogResult result;
-
-				result = System.Windows.Forms.MessageBox.Show(
+				System.Windows.Forms.MessageBox.Show(
 					strMessage,
 					messageBoxCaption,
 					buttons, System.Windows.Forms.MessageBoxIcon.Warning);
@@ -50,9 +48,7 @@ namespace WelneLix
 
 								System.Windows.Forms.MessageBoxButtons buttons =  System.Windows.Forms.MessageBoxButtons.OK;
 
-								System.Windows.Forms.DialogResult result;
-
-								result = System.Windows.Forms.MessageBox.Show(
+								System.Windows.Forms.MessageBox.Show(
 									strMessage,
 									messageBoxCaption,
 									buttons, System.Windows.Forms.MessageBoxIcon.Error);
@@ -73,9 +69,7 @@ namespace WelneLix
 
 						System.Windows.Forms.MessageBoxButtons buttons =  System.Windows.Forms.MessageBoxButtons.OK;
 
-						System.Windows.Forms.DialogResult result;
-
-						result = System.Windows.Forms.MessageBox.Show(
+						System.Windows.Forms.MessageBox.Show(
 							strMessage,
 							messageBoxCaption,
 							buttons,System.Windows.Forms.MessageBoxIcon.Warning);
@@ -147,7 +141,7 @@ namespace WelneLix
 
 							if(!foundmatch)
 							{
-								int indices = srcMboxFiles.Add(SelectedPath);							
+								srcMboxFiles.Add(SelectedPath);							
 							}
 
 							try
@@ -240,9 +234,7 @@ namespace WelneLix
 
 							System.Windows.Forms.MessageBoxButtons buttons =  System.Windows.Forms.MessageBoxButtons.OK;
 
-							System.Windows.Forms.DialogResult result;
-
-							result = System.Windows.Forms.MessageBox.Show(
+							System.Windows.Forms.MessageBox.Show(
 								strMessage,
 								messageBoxCaption,
 								buttons, System.Windows.Forms.MessageBoxIcon.Warning);
@@ -284,9 +276,7 @@ namespace WelneLix
 
 									System.Windows.Forms.MessageBoxButtons buttons = System.Windows.Forms.MessageBoxButtons.OK;
 
-									System.Windows.Forms.DialogResult result;
-
-									result = System.Windows.Forms.MessageBox.Show(
+									System.Windows.Forms.MessageBox.Show(
 										strMessage,
 										messageBoxCaption,
 										buttons, System.Windows.Forms.MessageBoxIcon.Warning);
@@ -301,9 +291,7 @@ namespace WelneLix
 
 									System.Windows.Forms.MessageBoxButtons buttons = System.Windows.Forms.MessageBoxButtons.OK;
 
-									System.Windows.Forms.DialogResult result;
-
-									result = System.Windows.Forms.MessageBox.Show(
+									System.Windows.Forms.MessageBox.Show(
 										strMessage,
 										messageBoxCaption,
 										buttons, System.Windows.Forms.MessageBoxIcon.Warning);
@@ -318,9 +306,7 @@ namespace WelneLix
 
 									System.Windows.Forms.MessageBoxButtons buttons = System.Windows.Forms.MessageBoxButtons.OK;
 
-									System.Windows.Forms.DialogResult result;
-
-									result = System.Windows.Forms.MessageBox.Show(
+									System.Windows.Forms.MessageBox.Show(
 										strMessage,
 										messageBoxCaption,
 										buttons, System.Windows.Forms.MessageBoxIcon.Warning);
@@ -609,7 +595,7 @@ namespace WelneLix
 					{
 						// Any error on the conversion page is shown with its full text and not
 						// rethrown.
-						System.Windows.Forms.DialogResult result = System.Windows.Forms.MessageBox.Show(ex.ToString());
+						System.Windows.Forms.MessageBox.Show(ex.ToString());
 					} 
 
 					// The conversion page is the last page. Its handling always returns here and
