@@ -346,8 +346,7 @@ namespace WelneLix
 								CreateIndexFile("");
 							}
 
-							DateTime theTime = DateTime.Now;
-							string folderName=theTime.ToString(Resources.StringLookup.Get(5886));
+							string folderName=DateTime.Now.ToString(Resources.StringLookup.Get(5886));
 							
 							string strIndexPath=(Resources.StringLookup.Get(5919))+folderName;
 

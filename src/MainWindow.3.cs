@@ -77,8 +77,7 @@ namespace WelneLix
                 outputFileDialog.InitialDirectory = outputPathTextBox.Text;
                 notesFormName = StringLookup.Get(7637);
                 outputFileDialog.Filter = StringLookup.Get(17662);
-                DateTime dt = DateTime.Now;
-                string fileTitle = dt.ToString(StringLookup.Get(5886));
+                string fileTitle = DateTime.Now.ToString(StringLookup.Get(5886));
                 string fileNameValue = string.Empty;
                 // A name other than the lookup 5447 value is used as it stands. Only the default
                 // name gets the timestamp appended, so repeated runs with the default don't
@@ -353,8 +352,7 @@ namespace WelneLix
                             passwordTextBox.Visible = true;
                         }
                     }
-                    DateTime dt = DateTime.Now;
-                    string fileTitle = dt.ToString(StringLookup.Get(5886));
+                    string fileTitle = DateTime.Now.ToString(StringLookup.Get(5886));
                     // In this group the output path box is hidden, and it holds only the timestamp
                     // text, not a path.
                     outputPathTextBox.Text = fileTitle;
@@ -405,8 +403,7 @@ namespace WelneLix
                     outputPathTextBox.Text = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
                     outputFileDialog.InitialDirectory = outputPathTextBox.Text;
                     notesFormName = StringLookup.Get(7637);
-                    DateTime dt = DateTime.Now;
-                    string fileTitle = dt.ToString(StringLookup.Get(5886));
+                    string fileTitle = DateTime.Now.ToString(StringLookup.Get(5886));
                     string fileNameValue = string.Empty;
                     if (baseFileName != StringLookup.Get(5447))
                         fileNameValue = baseFileName;
@@ -577,8 +574,7 @@ namespace WelneLix
                         }
                         else
                         {
-                            DateTime dt = DateTime.Now;
-                            string fileTitle = dt.ToString(StringLookup.Get(5886));
+                            string fileTitle = DateTime.Now.ToString(StringLookup.Get(5886));
                             string outputPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
                             // Selection 22 gets its own separator and trailing extension. Every
                             // other selection gets the base name, plus the timestamp only when
