@@ -564,7 +564,7 @@ namespace WelneLix
                         // used.
                         if (selectAllCheckBox.Checked)
                         {
-                            int lastSeparator = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
+                            int lastSeparator = strSourceDirectory.LastIndexOf(Path.DirectorySeparatorChar);
                             if (lastSeparator != -1)
                                 outputPathTextBox.Text = strSourceDirectory.Substring(0, lastSeparator);
                             else
