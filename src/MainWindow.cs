@@ -366,12 +366,12 @@ namespace WelneLix
 					// strInstallationPath empty but does not skip the version checks that follow.
 					try
 					{
-						object objVersion = rootKey.GetValue(Resources.StringLookup.GetString(4224));
+						object objInstallPath = rootKey.GetValue(Resources.StringLookup.GetString(4224));
 						// An empty registry value is treated the same as a missing one, so
 						// strInstallationPath keeps its earlier value.
-						if (objVersion != null && objVersion.ToString() != "")
+						if (objInstallPath != null && objInstallPath.ToString() != "")
 						{
-							strInstallationPath = objVersion.ToString();
+							strInstallationPath = objInstallPath.ToString();
 						}
 
 					}
