@@ -12,7 +12,7 @@ namespace WelneLix
         /// shows only what the selected format needs, so nothing left over from an earlier
         /// selection stays visible.
         /// </summary>
-        private void HandleFormLoad(object sender, System.EventArgs e)
+        private void HandleOutputKindChanged(object sender, System.EventArgs e)
         {
             actionButton.Text = StringLookup.Get(4859);
             hostLabel.Visible = false;

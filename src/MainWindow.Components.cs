@@ -122,7 +122,7 @@ namespace WelneLix
 			Put(destinationPanel, destinationLabel = new Label(), 10, 11, 105, 20, "Convert to:");
 			Put(destinationPanel, folderComboBox, 120, 8, 300, 22, null).DropDownStyle = ComboBoxStyle.DropDownList;
 			for (int i = 0; i <= 30; i++) folderComboBox.Items.Add(i.ToString());
-			folderComboBox.SelectedIndexChanged += HandleFormLoad;
+			folderComboBox.SelectedIndexChanged += HandleOutputKindChanged;
 			Put(destinationPanel, outputPathLabel = new Label(), 10, 41, 105, 20, "Destination:");
 			Put(destinationPanel, outputPathTextBox = new TextBox(), 120, 38, 520, 22, null);
 			Put(destinationPanel, browseButton2 = new Button(), 648, 36, 100, 26, "Browse...").Click += BrowseOutputPath;
