@@ -346,9 +346,9 @@ namespace WelneLix
 								CreateIndexFile("");
 							}
 
-							string folderName=DateTime.Now.ToString(Resources.StringLookup.Get(5886));
+							string strLogTime=DateTime.Now.ToString(Resources.StringLookup.Get(5886));
 							
-							string strIndexPath=(Resources.StringLookup.Get(5919))+folderName;
+							string strIndexPath=(Resources.StringLookup.Get(5919))+strLogTime;
 
 							//To create IndexFile,assuming all validations for path are met already						
 							CreateIndexFile((Resources.StringLookup.Get(5960)));
