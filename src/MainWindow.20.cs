@@ -349,8 +349,8 @@ namespace WelneLix
 								// every occurrence, not just the last one.
 								if (strDbName.Length > 5)
 								{
-									string spstfneder = strDbName.Substring(strDbName.Length - 4, 4);
-									if (spstfneder == ".nsf")
+									string strExtension = strDbName.Substring(strDbName.Length - 4, 4);
+									if (strExtension == ".nsf")
 										strDbName = strDbName.Replace(".nsf", "");
 								}
 								object objItem2 = this.folderTree.Invoke(new Add(Add1), new object[] { tn, 
