@@ -105,31 +105,31 @@ namespace WelneLix
 					// Searches the whole subtree, so a folder appears only when some file beneath
 					// it, at any depth, qualifies. On deep trees this rereads the same files once
 					// per ancestor level.
-					string[] strNserfiles = new string[0];
-					bool bNserFound = false;
+					string[] strSubFolderFiles = new string[0];
+					bool bScanFolder = false;
 					try
 					{
-						strNserfiles = Directory.GetFiles(strTemp, "*", SearchOption.AllDirectories);
+						strSubFolderFiles = Directory.GetFiles(strTemp, "*", SearchOption.AllDirectories);
 					}
 					catch (UnauthorizedAccessException)
 					{
 						// A folder below cannot be read, so the whole listing fails: this folder
 						// is then scanned level by level, like any other.
-						bNserFound = true;
+						bScanFolder = true;
 					}
-					if (strNserfiles.Length > 0 || bNserFound)
+					if (strSubFolderFiles.Length > 0 || bScanFolder)
 					{
 						// The first qualifying file is enough; the loop breaks so the remaining
 						// files are not opened.
-						for (int iIndex = 0; iIndex < strNserfiles.Length; iIndex++)
+						for (int iIndex = 0; iIndex < strSubFolderFiles.Length; iIndex++)
 						{
-							string strName1 = strNserfiles[iIndex];
+							string strName1 = strSubFolderFiles[iIndex];
 							if (strName1.ToLower().EndsWith(".box") ||
 								strName1.ToLower().EndsWith(".mbx") ||
 								strName1.ToLower().EndsWith(".pst") ||
 								strName1.ToLower().StartsWith(".box"))
 							{
-								bNserFound = true;
+								bScanFolder = true;
 								break;
 							}
 							else
@@ -156,12 +156,12 @@ namespace WelneLix
 								}
 								if (bDatabase)
 								{
-									bNserFound = true;
+									bScanFolder = true;
 									break;
 								}
 							}
 						}
-						if (bNserFound)
+						if (bScanFolder)
 						{
 							object objItem = this.folderTree.Invoke(new Add(Add1), new object[] { tn, strName, 22, 22 });
 							TreeNode tnTemp = currentTreeNode;
