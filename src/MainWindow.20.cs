@@ -78,7 +78,7 @@ namespace WelneLix
 							{
 								strName = strTemp.ToString().Substring(index1 + 1);
 							}
-							object objItem = this.folderTree.Invoke(new Add(Add1), new object[] { tn, strName, 23, 23 });
+							this.folderTree.Invoke(new Add(Add1), new object[] { tn, strName, 23, 23 });
 							TreeNode tnTemp = currentTreeNode;
 							bool bFile = OpenSourceFile(tnTemp, strTemp, true);
 							if (bFile)
@@ -163,7 +163,7 @@ namespace WelneLix
 						}
 						if (bScanFolder)
 						{
-							object objItem = this.folderTree.Invoke(new Add(Add1), new object[] { tn, strName, 22, 22 });
+							this.folderTree.Invoke(new Add(Add1), new object[] { tn, strName, 22, 22 });
 							TreeNode tnTemp = currentTreeNode;
 							// The recursion uses the node just created, so the tree mirrors the
 							// folder nesting.
@@ -289,7 +289,7 @@ namespace WelneLix
 			{
 				if (!Directory.Exists(tmpPSTFolder))
 				{
-					DirectoryInfo di = Directory.CreateDirectory(tmpPSTFolder);
+					Directory.CreateDirectory(tmpPSTFolder);
 				}
 				else
 				{
@@ -307,10 +307,10 @@ namespace WelneLix
 				// in searchTextBox is scanned instead of using chosen files.
 				if (!isExportComplete)
 				{
-					object objItem = this.folderTree.Invoke(new Add(Add1), new object[] { null, 
+					this.folderTree.Invoke(new Add(Add1), new object[] { null, 
 						System.Environment.MachineName, 21, 21 });
 					TreeNode tn = currentTreeNode;
-					object objItem1 = this.folderTree.Invoke(new Add(Add1), new object[] { tn, 
+					this.folderTree.Invoke(new Add(Add1), new object[] { tn, 
 						strSourceDirectory, 0, 0 });
 					tn = currentTreeNode;
 					ScanDirectory(searchTextBox.Text, tn);
@@ -329,10 +329,10 @@ namespace WelneLix
 							// All selected files come from one dialog folder, so the first file's
 							// directory stands for all of them.
 							strSourceDirectory = strTemp[0].ToString().Substring(0, istrAt1);
-							object objItem = this.folderTree.Invoke(new Add(Add1), new object[] { null, 
+							this.folderTree.Invoke(new Add(Add1), new object[] { null, 
 								System.Environment.MachineName, 21, 21 });
 							TreeNode tn = currentTreeNode;
-							object objItem1 = this.folderTree.Invoke(new Add(Add1), new object[] { tn, 
+							this.folderTree.Invoke(new Add(Add1), new object[] { tn, 
 								strSourceDirectory, 0, 0 });
 							tn = currentTreeNode;
 
@@ -353,7 +353,7 @@ namespace WelneLix
 									if (strExtension == ".nsf")
 										strDbName = strDbName.Replace(".nsf", "");
 								}
-								object objItem2 = this.folderTree.Invoke(new Add(Add1), new object[] { tn, 
+								this.folderTree.Invoke(new Add(Add1), new object[] { tn, 
 									strDbName, 23, 23 });
 								TreeNode tnTemp = currentTreeNode;
 								bool bFilePresent = OpenSourceFile(tnTemp, fileName, true);
@@ -458,7 +458,7 @@ namespace WelneLix
 						lastFolderPath = this.folderTree.Nodes[0].FullPath;
 						this.folderTree.SelectedNode = this.folderTree.Nodes[0];
 
-						bool b = this.folderTree.Focus();
+						this.folderTree.Focus();
 						// The first root may have no children. FirstNode is then null, and the
 						// resulting exception is swallowed here.
 						try
@@ -475,13 +475,13 @@ namespace WelneLix
 					{
 						lastFolderPath = strSourceDirectory;
 						this.folderTree.ExpandAll();
-						bool b = this.folderTree.Focus();
+						this.folderTree.Focus();
 					}
 				}
 				else
 				{
 					RefreshTreeDelegate cm = new RefreshTreeDelegate(RefreshTreeView);
-					object obj = this.Invoke(cm, new object[] { });
+					this.Invoke(cm, new object[] { });
 				}
 			}
 			catch
