@@ -98,16 +98,16 @@ namespace WelneLix
 
 					try
 					{
-						string strMonth; 
-						string strHour; 
+						string strTimeStamp; 
+						string strLogName; 
 							
 						DateTime _dtDateTime = DateTime.Now;
 						// "hh" is the 12-hour clock with no AM/PM marker, so runs twelve hours
 						// apart in the same second give the same log name.
-						strMonth = _dtDateTime.ToString("dd MM yyyy hh mm ss");
-						strHour = "Result "+strMonth+".txt";
+						strTimeStamp = _dtDateTime.ToString("dd MM yyyy hh mm ss");
+						strLogName = "Result "+strTimeStamp+".txt";
 			
-						string _strLogFileName = outputPathTextBox.Text.ToString()+@"\"+strHour;
+						string _strLogFileName = outputPathTextBox.Text.ToString()+@"\"+strLogName;
 					
 						WriteDataLog(outputPathTextBox.Text.ToString(),_strLogFileName);
 					}
@@ -616,10 +616,10 @@ namespace WelneLix
 				}
 				else
 				{
-					string strMonth; 
+					string strTimeStamp; 
 					
 					DateTime _dtDateTime = DateTime.Now;
-					strMonth = _dtDateTime.ToString("dd MM yyyy hh mm ss");
+					strTimeStamp = _dtDateTime.ToString("dd MM yyyy hh mm ss");
 
 					string strDesktopPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
 
@@ -629,7 +629,7 @@ namespace WelneLix
 					strDesktopPath = strDesktopPath + @"\" + baseFileName;
 					
 					else
-					strDesktopPath = strDesktopPath + @"\" + baseFileName + @" " + strMonth;
+					strDesktopPath = strDesktopPath + @"\" + baseFileName + @" " + strTimeStamp;
 
 
 					outputPathTextBox.Text = strDesktopPath;
