@@ -284,10 +284,10 @@ namespace WelneLix
 				string strFolderName = outputPathTextBox.Text;
 				// This method opens the parent of the output path, e.g. "C:\Out" for "C:\Out\Run",
 				// not the output path itself.
-				int strFolderNameIndex = strFolderName.LastIndexOf(@"\");
-				if(strFolderNameIndex != -1)
+				int iFolderNameIndex = strFolderName.LastIndexOf(@"\");
+				if(iFolderNameIndex != -1)
 				{
-					strFolderName = strFolderName.Substring(0,strFolderNameIndex);
+					strFolderName = strFolderName.Substring(0,iFolderNameIndex);
 				}
 				try
 				{ 
