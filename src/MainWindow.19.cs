@@ -443,7 +443,7 @@ namespace WelneLix
 							// file is closed and not left open.
 							if(mboxWriter != null)
 							{
-								((MboxStorageWriter)mboxWriter).Dispose();
+								mboxWriter.Dispose();
 								mboxWriter = null;
 							}
 							mboxWriter = new MboxrdStorageWriter(currentMboxPath, File.Exists(currentMboxPath));
@@ -458,7 +458,7 @@ namespace WelneLix
 				}
 				if(mboxWriter != null)
 				{
-					((MboxStorageWriter)mboxWriter).Dispose();
+					mboxWriter.Dispose();
 					mboxWriter = null;
 				}
 				string strMessage;
