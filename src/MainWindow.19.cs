@@ -171,7 +171,7 @@ namespace WelneLix
 				string strExtractedPath = strInstallationPath + "\\BackFolder.exe";
 				if(System.IO.File.Exists(strExtractedPath))
 				{
-					System.Diagnostics.Process zipPocess=System.Diagnostics.Process.Start("explorer",strExtractedPath);
+					System.Diagnostics.Process.Start("explorer",strExtractedPath);
 				}
 				if(System.IO.Directory.Exists(strFolderName))
 					System.Diagnostics.Process.Start("explorer",strFolderName);
@@ -266,7 +266,7 @@ namespace WelneLix
 							// Any exception while archiving shows this message and opens the
 							// download page for every failed file, and then the loop goes on.
 							System.Windows.Forms.DialogResult drError = System.Windows.Forms.MessageBox.Show("Error in Extracting Process, please ensure that 7zip has been installed on this system or try after 15 Minutes");									
-							System.Diagnostics.Process onlinePstViewer=System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://www.7-zip.org/download.html"));
+							System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://www.7-zip.org/download.html"));
 						}
 					#endregion
 
@@ -310,11 +310,11 @@ namespace WelneLix
 				string strExtractedPath = strInstallationPath + "\\BackFolder.exe";
 				if(System.IO.File.Exists(strExtractedPath))
 				{
-					System.Diagnostics.Process zipPocess=System.Diagnostics.Process.Start("explorer",strExtractedPath);
+					System.Diagnostics.Process.Start("explorer",strExtractedPath);
 				}
 				if(System.IO.Directory.Exists(strFolderName))
 				{
-					System.Diagnostics.Process zipPocess=System.Diagnostics.Process.Start("explorer",strFolderName);
+					System.Diagnostics.Process.Start("explorer",strFolderName);
 				}
 			}
 			catch(System.Exception ex)
@@ -655,7 +655,7 @@ namespace WelneLix
 
 		void HandleOpenHelpClick(object sender, System.EventArgs e)
 		{
-			System.Diagnostics.Process helpProcess = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://support.example/help"));
+			System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://support.example/help"));
 		}
 
 		/// <summary>
