@@ -89,7 +89,6 @@ namespace WelneLix
                 }
 
 
-                DialogResult dialogResult8;
 
 
 
@@ -98,12 +97,12 @@ namespace WelneLix
                 string destFilename2 = outputPathTextBox.Text;
                 ResetControls();
 
-                dialogResult8 = TopMostMessageBox.Show(strNotify, messageBoxCaption);
+                TopMostMessageBox.Show(strNotify, messageBoxCaption);
 
                 if (outlookNotInstalled)
                 {
                     strNotify = "\\tabs\\ConvertItemGridPage.txt";
-                    DialogResult dialogResult22 = TopMostMessageBox.Show(strNotify, messageBoxCaption);
+                    TopMostMessageBox.Show(strNotify, messageBoxCaption);
 
                 }
 
@@ -193,19 +192,18 @@ namespace WelneLix
                 }
 
 
-                DialogResult dialogResult8;
 
 
 
                 string destFilename2 = outputPathTextBox.Text;
                 ResetControls();
 
-                dialogResult8 = TopMostMessageBox.Show(strNotify, messageBoxCaption);
+                TopMostMessageBox.Show(strNotify, messageBoxCaption);
 
                 if (outlookNotInstalled)
                 {
                     strNotify = "\\tabs\\ConvertItemGridPage.txt";
-                    DialogResult dialogResult22 = TopMostMessageBox.Show(strNotify, messageBoxCaption);
+                    TopMostMessageBox.Show(strNotify, messageBoxCaption);
 
                 }
                 string strExecutableFile = strInstallationPath + "\\PSTConverter.exe";
@@ -299,7 +297,7 @@ namespace WelneLix
                 if (outlookNotInstalled)
                 {
                     strNotify = "\\tabs\\ConvertItemGridPage.txt";
-                    DialogResult dialogResult22 = TopMostMessageBox.Show(strNotify, messageBoxCaption);
+                    TopMostMessageBox.Show(strNotify, messageBoxCaption);
 
                 }
 
@@ -390,13 +388,12 @@ namespace WelneLix
                 }
 
 
-                DialogResult dialogResult8;
 
 
                 string destFilename2 = outputPathTextBox.Text;
                 ResetControls();
 
-                dialogResult8 = TopMostMessageBox.Show(strNotify, messageBoxCaption);
+                TopMostMessageBox.Show(strNotify, messageBoxCaption);
 
                 if (outlookNotInstalled)
                 {
@@ -715,7 +712,7 @@ namespace WelneLix
                 }
                 catch
                 {
-                    DialogResult dr = MessageBox.Show("ZIP file could not be created");
+                    MessageBox.Show("ZIP file could not be created");
 
                 }
 
