@@ -49,7 +49,7 @@ namespace WelneLix
                     else
                     {
                         dstIMAPCheckmarkFolder = outputPathTextBox.Text + "\\" + currentMboxFileName;
-                        DirectoryInfo BackupDirectoryInfo = Directory.CreateDirectory(dstIMAPCheckmarkFolder);
+                        Directory.CreateDirectory(dstIMAPCheckmarkFolder);
                     }
 
                     // This call is outside any inner try, so one failing file ends the whole loop.
@@ -160,7 +160,7 @@ namespace WelneLix
                     else
                     {
                         dstIMAPCheckmarkFolder = outputPathTextBox.Text + "\\" + currentMboxFileName;
-                        DirectoryInfo BackupDirectoryInfo = Directory.CreateDirectory(dstIMAPCheckmarkFolder);
+                        Directory.CreateDirectory(dstIMAPCheckmarkFolder);
                     }
 
                     ReadFolderStructure(7, null, dstIMAPCheckmarkFolder, srcMboxFiles[i].ToString(), "", null, null, null, null);
@@ -258,7 +258,7 @@ namespace WelneLix
                     else
                     {
                         dstIMAPCheckmarkFolder = outputPathTextBox.Text + "\\" + currentMboxFileName;
-                        DirectoryInfo BackupDirectoryInfo = Directory.CreateDirectory(dstIMAPCheckmarkFolder);
+                        Directory.CreateDirectory(dstIMAPCheckmarkFolder);
                     }
 
                     ReadFolderStructure(8, null, dstIMAPCheckmarkFolder, srcMboxFiles[i].ToString(), "", null, null, null, null);
@@ -356,7 +356,7 @@ namespace WelneLix
                     else
                     {
                         dstIMAPCheckmarkFolder = outputPathTextBox.Text + "\\" + currentMboxFileName;
-                        DirectoryInfo BackupDirectoryInfo = Directory.CreateDirectory(dstIMAPCheckmarkFolder);
+                        Directory.CreateDirectory(dstIMAPCheckmarkFolder);
                     }
 
                     ReadFolderStructure(20, null, dstIMAPCheckmarkFolder, srcMboxFiles[i].ToString(), "", null, null, null, null);
@@ -461,7 +461,7 @@ namespace WelneLix
                     else
                     {
                         dstIMAPCheckmarkFolder = outputPathTextBox.Text + "\\" + currentMboxFileName;
-                        DirectoryInfo BackupDirectoryInfo = Directory.CreateDirectory(dstIMAPCheckmarkFolder);
+                        Directory.CreateDirectory(dstIMAPCheckmarkFolder);
                     }
 
                     ReadFolderStructure(4, null, dstIMAPCheckmarkFolder, srcMboxFiles[i].ToString(), "", null, null, null, null);
@@ -595,7 +595,7 @@ namespace WelneLix
                 packageFolder += StringLookup.GetString(42245);
                 if (!Directory.Exists(packageFolder))
                 {
-                    DirectoryInfo packageDirectoryInfo = Directory.CreateDirectory(packageFolder);
+                    Directory.CreateDirectory(packageFolder);
                     PackageWriter.WriteOPIM(packageFolder, OPIMType.Directory);
                 }
 
