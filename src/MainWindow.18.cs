@@ -733,32 +733,32 @@ namespace WelneLix
                 else
                     strNotify = strNotify + "\r\n" + "\r\n Destination Path : " + outputPathTextBox.Text.Trim();
 
-                string ab = string.Empty;
+                string strResultFolder = string.Empty;
 
                 if (zipSuccess)
                 {
                     // With a zip, the folder the user sees is the parent of the output folder,
                     // since the output folder has just been deleted. Example: "C:\Out\Run1" gives
                     // "C:\Out\" from Remove(iBackup + 1), which keeps the trailing backslash. With
-                    // no backslash in the path, ab stays empty and nothing is opened at the end.
+                    // no backslash in the path, strResultFolder stays empty and nothing is opened at the end.
                     int iBackup = outputPathTextBox.Text.LastIndexOf('\\');
                     if (iBackup != -1)
                     {
 
-                         ab = outputPathTextBox.Text.Substring(0);
+                         strResultFolder = outputPathTextBox.Text.Substring(0);
 
-                        ab = ab.Remove(iBackup + 1);
+                        strResultFolder = strResultFolder.Remove(iBackup + 1);
                     }
                 }
                 else
                 {
-                    ab = outputPathTextBox.Text; 
+                    strResultFolder = outputPathTextBox.Text; 
                 }
 
 
                 try
                 {
-                    string logMessage = StringLookup.GetString(28536) + ab;
+                    string logMessage = StringLookup.GetString(28536) + strResultFolder;
                     WriteToLogFolderPath(logMessage);
 
                     if (cancelRequested)
@@ -773,7 +773,7 @@ namespace WelneLix
 
 
 
-                string destFilename2 = ab;
+                string destFilename2 = strResultFolder;
                  ResetControls();
 
                 TopMostMessageBox.Show(strNotify, messageBoxCaption);
