@@ -14,7 +14,7 @@ namespace WelneLix
             {
                 if (customPathCheckBox.Checked && debugCheckBox.Checked)
                 {
-                    bool answer = ResetFormControls();
+                    ResetFormControls();
                 }
                 this.actionButton.Text = Resources.StringLookup.Get(4859);
                 if (completedJobs == 24 || completedJobs == 25 || completedJobs == 26)
