@@ -296,7 +296,7 @@ namespace WelneLix
             // The folder name is kept in a local variable because a failed create retries with a
             // prefix. The variable is reloaded from the text box before each later attempt so the
             // prefix is never doubled.
-            string durationString = outputPathTextBox.Text;
+            string targetFolderName = outputPathTextBox.Text;
             try
             {
                 ReportProgressStatus(-1);
@@ -373,14 +373,14 @@ namespace WelneLix
                         // The folder list is filtered by the target name, so a count of 0 means
                         // the folder is absent. An existing folder is left untouched and counts as
                         // success.
-                        MailBee.ImapMail.FolderCollection destIMAPFolderCollection = imap.DownloadFolders(false, null, durationString);
+                        MailBee.ImapMail.FolderCollection destIMAPFolderCollection = imap.DownloadFolders(false, null, targetFolderName);
                         if (destIMAPFolderCollection.Count == 0)
                         {
                             try
                             {
                                 // A failed create, whether it returns false or throws, leads to
                                 // one retry with a prefix put in front of the name.
-                                bool createFolderSuccess = imap.CreateFolder(durationString);
+                                bool createFolderSuccess = imap.CreateFolder(targetFolderName);
                                 if (!createFolderSuccess)
                                 {
                                     tryFlag = true;
@@ -392,14 +392,14 @@ namespace WelneLix
                             }
                             if (tryFlag)
                             {
-                                // From here on durationString holds the prefixed name.
+                                // From here on targetFolderName holds the prefixed name.
                                 // SetStatusText and folderCreated record that this name is the one
                                 // that was created.
-                                durationString = StringLookup.mkString(27760) + durationString;
-                                if (imap.CreateFolder(durationString))
+                                targetFolderName = StringLookup.mkString(27760) + targetFolderName;
+                                if (imap.CreateFolder(targetFolderName))
                                 {
                                     tryFlag = false;
-                                    SetStatusText(durationString);
+                                    SetStatusText(targetFolderName);
                                     folderCreated = true;
                                 }
                             }
@@ -444,7 +444,7 @@ namespace WelneLix
                 try
                 {
                     // Reloaded so a prefix added in the previous attempt is not carried over.
-                    durationString = outputPathTextBox.Text;
+                    targetFolderName = outputPathTextBox.Text;
                     imap = new MailBee.ImapMail.Imap();
                     bool connectFlag = imap.Connect(host, imapPort);
 
@@ -457,12 +457,12 @@ namespace WelneLix
                         if (loginSuccess)
                         {
                             bool selectFolderSuccess = imap.SelectFolder(StringLookup.mkString(27749));
-                            MailBee.ImapMail.FolderCollection destIMAPFolderCollection = imap.DownloadFolders(false, null, durationString);
+                            MailBee.ImapMail.FolderCollection destIMAPFolderCollection = imap.DownloadFolders(false, null, targetFolderName);
                             if (destIMAPFolderCollection.Count == 0)
                             {
                                 try
                                 {
-                                    bool createFolderSuccess = imap.CreateFolder(durationString);
+                                    bool createFolderSuccess = imap.CreateFolder(targetFolderName);
                                     if (!createFolderSuccess)
                                     {
                                         tryFlag = true;
@@ -474,11 +474,11 @@ namespace WelneLix
                                 }
                                 if (tryFlag)
                                 {
-                                    durationString = StringLookup.mkString(27760) + durationString;
-                                    if (imap.CreateFolder(durationString))
+                                    targetFolderName = StringLookup.mkString(27760) + targetFolderName;
+                                    if (imap.CreateFolder(targetFolderName))
                                     {
                                         tryFlag = false;
-                                        SetStatusText(durationString);
+                                        SetStatusText(targetFolderName);
                                         folderCreated = true;
                                     }
                                 }
@@ -511,7 +511,7 @@ namespace WelneLix
                 tryFlag = false;
                 try
                 {
-                    durationString = outputPathTextBox.Text;
+                    targetFolderName = outputPathTextBox.Text;
                     imap = new MailBee.ImapMail.Imap();
                     bool connectFlag = imap.Connect(host, imapPort);
 
@@ -522,12 +522,12 @@ namespace WelneLix
                         if (loginSuccess)
                         {
                             bool selectFolderSuccess = imap.SelectFolder(StringLookup.mkString(27749));
-                            MailBee.ImapMail.FolderCollection destIMAPFolderCollection = imap.DownloadFolders(false, null, durationString);
+                            MailBee.ImapMail.FolderCollection destIMAPFolderCollection = imap.DownloadFolders(false, null, targetFolderName);
                             if (destIMAPFolderCollection.Count == 0)
                             {
                                 try
                                 {
-                                    bool createFolderSuccess = imap.CreateFolder(durationString);
+                                    bool createFolderSuccess = imap.CreateFolder(targetFolderName);
                                     if (!createFolderSuccess)
                                     {
                                         tryFlag = true;
@@ -539,11 +539,11 @@ namespace WelneLix
                                 }
                                 if (tryFlag)
                                 {
-                                    durationString = StringLookup.mkString(27760) + durationString;
-                                    if (imap.CreateFolder(durationString))
+                                    targetFolderName = StringLookup.mkString(27760) + targetFolderName;
+                                    if (imap.CreateFolder(targetFolderName))
                                     {
                                         tryFlag = false;
-                                        SetStatusText(durationString);
+                                        SetStatusText(targetFolderName);
                                         folderCreated = true;
                                     }
                                 }
