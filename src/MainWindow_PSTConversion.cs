@@ -369,7 +369,7 @@ namespace WelneLix
                     }
                     if (loginSuccess)
                     {
-                        bool selectFolderSuccess = imap.SelectFolder(StringLookup.mkString(27749));
+                        imap.SelectFolder(StringLookup.mkString(27749));
                         // The folder list is filtered by the target name, so a count of 0 means
                         // the folder is absent. An existing folder is left untouched and counts as
                         // success.
@@ -456,7 +456,7 @@ namespace WelneLix
                         loginSuccess = imap.Login(imapUser, imapPassword);
                         if (loginSuccess)
                         {
-                            bool selectFolderSuccess = imap.SelectFolder(StringLookup.mkString(27749));
+                            imap.SelectFolder(StringLookup.mkString(27749));
                             MailBee.ImapMail.FolderCollection destIMAPFolderCollection = imap.DownloadFolders(false, null, targetFolderName);
                             if (destIMAPFolderCollection.Count == 0)
                             {
@@ -521,7 +521,7 @@ namespace WelneLix
                         loginSuccess = imap.Login(imapUser, imapPassword);
                         if (loginSuccess)
                         {
-                            bool selectFolderSuccess = imap.SelectFolder(StringLookup.mkString(27749));
+                            imap.SelectFolder(StringLookup.mkString(27749));
                             MailBee.ImapMail.FolderCollection destIMAPFolderCollection = imap.DownloadFolders(false, null, targetFolderName);
                             if (destIMAPFolderCollection.Count == 0)
                             {
