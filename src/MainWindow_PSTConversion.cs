@@ -254,9 +254,9 @@ namespace WelneLix
                 // Catches anything not handled inside, including errors from StartConversion or
                 // ShowProgress. Unlike the other failure paths, it does not uncheck
                 // anonymousCheckBox.
-                string msgCaptional = StringLookup.mkString(24976);
-                System.Windows.Forms.MessageBoxButtons aMsgBox = System.Windows.Forms.MessageBoxButtons.OK;
-                System.Windows.Forms.MessageBox.Show(msgCaptional, messageBoxCaption, aMsgBox, System.Windows.Forms.MessageBoxIcon.Exclamation);
+                string strMessage = StringLookup.mkString(24976);
+                System.Windows.Forms.MessageBoxButtons messageBoxButton = System.Windows.Forms.MessageBoxButtons.OK;
+                System.Windows.Forms.MessageBox.Show(strMessage, messageBoxCaption, messageBoxButton, System.Windows.Forms.MessageBoxIcon.Exclamation);
                 ResetControls();
             }
         }
