@@ -301,16 +301,16 @@ namespace WelneLix
             luk8[1] = (byte)(((off2 - off1) >> 8) & 0xffL);
             luk8[0] = (byte)((off2 - off1) & 0xffL);
             fs.Write(luk8, 0, 8);
-            byte[] luk80 = new byte[8];
-            luk80[7] = (byte)((off1 >> 56) & 0xffL);
-            luk80[6] = (byte)((off1 >> 48) & 0xffL);
-            luk80[5] = (byte)((off1 >> 40) & 0xffL);
-            luk80[4] = (byte)((off1 >> 32) & 0xffL);
-            luk80[3] = (byte)((off1 >> 24) & 0xffL);
-            luk80[2] = (byte)((off1 >> 16) & 0xffL);
-            luk80[1] = (byte)((off1 >> 8) & 0xffL);
-            luk80[0] = (byte)(off1 & 0xffL);
-            fs.Write(luk80, 0, 8);
+            byte[] offsetBytes = new byte[8];
+            offsetBytes[7] = (byte)((off1 >> 56) & 0xffL);
+            offsetBytes[6] = (byte)((off1 >> 48) & 0xffL);
+            offsetBytes[5] = (byte)((off1 >> 40) & 0xffL);
+            offsetBytes[4] = (byte)((off1 >> 32) & 0xffL);
+            offsetBytes[3] = (byte)((off1 >> 24) & 0xffL);
+            offsetBytes[2] = (byte)((off1 >> 16) & 0xffL);
+            offsetBytes[1] = (byte)((off1 >> 8) & 0xffL);
+            offsetBytes[0] = (byte)(off1 & 0xffL);
+            fs.Write(offsetBytes, 0, 8);
             // The ZIP64 locator holds its signature, the disk of the ZIP64 end record (0), that
             // record's offset off2 and the total disk count.
             byte[] ten = new byte[] { 80, 75, 6, 7 };
@@ -320,17 +320,17 @@ namespace WelneLix
             }
             catch { }
             fs.Write(luk, 0, 4);
-            // luk80 can be overwritten with off2 here because its earlier contents were already
+            // offsetBytes can be overwritten with off2 here because its earlier contents were already
             // written.
-            luk80[7] = (byte)((off2 >> 56) & 0xffL);
-            luk80[6] = (byte)((off2 >> 48) & 0xffL);
-            luk80[5] = (byte)((off2 >> 40) & 0xffL);
-            luk80[4] = (byte)((off2 >> 32) & 0xffL);
-            luk80[3] = (byte)((off2 >> 24) & 0xffL);
-            luk80[2] = (byte)((off2 >> 16) & 0xffL);
-            luk80[1] = (byte)((off2 >> 8) & 0xffL);
-            luk80[0] = (byte)(off2 & 0xffL);
-            fs.Write(luk80, 0, 8);
+            offsetBytes[7] = (byte)((off2 >> 56) & 0xffL);
+            offsetBytes[6] = (byte)((off2 >> 48) & 0xffL);
+            offsetBytes[5] = (byte)((off2 >> 40) & 0xffL);
+            offsetBytes[4] = (byte)((off2 >> 32) & 0xffL);
+            offsetBytes[3] = (byte)((off2 >> 24) & 0xffL);
+            offsetBytes[2] = (byte)((off2 >> 16) & 0xffL);
+            offsetBytes[1] = (byte)((off2 >> 8) & 0xffL);
+            offsetBytes[0] = (byte)(off2 & 0xffL);
+            fs.Write(offsetBytes, 0, 8);
             // The total disk count of 1 is written as a 4-byte little-endian value: one byte of 1,
             // then three zeros.
             fs.WriteByte((byte)0x01);
