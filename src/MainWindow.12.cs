@@ -118,18 +118,18 @@ namespace WelneLix
                     byte[] zipunc = new byte[] { 0x01, 0x00, 0x10, 0x00 };
                     
                     fs.Write (zipunc,0,4);
-                    byte[] im2 = new byte[4];
+                    byte[] sizeBytes = new byte[4];
                     // Each 8-byte size is the int in little-endian order followed by four zero
                     // bytes. Stored data keeps both sizes equal, so 70000 gives 70 11 01 00 00 00
                     // 00 00 twice.
-                    im2[3] = (byte)((size >> 24) & 0xff);
-                    im2[2] = (byte)((size >> 16) & 0xff);
-                    im2[1] = (byte)((size >> 8) & 0xff);
-                    im2[0] = (byte)(size & 0xff);
-                    fs.Write(im2, 0, 4);
+                    sizeBytes[3] = (byte)((size >> 24) & 0xff);
+                    sizeBytes[2] = (byte)((size >> 16) & 0xff);
+                    sizeBytes[1] = (byte)((size >> 8) & 0xff);
+                    sizeBytes[0] = (byte)(size & 0xff);
+                    fs.Write(sizeBytes, 0, 4);
                     byte[] im4 = new byte[] { 0, 0, 0, 0 };
                     fs.Write(im4, 0, 4);
-                    fs.Write(im2, 0, 4);
+                    fs.Write(sizeBytes, 0, 4);
                     fs.Write(im4, 0, 4);
                     // The raw bytes follow straight after the extra field, so the next entry's
                     // header starts at the position the loop records next.
@@ -233,15 +233,15 @@ namespace WelneLix
                     byte[] zipunc = new byte[] { 0x01, 0x00, 0x18, 0x00 };
 
                     fs.Write(zipunc, 0, 4);
-                    byte[] im2 = new byte[4];
-                    im2[3] = (byte)((size >> 24) & 0xff);
-                    im2[2] = (byte)((size >> 16) & 0xff);
-                    im2[1] = (byte)((size >> 8) & 0xff);
-                    im2[0] = (byte)(size & 0xff);
-                    fs.Write(im2, 0, 4);
+                    byte[] sizeBytes = new byte[4];
+                    sizeBytes[3] = (byte)((size >> 24) & 0xff);
+                    sizeBytes[2] = (byte)((size >> 16) & 0xff);
+                    sizeBytes[1] = (byte)((size >> 8) & 0xff);
+                    sizeBytes[0] = (byte)(size & 0xff);
+                    fs.Write(sizeBytes, 0, 4);
                     byte[] im4 = new byte[] { 0, 0, 0, 0 };
                     fs.Write(im4, 0, 4);
-                    fs.Write(im2, 0, 4);
+                    fs.Write(sizeBytes, 0, 4);
                     fs.Write(im4, 0, 4);
                     byte[] im8 = new byte[8];
                     // This is the saved local header offset for the entry, split into 8
