@@ -335,10 +335,10 @@ namespace WelneLix
             // then three zeros.
             fs.WriteByte((byte)0x01);
             fs.Write(luk, 0, 3);
-            byte[] elv = new byte[] { 80, 75, 5, 6 };
+            byte[] endRecordSignature = new byte[] { 80, 75, 5, 6 };
             try
             {
-                fs.Write(elv, 0, elv.Length);
+                fs.Write(endRecordSignature, 0, endRecordSignature.Length);
             }
             catch { }
             // Sixteen bytes of all ones fill the disk numbers, entry counts, directory size and
