@@ -221,8 +221,8 @@ namespace WelneLix
                     fs.Write(pon, 0, 2);
                     // These eight zero bytes cover the comment length, disk start, internal
                     // attributes and the low half of the external attributes.
-                    byte[] pox = new byte[8];
-                    fs.Write(pox, 0, 8);
+                    byte[] commentDiskAndAttributes = new byte[8];
+                    fs.Write(commentDiskAndAttributes, 0, 8);
                     // The last four bytes set the 32-bit local header offset to all ones, which
                     // sends readers to the ZIP64 offset in the extra field.
                     byte[] poy = new byte[] { 0xED, 0x41, 0xFF, 0xFF, 0xFF, 0xFF };
