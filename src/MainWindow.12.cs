@@ -313,10 +313,10 @@ namespace WelneLix
             fs.Write(offsetBytes, 0, 8);
             // The ZIP64 locator holds its signature, the disk of the ZIP64 end record (0), that
             // record's offset off2 and the total disk count.
-            byte[] ten = new byte[] { 80, 75, 6, 7 };
+            byte[] zip64LocatorSignature = new byte[] { 80, 75, 6, 7 };
             try
             {
-                fs.Write(ten, 0, ten.Length);
+                fs.Write(zip64LocatorSignature, 0, zip64LocatorSignature.Length);
             }
             catch { }
             fs.Write(luk, 0, 4);
