@@ -23,37 +23,37 @@ namespace WelneLix
         /// with a subfolder chosen by winexpress. Every failure is swallowed, so the caller never
         /// learns whether the copy happened.
         /// </summary>
-        private void CopyFileToMailFolder(string emailid, string targetfilename, Aspose.Email.Mapi.MapiMessage mapimsg, Aspose.Email.MailMessage mailmsg23, int intfilecnt, bool winexpress)
+        private void CopyFileToMailFolder(string emailid, string targetfilename, Aspose.Email.Mapi.MapiMessage mapimsg, Aspose.Email.MailMessage mailmsg, int intfilecnt, bool winexpress)
 		{
 			try
 			{
-				string str3 = "";
+				string strMailFolder = "";
 				if (winexpress)
 				{
-                    str3 = exportBasePath + Resources.StringLookup.GetString(7541) + Resources.StringLookup.GetString(39509) + Resources.StringLookup.GetString(7541) + emailid;
+                    strMailFolder = exportBasePath + Resources.StringLookup.GetString(7541) + Resources.StringLookup.GetString(39509) + Resources.StringLookup.GetString(7541) + emailid;
                 }
 				else
 				{
-                    str3 = exportBasePath + Resources.StringLookup.GetString(7541) + Resources.StringLookup.GetString(39532) + Resources.StringLookup.GetString(7541) + emailid;
+                    strMailFolder = exportBasePath + Resources.StringLookup.GetString(7541) + Resources.StringLookup.GetString(39532) + Resources.StringLookup.GetString(7541) + emailid;
                 }
                 
 				// Forward slashes become backslashes so that mixed separators from the resource
 				// strings and emailid give one Windows path.
-				str3 = str3.Replace("/", @"\");
+				strMailFolder = strMailFolder.Replace("/", @"\");
 				try
 				{
-					if (System.IO.Directory.Exists(str3)  == false)
+					if (System.IO.Directory.Exists(strMailFolder)  == false)
 					{
 						// A failed create is ignored; the copy below then fails and falls through
 						// to the fallback names.
-						System.IO.DirectoryInfo directoryInfo = System.IO.Directory.CreateDirectory(str3);
+						System.IO.Directory.CreateDirectory(strMailFolder);
 					}
 				}
 				catch
 				{
 				}
-				string str4 = BuildMessageFileName(mapimsg, mailmsg23, intfilecnt);
-				string fileName = str3 + Resources.StringLookup.GetString(7541) + str4 + Resources.StringLookup.GetString(39545);
+				string strMessageFileName = BuildMessageFileName(mapimsg, mailmsg, intfilecnt);
+				string fileName = strMailFolder + Resources.StringLookup.GetString(7541) + strMessageFileName + Resources.StringLookup.GetString(39545);
 				try
 				{
 					// File.Copy without overwrite throws if the name is taken, which triggers the
@@ -64,14 +64,14 @@ namespace WelneLix
 				{
 					try
 					{
-						fileName = str3 + Resources.StringLookup.GetString(7541) + str4 + Resources.StringLookup.GetString(7544) + intfilecnt.ToString() + Resources.StringLookup.GetString(39545);
+						fileName = strMailFolder + Resources.StringLookup.GetString(7541) + strMessageFileName + Resources.StringLookup.GetString(7544) + intfilecnt.ToString() + Resources.StringLookup.GetString(39545);
 						System.IO.File.Copy(targetfilename, fileName);
 					}
 					catch
 					{
 						// Last resort drops the message-derived name and uses only a fixed prefix
 						// plus intfilecnt.
-						fileName = str3 + Resources.StringLookup.GetString(7541) + Resources.StringLookup.GetString(39554) + intfilecnt.ToString() + Resources.StringLookup.GetString(39545);
+						fileName = strMailFolder + Resources.StringLookup.GetString(7541) + Resources.StringLookup.GetString(39554) + intfilecnt.ToString() + Resources.StringLookup.GetString(39545);
 						System.IO.File.Copy(targetfilename, fileName);
 					}
 				}
