@@ -21,10 +21,10 @@ namespace WelneLix
                 StreamWriter file;
                 // Plain concatenation, so strInstallationPath must already end with a directory
                 // separator for the log to land inside that folder.
-                string streamLog = strInstallationPath + "pstconvert.log";
+                string strLogPath = strInstallationPath + "pstconvert.log";
                 System.IO.FileStream fileStreamLog = null;
 
-                FileInfo fileInfoLog = new FileInfo(streamLog);
+                FileInfo fileInfoLog = new FileInfo(strLogPath);
 
                 // Creates the file on first use and otherwise opens it in append mode, so earlier
                 // lines are kept. Any I/O error is caught below and that line is lost.
@@ -32,7 +32,7 @@ namespace WelneLix
                     fileStreamLog = fileInfoLog.Create();
                 }
                 else {
-                    fileStreamLog = new FileStream(streamLog, System.IO.FileMode.Append);
+                    fileStreamLog = new FileStream(strLogPath, System.IO.FileMode.Append);
                 }
 
                 file = new StreamWriter(fileStreamLog);
