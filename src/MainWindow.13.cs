@@ -320,10 +320,10 @@ namespace WelneLix
                     endPos = endPos + outerL.Length;
                     strSource = strSource.Remove(startPos, endPos - startPos);
 
-                    string strOne = string.Empty;
-                    strOne = innerL + StringLookup.GetString(34556) + MAPIMessage.Subject + outerL;
+                    string convertedSubject = string.Empty;
+                    convertedSubject = innerL + StringLookup.GetString(34556) + MAPIMessage.Subject + outerL;
 
-                    strSource = strSource.Insert(startPos, strOne);
+                    strSource = strSource.Insert(startPos, convertedSubject);
                 }
                 catch
                 {
@@ -343,10 +343,10 @@ namespace WelneLix
                                     StringLookup.GetString(38577) +
                                     MAPIMessage.DeliveryTime.Hour.ToString() + StringLookup.GetString(38580) + MAPIMessage.DeliveryTime.Minute.ToString() +
                                     StringLookup.GetString(38580) + MAPIMessage.DeliveryTime.Second.ToString();
-                    string strThree = string.Empty;
-                    strThree = innerL + StringLookup.GetString(34556) + dateL + outerL;
+                    string convertedDate = string.Empty;
+                    convertedDate = innerL + StringLookup.GetString(34556) + dateL + outerL;
 
-                    strSource = strSource.Insert(startPos, strThree);
+                    strSource = strSource.Insert(startPos, convertedDate);
                 }
                 catch
                 {
@@ -366,10 +366,10 @@ namespace WelneLix
                                    StringLookup.GetString(38577) +
                                    MAPIMessage.DeliveryTime.Hour.ToString() + StringLookup.GetString(38580) + MAPIMessage.DeliveryTime.Minute.ToString() +
                                    StringLookup.GetString(38580) + MAPIMessage.DeliveryTime.Second.ToString();
-                    string strThree = string.Empty;
-                    strThree = innerL + StringLookup.GetString(34556) + dateL + outerL;
+                    string convertedDate = string.Empty;
+                    convertedDate = innerL + StringLookup.GetString(34556) + dateL + outerL;
 
-                    strSource = strSource.Insert(startPos, strThree);
+                    strSource = strSource.Insert(startPos, convertedDate);
                 }
                 catch
                 {
@@ -389,11 +389,11 @@ namespace WelneLix
                                    StringLookup.GetString(38577) +
                                    MAPIMessage.DeliveryTime.Hour.ToString() + StringLookup.GetString(38580) + MAPIMessage.DeliveryTime.Minute.ToString() +
                                    StringLookup.GetString(38580) + MAPIMessage.DeliveryTime.Second.ToString();
-                    string strThree = string.Empty;
+                    string convertedDate = string.Empty;
 
-                    strThree = innerL + StringLookup.GetString(34556) + dateL + outerL;
+                    convertedDate = innerL + StringLookup.GetString(34556) + dateL + outerL;
 
-                    strSource = strSource.Insert(startPos, strThree);
+                    strSource = strSource.Insert(startPos, convertedDate);
                 }
                 catch
                 {
