@@ -28,7 +28,7 @@ namespace WelneLix
                     {
                         if (!Directory.Exists(strAttSavePath))
                         {
-                            DirectoryInfo di = Directory.CreateDirectory(strAttSavePath);
+                            Directory.CreateDirectory(strAttSavePath);
                         }
 
                         try
@@ -114,8 +114,7 @@ namespace WelneLix
                                                 StringLookup.GetString(34248) + fileName + StringLookup.GetString(34248) + StringLookup.GetString(28003);
 
                                     string val = string.Empty;
-                                    string full = attFilePath;
-                                    val = full.Remove(0, outputPathTextBox.Text.ToString().Length + 1);
+                                    val = attFilePath.Remove(0, outputPathTextBox.Text.ToString().Length + 1);
                                     val = val.Replace(StringLookup.GetString(7541), StringLookup.GetString(24856));
 
                                     attSource = attSource + StringLookup.GetString(37332) + StringLookup.GetString(34248) + val + StringLookup.GetString(34248) + StringLookup.GetString(37367);
@@ -163,8 +162,7 @@ namespace WelneLix
                                             StringLookup.GetString(34248) + att.Name + StringLookup.GetString(34248) + StringLookup.GetString(28003);
 
                                 string val = string.Empty;
-                                string full = attFilePath;
-                                val = full.Remove(0, outputPathTextBox.Text.ToString().Length + 1);
+                                val = attFilePath.Remove(0, outputPathTextBox.Text.ToString().Length + 1);
                                 val = val.Replace(StringLookup.GetString(7541), StringLookup.GetString(24856));
 
                                 attSource = attSource + StringLookup.GetString(37332) + StringLookup.GetString(34248) + val + StringLookup.GetString(34248) + StringLookup.GetString(37367);
