@@ -282,12 +282,11 @@ namespace WelneLix
                         strVCard = strVCard.Remove(intOldPos, intNewPos - intOldPos);
                         //For E-Mail Address of Contact
                         string strrAddHomeRes = string.Concat(new string[] { "EMAIL;INTERNET;CHARSET=utf-8:" });
-                        string strEmailAddress = strBody;
                         strrAddHomeRes += "\r\nEMAIL;INTERNET;CHARSET=utf-8;";
                         // The address is wrapped in plain double quotes. This differs from the
                         // other fields, which start with an escaped quote and have no closing
                         // quote.
-                        strrAddHomeRes = strrAddHomeRes + "TYPE=INTERNET:" + "\"" + strEmailAddress + "\"" + "\r\n";
+                        strrAddHomeRes = strrAddHomeRes + "TYPE=INTERNET:" + "\"" + strBody + "\"" + "\r\n";
                         strrAddHomeRes += "EMAIL;INTERNET;CHARSET=utf-8;";
                         strrAddHomeRes += "TYPE=INTERNET:";
                         // Re-adding the end marker leaves the card with text to match if the
