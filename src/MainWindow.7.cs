@@ -276,7 +276,7 @@ namespace WelneLix
 				catch
 				{
 					string strMsg = StringLookup.Get(28023);
-					System.Windows.Forms.DialogResult result1 = MainWindow.TopMostMessageBox.Show(strMsg, messageBoxCaption, System.Windows.Forms.MessageBoxButtons.OK);
+					MainWindow.TopMostMessageBox.Show(strMsg, messageBoxCaption, System.Windows.Forms.MessageBoxButtons.OK);
 					ResetControls();
 					return;
 				}
@@ -365,11 +365,11 @@ namespace WelneLix
 				string destPath=outputPathTextBox.Text; 
 				
 				ResetControls();
-				System.Windows.Forms.DialogResult result2 = MainWindow.TopMostMessageBox.Show(strMessage, messageBoxCaption);
+				MainWindow.TopMostMessageBox.Show(strMessage, messageBoxCaption);
 				if( outlookNotInstalled)
 				{
 					strMessage = StringLookup.Get(28715);
-					System.Windows.Forms.DialogResult result = MainWindow.TopMostMessageBox.Show(strMessage, messageBoxCaption);
+					MainWindow.TopMostMessageBox.Show(strMessage, messageBoxCaption);
 				}
 
 				string developerLog = strInstallationPath + StringLookup.Get(5857);
@@ -380,7 +380,7 @@ namespace WelneLix
 
 				if (Directory.Exists(destPath))
 				{
-					Process proc = Process.Start(StringLookup.Get(28967), destPath);
+					Process.Start(StringLookup.Get(28967), destPath);
 				}
 			}
 			catch (Exception exc) 
