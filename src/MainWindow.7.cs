@@ -281,7 +281,7 @@ namespace WelneLix
 					return;
 				}
 				int counter = 0;
-				int fnd;
+				int lastSlashIndex;
 				// Cancellation is checked only between files, so a file that has started is always
 				// finished first.
 				while (counter < srcMboxFiles.Count) 
@@ -292,12 +292,12 @@ namespace WelneLix
 							break;
 						
 						fileName = string.Empty;
-						fnd = srcMboxFiles[counter].ToString().LastIndexOf('\\');
+						lastSlashIndex = srcMboxFiles[counter].ToString().LastIndexOf('\\');
 						// A path with no backslash leaves fileName empty, so the output names come
 						// from the suffixes alone.
-						if (fnd != -1) 
+						if (lastSlashIndex != -1) 
 						{
-							fileName = srcMboxFiles[counter].ToString().Substring(fnd + 1);
+							fileName = srcMboxFiles[counter].ToString().Substring(lastSlashIndex + 1);
 							fileName = fileName.Replace(StringLookup.Get(28171), "");
 						}
 						try 
