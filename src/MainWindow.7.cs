@@ -249,7 +249,7 @@ namespace WelneLix
 		{
 			try
 			{ 
-				string strOutlookPath = string.Empty, fileName = string.Empty;
+				string strTemplatePath = string.Empty, fileName = string.Empty;
 				string notesVersion = string.Empty, notesVersion1 = string.Empty;
 
 				try
@@ -306,11 +306,11 @@ namespace WelneLix
 							archiveNotesDb = null;
 							databaseFilePath = outputPathTextBox.Text + StringLookup.Get(7541) + fileName + StringLookup.Get(28182);
 							string strTempSavePath = outputPathTextBox.Text + StringLookup.Get(7541) + fileName + StringLookup.Get(19636);
-							strOutlookPath = StringLookup.Get(28203) + notesVersion1 + StringLookup.Get(28212);
+							strTemplatePath = StringLookup.Get(28203) + notesVersion1 + StringLookup.Get(28212);
 							// The template database is looked up by the version-specific path
 							// built on the line above. Its CreateFromTemplate call makes the new
 							// database at strTempSavePath.
-							NotesDatabase oNotesDatabase = notesSession.GetDatabase("", strOutlookPath, true);
+							NotesDatabase oNotesDatabase = notesSession.GetDatabase("", strTemplatePath, true);
 
 							archiveNotesDb = oNotesDatabase.CreateFromTemplate("", strTempSavePath, true, 0);
 							archiveNotesDb.GrantAccess(StringLookup.Get(28221), ACLLEVEL.ACLLEVEL_READER);
