@@ -331,12 +331,12 @@ namespace WelneLix
                                         if ((completedJobs == 13) || (completedJobs == 28))
                                         {
                                             strLog = StringLookup.GetString(26271);
-                                            DialogResult result_m365conn = MessageBox.Show(strLog, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+                                            MessageBox.Show(strLog, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
                                             System.Diagnostics.Process.Start(StringLookup.GetString(26737));
                                         }
                                         else if (completedJobs == 15)
                                         {
-                                            DialogResult result_gwsconn = MessageBox.Show(StringLookup.GetString(26836), messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+                                            MessageBox.Show(StringLookup.GetString(26836), messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
                                             System.Diagnostics.Process.Start(StringLookup.GetString(27342));
                                         }
                                         else if ((completedJobs == 29) || (completedJobs == 30) || (completedJobs == 27))
@@ -448,7 +448,7 @@ namespace WelneLix
                                                 FolderCollection fc = imap.DownloadFolders(false, null, folderPath);
                                                 if (fc.Count == 0)
                                                 {
-                                                    bool success = imap.CreateFolder(folderPath);
+                                                    imap.CreateFolder(folderPath);
                                                 }
                                             }
                                             else
@@ -492,7 +492,7 @@ namespace WelneLix
                                     imapClient.Dispose();
                                 else
                                 {
-                                    Boolean success = imap.Disconnect();
+                                    imap.Disconnect();
                                 }
                             }
                             catch
@@ -502,7 +502,7 @@ namespace WelneLix
                     }
                     catch (Exception ex)
                     {
-                        DialogResult result = MessageBox.Show(ex.Message);
+                        MessageBox.Show(ex.Message);
                         ResetControls();
                         return;
                     }
@@ -598,12 +598,12 @@ namespace WelneLix
                 // shown.
                 ResetControls();
 
-                DialogResult DMAResult = TopMostMessageBox.Show(strLog, messageBoxCaption);
+                TopMostMessageBox.Show(strLog, messageBoxCaption);
 
                 if (outlookNotInstalled)
                 {
                     strLog = StringLookup.GetString(28715);
-                    DialogResult emailUnroutable = TopMostMessageBox.Show(strLog, messageBoxCaption);
+                    TopMostMessageBox.Show(strLog, messageBoxCaption);
                 }
                 // The log file is opened only if it exists; the program used to open it comes from
                 // the lookup.
@@ -615,7 +615,7 @@ namespace WelneLix
             }
             catch (Exception ex)
             {
-                DialogResult result = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
                 ResetControls();
             }
         }
