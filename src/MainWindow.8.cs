@@ -19,9 +19,9 @@ namespace WelneLix
         {
             try
             {
-                string fileName = string.Empty;
+                string lastLoggedFolder = string.Empty;
                 String folderName, strLog;
-                // fileName remembers the last folder announced in the log, so the mapping lines
+                // lastLoggedFolder remembers the last folder announced in the log, so the mapping lines
                 // are written once per change of target rather than once per file.
                 for (int i = 0; i < srcMboxFiles.Count; i++)
                 {
@@ -105,7 +105,7 @@ namespace WelneLix
                                     // Logs the source folder and target only when the target
                                     // differs from the previous file's, and only if it is not
                                     // empty.
-                                    if (strFolderName != fileName)
+                                    if (strFolderName != lastLoggedFolder)
                                     {
                                         if (strFolderName.Length > 0)
                                         {
@@ -122,7 +122,7 @@ namespace WelneLix
                                             }
                                         }
 
-                                        fileName = strFolderName;
+                                        lastLoggedFolder = strFolderName;
                                     }
                                 }
                                 catch
