@@ -157,10 +157,10 @@ namespace WelneLix
                             // The file name without directory is taken from the last backslash;
                             // with no backslash originalName stays empty and the folder path ends
                             // in the separator only.
-                            int i_ls = srcMboxFiles[i].ToString().LastIndexOf('\\');
-                            if (i_ls != -1)
+                            int lastSlashIndex = srcMboxFiles[i].ToString().LastIndexOf('\\');
+                            if (lastSlashIndex != -1)
                             {
-                                originalName = srcMboxFiles[i].ToString().Substring(i_ls + 1);
+                                originalName = srcMboxFiles[i].ToString().Substring(lastSlashIndex + 1);
                                 originalName = originalName.Replace(StringLookup.GetString(28171), "");
 
                             }
@@ -254,10 +254,10 @@ namespace WelneLix
 
                                     string originalName = string.Empty;
 
-                                    int i_ls = srcMboxFiles[i].ToString().LastIndexOf('\\');
-                                    if (i_ls != -1)
+                                    int lastSlashIndex = srcMboxFiles[i].ToString().LastIndexOf('\\');
+                                    if (lastSlashIndex != -1)
                                     {
-                                        originalName = srcMboxFiles[i].ToString().Substring(i_ls + 1);
+                                        originalName = srcMboxFiles[i].ToString().Substring(lastSlashIndex + 1);
                                         originalName = originalName.Replace(StringLookup.GetString(28171), "");
 
                                     }
@@ -367,10 +367,10 @@ namespace WelneLix
 
                             string originalName = string.Empty;
 
-                            int i_ls = srcMboxFiles[i].ToString().LastIndexOf('\\');
-                            if (i_ls != -1)
+                            int lastSlashIndex = srcMboxFiles[i].ToString().LastIndexOf('\\');
+                            if (lastSlashIndex != -1)
                             {
-                                originalName = srcMboxFiles[i].ToString().Substring(i_ls + 1);
+                                originalName = srcMboxFiles[i].ToString().Substring(lastSlashIndex + 1);
                                 originalName = originalName.Replace(StringLookup.GetString(28171), "");
                             }
 
