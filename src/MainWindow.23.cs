@@ -96,8 +96,8 @@ namespace WelneLix
 
 		private void OnSearchMailsChanged(object sender, EventArgs e)
 		{
-			List<string> newlist2 = new List<string>();
-			List<string> objlstCheckedFolders = new List<string>();
+			List<string> accountsSelected = new List<string>();
+			List<string> userNames = new List<string>();
 
 			// if Search All UserMailboxes is selected, show GUI to select users
 			if(searchMailsCheckBox.Checked)
@@ -127,20 +127,20 @@ namespace WelneLix
 					accountMenu.Items.Clear();
 					
 
-					objlstCheckedFolders = objsreachmail.strUserName;
-					newlist2 = objsreachmail.strAccountsSelected;
+					userNames = objsreachmail.strUserName;
+					accountsSelected = objsreachmail.strAccountsSelected;
 
-					for(int i=0;i<objlstCheckedFolders.Count;i++)    
+					for(int i=0;i<userNames.Count;i++)    
 					{
 						try
 						{
-							string strx=newlist2[i];
-							string stry = objlstCheckedFolders[i];
+							string strAccount=accountsSelected[i];
+							string strUser = userNames[i];
 							// Entries read as name, two spaces, then the account in quotes, e.g.
-							// "Ann  ( 'acct1' )". A pair whose index is past the end of newlist2
+							// "Ann  ( 'acct1' )". A pair whose index is past the end of accountsSelected
 							// throws and is skipped.
-							string strc = stry + "  ( '" + strx  + "' )";
-							displayItems.Add(strc);
+							string strEntry = strUser + "  ( '" + strAccount  + "' )";
+							displayItems.Add(strEntry);
 						}
 						catch{}
 					
