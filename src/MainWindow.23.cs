@@ -49,7 +49,7 @@ namespace WelneLix
                         frmBatchTarget.strMessageBoxCaption = messageBoxCaption;
                     }
                     catch { }
-					DialogResult dlgResult=frmBatchTarget.ShowDialog();
+					frmBatchTarget.ShowDialog();
 					// Any result other than button 2 clears the box. That raises this handler
 					// again and runs the else branch, which makes the fields visible again.
 					if(frmBatchTarget.iButtonPressed != 2)
@@ -113,7 +113,7 @@ namespace WelneLix
                     objsreachmail.iListViewSelectedIndex = completedJobs;
                 }
                 catch { }
-				DialogResult dlgResult = objsreachmail.ShowDialog();
+				objsreachmail.ShowDialog();
 			
 				
 			
@@ -227,7 +227,6 @@ namespace WelneLix
 					{
 						try
 						{
-						String straccountname= displayItems[j];
 						if(displayItems[j].Contains(contactNames[i]))
 						{
 							this.mappingGrid.Rows[i].Cells[1].Value = displayItems[j];   
@@ -316,7 +315,7 @@ namespace WelneLix
 		private void AddRootNode ()
 		{
 
-			int nodeIndex = folderTree.Nodes.Add(rootNode);
+			folderTree.Nodes.Add(rootNode);
 			folderTree.Nodes[0].Expand ();
 			// This also expands the root's first child, so rootNode must have at least one child
 			// node.
@@ -352,7 +351,7 @@ namespace WelneLix
 				topmostForm.Show();
 				// Make sure it's the last window displayed. This has no effect
 				// on the actual modal dialog, since it hasn't been shown yet.
-				bool result = topmostForm.Focus();
+				topmostForm.Focus();
 				topmostForm.BringToFront();
 				// Assign topmost as the owner of the MessageBox. This
 				// actually makes the messagebox owned by the form, but
