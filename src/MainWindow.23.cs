@@ -174,13 +174,12 @@ namespace WelneLix
 							}
 						}
 
-						string stremailaddress = stremailid;
 						ListViewItem item1 = new ListViewItem();
                         
 						// Only the text before the first comma is shown.
-						string[] wordlist = stremailaddress.Split(new Char [] {','});
-						string str1 = contacts[i].DisplayName + "  ( '" + wordlist[0] + "' )";
-						displayItems.Add(str1);
+						string[] wordlist = stremailid.Split(new Char [] {','});
+						string strEntry = contacts[i].DisplayName + "  ( '" + wordlist[0] + "' )";
+						displayItems.Add(strEntry);
 
 					}
 					catch{}
