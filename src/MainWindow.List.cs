@@ -646,10 +646,10 @@ namespace WelneLix
 
                 try
                 {
-                    DateTime tivalue10 = clientMsg.DeliveryTime;
+                    DateTime deliveryTime = clientMsg.DeliveryTime;
                     // A field that throws still adds an empty quoted value, so each record always
                     // has eight fields in the same order.
-                    strMailData += q1.ToString() + tivalue10.ToString() + q1.ToString() + q2.ToString();
+                    strMailData += q1.ToString() + deliveryTime.ToString() + q1.ToString() + q2.ToString();
                 }
                 catch
                 {
@@ -667,14 +667,14 @@ namespace WelneLix
 
                 try
                 {
-                    String tmpStrold = clientMsg.Body;
-                    tmpStrold = tmpStrold.Replace(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34248), "");
+                    String strBody = clientMsg.Body;
+                    strBody = strBody.Replace(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34248), "");
                     // The body is cut to 32500 characters.
-                    if (tmpStrold.Length > 32500)
+                    if (strBody.Length > 32500)
                     {
-                        tmpStrold = tmpStrold.Remove(32500);
+                        strBody = strBody.Remove(32500);
                     }
-                    strMailData += q1.ToString() + tmpStrold + q1.ToString() + q2.ToString();
+                    strMailData += q1.ToString() + strBody + q1.ToString() + q2.ToString();
                 }
                 catch
                 {
@@ -750,7 +750,7 @@ namespace WelneLix
 
                 try
                 {
-                    string strpp = String.Empty;
+                    string strSavedAttachDir = String.Empty;
                     foreach (MapiAttachment att in ((MapiMessageItemBase)clientMsg).Attachments)
                     {
                         String fm1 = String.Empty;
@@ -783,14 +783,14 @@ namespace WelneLix
                                 // The directory field stays empty unless at least one attachment
                                 // was saved. A failed save is swallowed and leaves the field
                                 // unchanged.
-                                strpp = strDumpDir;
+                                strSavedAttachDir = strDumpDir;
                             }
                         }
                         catch
                         {
                         }
                     }
-                    strMailData += q1.ToString() + strpp + q1.ToString() + q2.ToString();
+                    strMailData += q1.ToString() + strSavedAttachDir + q1.ToString() + q2.ToString();
                 }
                 catch
                 {
