@@ -67,7 +67,7 @@ namespace WelneLix
                             String strreq = outputPathTextBox.Text.Substring(0, outputPathTextBox.Text.Length - 4);
                             if (!System.IO.Directory.Exists(strreq))
                             {
-                                System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strreq);
+                                System.IO.Directory.CreateDirectory(strreq);
                             }
                             strreq = strreq + StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(7541) + strFolderReadName + StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(18130);
                             // This tries at most 100 names. Each collision appends the separator
@@ -326,13 +326,13 @@ namespace WelneLix
 
                 ResetControls();
 
-                DialogResult drYesNoResult =  TopMostMessageBox.Show(showStringMessage, messageBoxCaption);
+                TopMostMessageBox.Show(showStringMessage, messageBoxCaption);
 
 
                 if (outlookNotInstalled)
                 {
                     showStringMessage = StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(28715);
-                    DialogResult result = TopMostMessageBox.Show(showStringMessage, messageBoxCaption);
+                    TopMostMessageBox.Show(showStringMessage, messageBoxCaption);
                 }
 
                 String strvideopath = strInstallationPath + StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(5857);
@@ -345,7 +345,7 @@ namespace WelneLix
                 // strOpenResPath empty, and nothing is opened.
                 if (System.IO.Directory.Exists(strOpenResPath))
                 {
-                    System.Diagnostics.Process proc = System.Diagnostics.Process.Start(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(28967), strOpenResPath);
+                    System.Diagnostics.Process.Start(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(28967), strOpenResPath);
                 }
             }
             catch (System.Exception ex)
@@ -353,7 +353,7 @@ namespace WelneLix
 
                 // Any error outside the per-file loop ends the run. ResetControls still runs so
                 // the form is usable again.
-                DialogResult result1 = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
                 ResetControls();
             }
 
@@ -770,7 +770,7 @@ namespace WelneLix
                                 String strDumpDir = strAttachDir + StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(31147);
                                 if (!System.IO.Directory.Exists(strDumpDir))
                                 {
-                                    System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strDumpDir);
+                                    System.IO.Directory.CreateDirectory(strDumpDir);
                                 }
                                 string strSavePath = System.IO.Path.GetFullPath(strDumpDir + StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(7541) + fm1);
                                 string strDumpRoot = System.IO.Path.GetFullPath(strDumpDir).TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
