@@ -287,7 +287,7 @@ namespace WelneLix
                     }
                     catch (Exception exc)
                     {
-                        DialogResult result = MessageBox.Show(exc.Message);
+                        MessageBox.Show(exc.Message);
                         ResetControls();
                         return;
                     }
@@ -539,7 +539,7 @@ namespace WelneLix
                                     {
                                         // The returned flag is not read. Only the out folder
                                         // decides whether a new folder is created.
-                                        bool FolderExists = client.FolderExists(destinationFolder, folderName, out exchangeFolder);
+                                        client.FolderExists(destinationFolder, folderName, out exchangeFolder);
                                         if (exchangeFolder == null)
                                             exchangeFolder = client.CreateFolder(destinationFolder, folderName);
                                     }
