@@ -148,7 +148,7 @@ namespace WelneLix
                                 {
                                     dpath = dpath.Replace(com.BzipFileToConvertPath + "/", "");
                                     string folder = dpath.Replace("/", @"\");
-                                    bool b_Notes = Client.FolderExists(mailboxInfo.NotesUri, folder, out folderInfo);
+                                    Client.FolderExists(mailboxInfo.NotesUri, folder, out folderInfo);
                                     // The test is on folderInfo, not the returned bool, so the
                                     // folder is created whenever the lookup gives no folder info.
                                     if (folderInfo == null)
@@ -158,7 +158,7 @@ namespace WelneLix
                                 {
                                     dpath = dpath.Replace(com.BzipTaskPath + "/", "");
                                     string folder = dpath.Replace("/", @"\");
-                                    bool b_Task = Client.FolderExists(mailboxInfo.TasksUri, folder, out folderInfo);
+                                    Client.FolderExists(mailboxInfo.TasksUri, folder, out folderInfo);
                                     if (folderInfo == null)
                                         folderInfo = Client.CreateFolder(mailboxInfo.TasksUri, folder);
                                 }
@@ -172,7 +172,7 @@ namespace WelneLix
                                     }
                                     dpath = dpath.Replace(com.BzipInboxPath + "/", "");
                                     string folder = dpath.Replace("/", @"\");
-                                    bool b_inbox = Client.FolderExists(mailboxInfo.InboxUri, folder, out folderInfo);
+                                    Client.FolderExists(mailboxInfo.InboxUri, folder, out folderInfo);
                                     if (folderInfo == null)
                                         folderInfo = Client.CreateFolder(mailboxInfo.InboxUri, folder);
                                 }
@@ -184,7 +184,7 @@ namespace WelneLix
                                     }
                                     dpath = dpath.Replace(com.BzipDeletedItemsPath + "/", "");
                                     string folder = dpath.Replace("/", @"\");
-                                    bool b_deleted = Client.FolderExists(mailboxInfo.DeletedItemsUri, folder, out folderInfo);
+                                    Client.FolderExists(mailboxInfo.DeletedItemsUri, folder, out folderInfo);
                                     if (folderInfo == null)
                                         folderInfo = Client.CreateFolder(mailboxInfo.DeletedItemsUri, folder);
                                 }
@@ -196,7 +196,7 @@ namespace WelneLix
                                     }
                                     dpath = dpath.Replace(com.BzipDraftsPath + "/", "");
                                     string folder = dpath.Replace("/", @"\");
-                                    bool b_drafts = Client.FolderExists(mailboxInfo.DraftsUri, folder, out folderInfo);
+                                    Client.FolderExists(mailboxInfo.DraftsUri, folder, out folderInfo);
                                     if (folderInfo == null)
                                         folderInfo = Client.CreateFolder(mailboxInfo.DraftsUri, folder);
                                 }
@@ -208,7 +208,7 @@ namespace WelneLix
                                     }
                                     dpath = dpath.Replace(com.BzipSentItemsPath + "/", "");
                                     string folder = dpath.Replace("/", @"\");
-                                    bool b_sent = Client.FolderExists(mailboxInfo.SentItemsUri, folder, out folderInfo);
+                                    Client.FolderExists(mailboxInfo.SentItemsUri, folder, out folderInfo);
                                     if (folderInfo == null)
                                         folderInfo = Client.CreateFolder(mailboxInfo.SentItemsUri, folder);
                                 }
@@ -216,7 +216,7 @@ namespace WelneLix
                                 {
                                     dpath = dpath.Replace(com.BzipOutboxPath + "/", "");
                                     string folder = dpath.Replace("/", @"\");
-                                    bool b_outbox = Client.FolderExists(mailboxInfo.OutboxUri, folder, out folderInfo);
+                                    Client.FolderExists(mailboxInfo.OutboxUri, folder, out folderInfo);
                                     if (folderInfo == null)
                                         folderInfo = Client.CreateFolder(mailboxInfo.OutboxUri, folder);
                                 }
@@ -224,7 +224,7 @@ namespace WelneLix
                                 {
                                     dpath = dpath.Replace(com.BzipJournalPath + "/", "");
                                     string folder = dpath.Replace("/", @"\");
-                                    bool b_journal = Client.FolderExists(mailboxInfo.JournalUri, folder, out folderInfo);
+                                    Client.FolderExists(mailboxInfo.JournalUri, folder, out folderInfo);
                                     if (folderInfo == null)
                                         folderInfo = Client.CreateFolder(mailboxInfo.JournalUri, folder);
                                 }
@@ -246,7 +246,7 @@ namespace WelneLix
                                     }
                                     dpath = dpath.Replace(com.BzipCalendarPath + "/", "");
                                     string folder = dpath.Replace("/", @"\");
-                                    bool b_calendar = Client.FolderExists(mailboxInfo.CalendarUri, folder, out folderInfo);
+                                    Client.FolderExists(mailboxInfo.CalendarUri, folder, out folderInfo);
                                     if (folderInfo == null)
                                     {
                                         // Slash separation, already off, is set off for this
@@ -274,7 +274,7 @@ namespace WelneLix
                                     }
                                     dpath = dpath.Replace(com.BzipContactsPath + "/", "");
                                     string folder = dpath.Replace("/", @"\");
-                                    bool b_contacts = Client.FolderExists(mailboxInfo.ContactsUri, folder, out folderInfo);
+                                    Client.FolderExists(mailboxInfo.ContactsUri, folder, out folderInfo);
                                     if (folderInfo == null)
                                     {
                                         // As in the calendar branch, slash separation is switched
@@ -290,7 +290,7 @@ namespace WelneLix
                                     string folder = dpath.Replace("/", @"\");
                                     try
                                     {
-                                        bool b_root = Client.FolderExists(mailboxInfo.RootUri, folder, out folderInfo);
+                                        Client.FolderExists(mailboxInfo.RootUri, folder, out folderInfo);
                                         if (folderInfo == null)
                                             folderInfo = Client.CreateFolder(mailboxInfo.RootUri, folder);
                                     }
@@ -299,7 +299,7 @@ namespace WelneLix
                                         // If lookup or creation under the root fails for the
                                         // converted path, it is retried with destinationFolder,
                                         // which may hold the name returned by SwapFileExtension.
-                                        bool b_root1 = Client.FolderExists(mailboxInfo.RootUri, destinationFolder, out folderInfo);
+                                        Client.FolderExists(mailboxInfo.RootUri, destinationFolder, out folderInfo);
                                         if (folderInfo == null)
                                             folderInfo = Client.CreateFolder(mailboxInfo.RootUri, destinationFolder);
                                     }
@@ -335,7 +335,7 @@ namespace WelneLix
                         {
                             Path = mailboxInfo.RootUri;
                         }
-                        bool b_existing_folder = Client.FolderExists(Path, sPath, out folderInfo);
+                        Client.FolderExists(Path, sPath, out folderInfo);
                         if (folderInfo == null)
                         {
                             folderInfo = Client.CreateFolder(Path, sPath);
