@@ -56,7 +56,6 @@ namespace WelneLix
                     {
                         try
                         {                            
-                            ExchangeMailboxInfo impersonate_mailboxInfo;
                             try
                             {
                                 // A failed impersonation is ignored and the mailbox info lookup
@@ -68,8 +67,7 @@ namespace WelneLix
                             {                                
                             }
 
-                            impersonate_mailboxInfo = Client.GetMailboxInfo(impersonationAddress);
-                            mailboxInfo = impersonate_mailboxInfo;
+                            mailboxInfo = Client.GetMailboxInfo(impersonationAddress);
                         }
                         catch
                         {                            
