@@ -369,7 +369,6 @@ namespace WelneLix
                     // attachments go directly into the attment folder.
                     if(f_name.Length > 0)
                     { 
-                        string is_year = f_name.Trim();
                         f_name = f_name.Replace(':', '_');
                         f_name = f_name.Replace('*', '_');
                         f_name = f_name.Replace('?', '_');
@@ -410,7 +409,7 @@ namespace WelneLix
                         {
                             if (!(Directory.Exists(folderName)))
                             {
-                                DirectoryInfo di = Directory.CreateDirectory(folderName);
+                                Directory.CreateDirectory(folderName);
                             }
                         }
                         catch
@@ -420,7 +419,7 @@ namespace WelneLix
                             folderName = exportBasePath + "/" + f_name_1 + "/" + "attment\\Clone";
                             if (!(Directory.Exists(folderName)))
                             {
-                                DirectoryInfo di = Directory.CreateDirectory(folderName);
+                                Directory.CreateDirectory(folderName);
                             }
                         }
                         string sfile_path = folderName + "/" + disp_name;
