@@ -355,10 +355,10 @@ namespace WelneLix
 
         #region SaveAttachments
         /// <summary>
-        /// Saves every attachment of msg under exportBasePath/f_name_1/attment/f_name, skipping
+        /// Saves every attachment of msg under exportBasePath/sourceFileName/attment/f_name, skipping
         /// attachments whose file already exists; all errors are swallowed per attachment.
         /// </summary>
-        void SaveAttachments(MapiMessage msg, string f_name, string f_name_1)
+        void SaveAttachments(MapiMessage msg, string f_name, string sourceFileName)
         {
             try
             {                
@@ -404,7 +404,7 @@ namespace WelneLix
                         else if (ma.FileName != null)
                             disp_name = ma.FileName;
 
-                        string folderName = exportBasePath + "/" + f_name_1 + "\\attment\\" + f_name;
+                        string folderName = exportBasePath + "/" + sourceFileName + "\\attment\\" + f_name;
                         try
                         {
                             if (!(Directory.Exists(folderName)))
@@ -416,7 +416,7 @@ namespace WelneLix
                         {
                             // When the named folder cannot be created, attachments go to a shared
                             // "Clone" folder instead.
-                            folderName = exportBasePath + "/" + f_name_1 + "/" + "attment\\Clone";
+                            folderName = exportBasePath + "/" + sourceFileName + "/" + "attment\\Clone";
                             if (!(Directory.Exists(folderName)))
                             {
                                 Directory.CreateDirectory(folderName);
