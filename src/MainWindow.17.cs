@@ -102,7 +102,7 @@ namespace WelneLix
 
                 // The result message comes before the mail client warning, and both appear before
                 // anything is opened. The dialog results are not used.
-                DialogResult result = TopMostMessageBox.Show(strmessage, messageBoxCaption);
+                TopMostMessageBox.Show(strmessage, messageBoxCaption);
                 if (outlookNotInstalled)
                 {
                     strmessage = MessageBoxResources.OutlookNotInstalled;
@@ -125,7 +125,7 @@ namespace WelneLix
             }
             catch (Exception ex)
             {
-                DialogResult dialog = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -199,7 +199,7 @@ namespace WelneLix
                 string strLog = outputPathTextBox.Text;
                 ResetControls();
 
-                DialogResult result = TopMostMessageBox.Show(strmessage, messageBoxCaption);
+                TopMostMessageBox.Show(strmessage, messageBoxCaption);
                 if (outlookNotInstalled)
                 {
                     strmessage = MessageBoxResources.OutlookNotInstalled;
@@ -217,7 +217,7 @@ namespace WelneLix
             }
             catch (Exception ex)
             {
-                DialogResult dialog = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -288,7 +288,7 @@ namespace WelneLix
                 string strLog = outputPathTextBox.Text;
                 ResetControls();
 
-                DialogResult result = TopMostMessageBox.Show(strmessage, messageBoxCaption);
+                TopMostMessageBox.Show(strmessage, messageBoxCaption);
                 if (outlookNotInstalled)
                 {
                     strmessage = MessageBoxResources.OutlookNotInstalled;
@@ -308,7 +308,7 @@ namespace WelneLix
             }
             catch (Exception ex)
             {
-                DialogResult dialog = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -377,7 +377,7 @@ namespace WelneLix
                 string strLog = outputPathTextBox.Text;
                 ResetControls();
 
-                DialogResult result = TopMostMessageBox.Show(strmessage, messageBoxCaption);
+                TopMostMessageBox.Show(strmessage, messageBoxCaption);
                 if (outlookNotInstalled)
                 {
                     strmessage = MessageBoxResources.OutlookNotInstalled;
@@ -397,7 +397,7 @@ namespace WelneLix
             }
             catch (Exception ex)
             {
-                DialogResult dialog = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -466,7 +466,7 @@ namespace WelneLix
                 string strLog = outputPathTextBox.Text;
                 ResetControls();
 
-                DialogResult result = TopMostMessageBox.Show(strmessage, messageBoxCaption);
+                TopMostMessageBox.Show(strmessage, messageBoxCaption);
                 if (outlookNotInstalled)
                 {
                     strmessage = MessageBoxResources.OutlookNotInstalled;
@@ -486,7 +486,7 @@ namespace WelneLix
             }
             catch (Exception ex)
             {
-                DialogResult dialog = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -555,7 +555,7 @@ namespace WelneLix
                 string strLog = outputPathTextBox.Text;
                 ResetControls();
 
-                DialogResult result = TopMostMessageBox.Show(strmessage, messageBoxCaption);
+                TopMostMessageBox.Show(strmessage, messageBoxCaption);
                 if (outlookNotInstalled)
                 {
                     strmessage = MessageBoxResources.OutlookNotInstalled;
@@ -575,7 +575,7 @@ namespace WelneLix
             }
             catch (Exception ex)
             {
-                DialogResult dialog = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -644,7 +644,7 @@ namespace WelneLix
                 string strLog = outputPathTextBox.Text;
                 ResetControls();
 
-                DialogResult result = TopMostMessageBox.Show(strmessage, messageBoxCaption);
+                TopMostMessageBox.Show(strmessage, messageBoxCaption);
                 if (outlookNotInstalled)
                 {
                     strmessage = MessageBoxResources.OutlookNotInstalled;
@@ -662,7 +662,7 @@ namespace WelneLix
             }
             catch (Exception ex)
             {
-                DialogResult dialog = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
     }
