@@ -230,40 +230,40 @@ namespace WelneLix
 								{
 									try
 									{
-										string srsmail = contactNames[i];
+										string strSourceName = contactNames[i];
 										for (int j = 0; j < displayItems.Count; ++j)
 										{
 											try
 											{
-												string destmail = displayItems[j];
-												if (destmail.Contains(srsmail))
+												string strTarget = displayItems[j];
+												if (strTarget.Contains(strSourceName))
 												{
-													mappingGrid.Rows[i].Cells[1].Value = destmail;
+													mappingGrid.Rows[i].Cells[1].Value = strTarget;
 													break;
 												}
-												else if (destmail.IndexOf(srsmail, 0, StringComparison.OrdinalIgnoreCase) != -1)
+												else if (strTarget.IndexOf(strSourceName, 0, StringComparison.OrdinalIgnoreCase) != -1)
 												{
-													mappingGrid.Rows[i].Cells[1].Value = destmail;
+													mappingGrid.Rows[i].Cells[1].Value = strTarget;
 													break;
 												}
 												else
 												{
-													string mpart = srsmail;
-													int iend = mpart.IndexOf('@');
-													if (iend == -1)
-														iend = mpart.IndexOf('.');
-													if (iend != -1)
+													string strNamePart = strSourceName;
+													int iPartEnd = strNamePart.IndexOf('@');
+													if (iPartEnd == -1)
+														iPartEnd = strNamePart.IndexOf('.');
+													if (iPartEnd != -1)
 													{
-														mpart = mpart.Substring(0, iend);
+														strNamePart = strNamePart.Substring(0, iPartEnd);
 
-														if (destmail.Contains(mpart))
+														if (strTarget.Contains(strNamePart))
 														{
-															mappingGrid.Rows[i].Cells[1].Value = destmail;
+															mappingGrid.Rows[i].Cells[1].Value = strTarget;
 															continue;
 														}
-														else if (destmail.IndexOf(mpart, 0, StringComparison.OrdinalIgnoreCase) != -1)
+														else if (strTarget.IndexOf(strNamePart, 0, StringComparison.OrdinalIgnoreCase) != -1)
 														{
-															mappingGrid.Rows[i].Cells[1].Value = destmail;
+															mappingGrid.Rows[i].Cells[1].Value = strTarget;
 															continue;
 														}
 													}
@@ -324,42 +324,42 @@ namespace WelneLix
 								{
 									try
 									{
-										String ab = contactNames[i];
+										String strSourceName = contactNames[i];
 										for (int j = 0; j < failedFiles.Count; ++j)
 										{
 											try
 											{
-												// ab is reset on every pass because the fallback
+												// strSourceName is reset on every pass because the fallback
 												// below shortens it.
-												ab = contactNames[i];
-												string ab1 = failedFiles[j];
+												strSourceName = contactNames[i];
+												string strTarget = failedFiles[j];
 
 												// A full-name match breaks the loop, so the first
 												// such destination is kept.
-												if (ab1.Contains(ab))
+												if (strTarget.Contains(strSourceName))
 												{
-													mappingGrid.Rows[i].Cells[1].Value = ab1;
+													mappingGrid.Rows[i].Cells[1].Value = strTarget;
 													break;
 												}
-												else if (ab1.IndexOf(ab, 0, StringComparison.OrdinalIgnoreCase) != -1)
+												else if (strTarget.IndexOf(strSourceName, 0, StringComparison.OrdinalIgnoreCase) != -1)
 												{
-													mappingGrid.Rows[i].Cells[1].Value = ab1;
+													mappingGrid.Rows[i].Cells[1].Value = strTarget;
 													break;
 												}
 												else
 												{
 
-													int irem = ab.IndexOf('.');
-													if (irem != -1)
+													int iPartEnd = strSourceName.IndexOf('.');
+													if (iPartEnd != -1)
 													{
-														ab = ab.Substring(0, irem);
-														if (ab1.Contains(ab))
+														strSourceName = strSourceName.Substring(0, iPartEnd);
+														if (strTarget.Contains(strSourceName))
 														{
-															mappingGrid.Rows[i].Cells[1].Value = ab1;
+															mappingGrid.Rows[i].Cells[1].Value = strTarget;
 														}
-														else if (ab1.IndexOf(ab, 0, StringComparison.OrdinalIgnoreCase) != -1)
+														else if (strTarget.IndexOf(strSourceName, 0, StringComparison.OrdinalIgnoreCase) != -1)
 														{
-															mappingGrid.Rows[i].Cells[1].Value = ab1;
+															mappingGrid.Rows[i].Cells[1].Value = strTarget;
 														}
 													}
 												}
