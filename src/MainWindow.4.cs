@@ -169,9 +169,7 @@ namespace WelneLix
 												}
 											}
 
-											String ff = (String)str;
-
-											string[] strArrUSer = ff.Split(',');
+											string[] strArrUSer = str.Split(',');
 
 											string userpass = contacts[i].DisplayName + "   (" + strArrUSer[0] + ")";
 											displayItems.Add(userpass);
@@ -405,7 +403,7 @@ namespace WelneLix
 				{
 					SetNodeIconHandler sl = new SetNodeIconHandler(SetNodeIcon);
 					object[] arg = { node };
-					object objResult = this.Invoke(sl, arg);
+					this.Invoke(sl, arg);
 				}
 				else
 				{
@@ -432,7 +430,7 @@ namespace WelneLix
 				{
 					ExpandNodeHandler sl = new ExpandNodeHandler(ExpandNode);
 					object[] arg = { node };
-					object objResult = this.Invoke(sl, arg);
+					this.Invoke(sl, arg);
 				}
 				else
 				{
@@ -456,7 +454,7 @@ namespace WelneLix
 				{
 					SetBusyVisibleHandler sl = new SetBusyVisibleHandler(SetBusyVisible);
 					object[] arg = { bShow };
-					object objResult = this.Invoke(sl, arg);
+					this.Invoke(sl, arg);
 				}
 				else
 				{
@@ -509,7 +507,7 @@ namespace WelneLix
 				{
 					SetProgressStatusHandler sl = new SetProgressStatusHandler(ReportProgressStatus);
 					object[] arg = { iProgressValue };
-					object objResult = this.Invoke(sl, arg);
+					this.Invoke(sl, arg);
 				}
 				else
 				{
@@ -623,7 +621,7 @@ namespace WelneLix
 				{
 					SetStatusMessageHandler sl = new SetStatusMessageHandler(SetStatusMessage);
 					object[] arg = { iProgressValue };
-					object objResult = this.Invoke(sl, arg);
+					this.Invoke(sl, arg);
 				}
 				else
 				{
@@ -762,7 +760,7 @@ namespace WelneLix
 				{
 					SetStatusTextHandler sl = new SetStatusTextHandler(SetStatusText);
 					object[] arg = { strText };
-					object objResult = this.Invoke(sl, arg);
+					this.Invoke(sl, arg);
 				}
 				else
 				{
