@@ -142,7 +142,7 @@ namespace WelneLix
                     // The call blocks until the UI thread has run the reset, so the caller sees
                     // the finished state.
                     ResetControlsInvoker d = new ResetControlsInvoker(ResetControls);
-                    object o = this.Invoke(d, new object[] { });
+                    this.Invoke(d, new object[] { });
                 }
             }
             catch { }
@@ -339,7 +339,7 @@ namespace WelneLix
                         string message = "Please enter valid UserName / Password and Exchange Server name.";
                         MessageBoxButtons messageBoxButton = MessageBoxButtons.OK;
 
-                        DialogResult dr = MessageBox.Show(message, this.messageBoxCaption, messageBoxButton, MessageBoxIcon.Exclamation);
+                        MessageBox.Show(message, this.messageBoxCaption, messageBoxButton, MessageBoxIcon.Exclamation);
                         this.ResetControls();
                         return;
                     }
@@ -372,7 +372,7 @@ namespace WelneLix
                         string message = "Please enter valid UserName / Password and Exchange Server name.";
                         MessageBoxButtons messageBoxButton = MessageBoxButtons.OK;
 
-                        DialogResult dr = MessageBox.Show(message, this.messageBoxCaption, messageBoxButton, MessageBoxIcon.Exclamation);
+                        MessageBox.Show(message, this.messageBoxCaption, messageBoxButton, MessageBoxIcon.Exclamation);
                         this.ResetControls();
                         return;
                     }
@@ -385,7 +385,7 @@ namespace WelneLix
                 string message = "Please enter valid UserName / Password and Exchange Server name.";
                 MessageBoxButtons messageBoxButton = MessageBoxButtons.OK;
 
-                DialogResult dr = MessageBox.Show(message, this.messageBoxCaption, messageBoxButton, MessageBoxIcon.Exclamation);
+                MessageBox.Show(message, this.messageBoxCaption, messageBoxButton, MessageBoxIcon.Exclamation);
                 this.ResetControls();
                 return;
             }
@@ -418,7 +418,7 @@ namespace WelneLix
                 else
                 {
                     StartExchangeInvoker d = new StartExchangeInvoker(StartExchangeThread);
-                    object o = this.Invoke(d, new object[] { });
+                    this.Invoke(d, new object[] { });
                 }
             }
             catch

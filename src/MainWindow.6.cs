@@ -32,7 +32,7 @@ namespace WelneLix
                         else if (completedJobs == 28)
                             message = Resources.StringLookup.Get(27830);
                         buttons = MessageBoxButtons.OK;
-                        DialogResult result = MessageBox.Show(message,
+                        MessageBox.Show(message,
                             messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
                         anonymousCheckBox.Checked = false;
                         ResetControls();
@@ -380,13 +380,13 @@ namespace WelneLix
                                         completedJobs == 28)
                                     {
                                         string fallbackMessage = Resources.StringLookup.Get(26271);
-                                        DialogResult fallbackResult = MessageBox.Show(fallbackMessage, messageBoxCaption,
+                                        MessageBox.Show(fallbackMessage, messageBoxCaption,
                                             fallbackButtons, MessageBoxIcon.Exclamation);
                                         Process helpProcess = Process.Start(Resources.StringLookup.Get(26737));
                                     }
                                     else if (completedJobs == 15)
                                     {
-                                        DialogResult fallbackResult = MessageBox.Show(
+                                        MessageBox.Show(
                                             Resources.StringLookup.Get(26836),
                                             messageBoxCaption, fallbackButtons, MessageBoxIcon.Exclamation);
                                         Process helpProcess = Process.Start(Resources.StringLookup.Get(27342));
@@ -394,7 +394,7 @@ namespace WelneLix
                                     else if (!(completedJobs != 29 && completedJobs != 30) ||
                                              completedJobs == 27)
                                     {
-                                        DialogResult fallbackResult = MessageBox.Show(
+                                        MessageBox.Show(
                                             Resources.StringLookup.Get(27463),
                                             messageBoxCaption, fallbackButtons, MessageBoxIcon.Exclamation);
                                     }
@@ -460,7 +460,7 @@ namespace WelneLix
                 {
                     StartConversionDelegate invoker = new StartConversionDelegate(
                         StartConversion);
-                    object result = this.Invoke(invoker, new object[0]);
+                    this.Invoke(invoker, new object[0]);
                 }
             }
             catch
@@ -498,7 +498,7 @@ namespace WelneLix
                 {
                     StartConversionWorkerDelegate invoker =
                         new StartConversionWorkerDelegate(StartConversionWorker);
-                    object result = this.Invoke(invoker, new object[0]);
+                    this.Invoke(invoker, new object[0]);
                 }
             }
             catch
