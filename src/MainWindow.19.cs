@@ -471,9 +471,9 @@ namespace WelneLix
 				
 				string strFolderName = outputPathTextBox.Text.Trim();
 				
-				// Both branches build the same message, so completedJobs has no effect on the
+				// Both branches build the same message, so outputKind has no effect on the
 				// text.
-				if (completedJobs == 20)
+				if (outputKind == 20)
 				{
 					strMessage = strMessage+"\n\n"+"Extracted Files Path : "+strFolderName;
 				}

@@ -355,39 +355,39 @@ namespace WelneLix
 							CreateIndexFile(strIndexPath);
 							CreateIndexFile((Resources.StringLookup.Get(5960)));
 							
-							// completedJobs picks the log line naming the chosen job, for values 0
+							// outputKind picks the log line naming the chosen job, for values 0
 							// to 30. Any other value writes no job line.
-							if(completedJobs==0)CreateIndexFile((Resources.StringLookup.Get(6118)));
-							else if(completedJobs==1)CreateIndexFile((Resources.StringLookup.Get(6153)));
-							else if(completedJobs==2)CreateIndexFile((Resources.StringLookup.Get(6188)));
-							else if(completedJobs==3)CreateIndexFile((Resources.StringLookup.Get(6223)));
-							else if(completedJobs==4)CreateIndexFile((Resources.StringLookup.Get(6260)));
-							else if(completedJobs==5)CreateIndexFile((Resources.StringLookup.Get(6295)));
-							else if(completedJobs==6)CreateIndexFile((Resources.StringLookup.Get(6332)));
-							else if(completedJobs==7)CreateIndexFile((Resources.StringLookup.Get(6369)));
-							else if(completedJobs==8)CreateIndexFile((Resources.StringLookup.Get(6404)));
-							else if(completedJobs==9)CreateIndexFile((Resources.StringLookup.Get(6439)));
-							else if(completedJobs==10)CreateIndexFile((Resources.StringLookup.Get(6474)));
-							else if(completedJobs==11)CreateIndexFile((Resources.StringLookup.Get(6509)));
-							else if(completedJobs==12)CreateIndexFile((Resources.StringLookup.Get(6572)));
-							else if(completedJobs==13)CreateIndexFile((Resources.StringLookup.Get(6607)));
-							else if(completedJobs==14)CreateIndexFile((Resources.StringLookup.Get(6646)));
-							else if(completedJobs==15)CreateIndexFile((Resources.StringLookup.Get(6697)));
-							else if(completedJobs==16)CreateIndexFile((Resources.StringLookup.Get(6736)));
-							else if(completedJobs==17)CreateIndexFile((Resources.StringLookup.Get(6771)));
-							else if(completedJobs==18)CreateIndexFile((Resources.StringLookup.Get(6822)));
-							else if(completedJobs==19)CreateIndexFile((Resources.StringLookup.Get(6863)));
-							else if(completedJobs==20)CreateIndexFile((Resources.StringLookup.Get(6906)));
-							else if(completedJobs==21)CreateIndexFile((Resources.StringLookup.Get(6957)));
-							else if(completedJobs==22)CreateIndexFile((Resources.StringLookup.Get(7044)));
-							else if(completedJobs==23)CreateIndexFile((Resources.StringLookup.Get(7103)));
-							else if(completedJobs==24)CreateIndexFile((Resources.StringLookup.Get(7174)));
-							else if(completedJobs==25)CreateIndexFile((Resources.StringLookup.Get(7223)));
-							else if(completedJobs==26)CreateIndexFile((Resources.StringLookup.Get(7282)));
-							else if(completedJobs==27)CreateIndexFile((Resources.StringLookup.Get(7355)));
-							else if(completedJobs==28)CreateIndexFile((Resources.StringLookup.Get(7392)));
-							else if(completedJobs==29)CreateIndexFile((Resources.StringLookup.Get(7435)));
-							else if(completedJobs==30)CreateIndexFile((Resources.StringLookup.Get(7482)));
+							if(outputKind==0)CreateIndexFile((Resources.StringLookup.Get(6118)));
+							else if(outputKind==1)CreateIndexFile((Resources.StringLookup.Get(6153)));
+							else if(outputKind==2)CreateIndexFile((Resources.StringLookup.Get(6188)));
+							else if(outputKind==3)CreateIndexFile((Resources.StringLookup.Get(6223)));
+							else if(outputKind==4)CreateIndexFile((Resources.StringLookup.Get(6260)));
+							else if(outputKind==5)CreateIndexFile((Resources.StringLookup.Get(6295)));
+							else if(outputKind==6)CreateIndexFile((Resources.StringLookup.Get(6332)));
+							else if(outputKind==7)CreateIndexFile((Resources.StringLookup.Get(6369)));
+							else if(outputKind==8)CreateIndexFile((Resources.StringLookup.Get(6404)));
+							else if(outputKind==9)CreateIndexFile((Resources.StringLookup.Get(6439)));
+							else if(outputKind==10)CreateIndexFile((Resources.StringLookup.Get(6474)));
+							else if(outputKind==11)CreateIndexFile((Resources.StringLookup.Get(6509)));
+							else if(outputKind==12)CreateIndexFile((Resources.StringLookup.Get(6572)));
+							else if(outputKind==13)CreateIndexFile((Resources.StringLookup.Get(6607)));
+							else if(outputKind==14)CreateIndexFile((Resources.StringLookup.Get(6646)));
+							else if(outputKind==15)CreateIndexFile((Resources.StringLookup.Get(6697)));
+							else if(outputKind==16)CreateIndexFile((Resources.StringLookup.Get(6736)));
+							else if(outputKind==17)CreateIndexFile((Resources.StringLookup.Get(6771)));
+							else if(outputKind==18)CreateIndexFile((Resources.StringLookup.Get(6822)));
+							else if(outputKind==19)CreateIndexFile((Resources.StringLookup.Get(6863)));
+							else if(outputKind==20)CreateIndexFile((Resources.StringLookup.Get(6906)));
+							else if(outputKind==21)CreateIndexFile((Resources.StringLookup.Get(6957)));
+							else if(outputKind==22)CreateIndexFile((Resources.StringLookup.Get(7044)));
+							else if(outputKind==23)CreateIndexFile((Resources.StringLookup.Get(7103)));
+							else if(outputKind==24)CreateIndexFile((Resources.StringLookup.Get(7174)));
+							else if(outputKind==25)CreateIndexFile((Resources.StringLookup.Get(7223)));
+							else if(outputKind==26)CreateIndexFile((Resources.StringLookup.Get(7282)));
+							else if(outputKind==27)CreateIndexFile((Resources.StringLookup.Get(7355)));
+							else if(outputKind==28)CreateIndexFile((Resources.StringLookup.Get(7392)));
+							else if(outputKind==29)CreateIndexFile((Resources.StringLookup.Get(7435)));
+							else if(outputKind==30)CreateIndexFile((Resources.StringLookup.Get(7482)));
 						}
 						catch
 						{
@@ -408,8 +408,8 @@ namespace WelneLix
 
 						// These job numbers run on the exportWorker2 background worker, not on a
 						// separate thread. The output name is set the same way as the export path.
-						if(completedJobs==13 || completedJobs==14 || completedJobs==15 || completedJobs==24 || completedJobs==25 ||
-							completedJobs==26 || completedJobs==27 || completedJobs==28 || completedJobs==29 || completedJobs==30)
+						if(outputKind==13 || outputKind==14 || outputKind==15 || outputKind==24 || outputKind==25 ||
+							outputKind==26 || outputKind==27 || outputKind==28 || outputKind==29 || outputKind==30)
 						{
 							// The search and diagnostics controls are hidden only when the
 							// anonymous option is both visible and ticked.
@@ -459,35 +459,35 @@ namespace WelneLix
 							{
 								// Job 20 does not create the output folder here, because its
 								// branch builds its own folder under notesFilePath.
-								if(!Directory.Exists(outputPathTextBox.Text) && completedJobs!=20)
+								if(!Directory.Exists(outputPathTextBox.Text) && outputKind!=20)
 									Directory.CreateDirectory(outputPathTextBox.Text);
 
-								if(completedJobs==2 || completedJobs==3)
+								if(outputKind==2 || outputKind==3)
 									workerThread=new Thread(new ThreadStart(ConvertMailboxesMode2));
-								else if(completedJobs==1)
+								else if(outputKind==1)
 									workerThread=new Thread(new ThreadStart(ConvertMailboxesMode1));
-								else if(completedJobs==4)
+								else if(outputKind==4)
 									workerThread=new Thread(new ThreadStart(ExtractMboxesAlternate));
-								else if(completedJobs==5)
+								else if(outputKind==5)
 									workerThread=new Thread(new ThreadStart(ExtractMboxesWithSubfolderPath));
-								else if(completedJobs==6 || completedJobs==7)
+								else if(outputKind==6 || outputKind==7)
 									workerThread=new Thread(new ThreadStart(ExportMboxFolders));
-								else if(completedJobs==8)
+								else if(outputKind==8)
 									workerThread=new Thread(new ThreadStart(ExtractMboxesAndReport));
-								else if(completedJobs==9)
+								else if(outputKind==9)
 									workerThread=new Thread(new ThreadStart(ExtractMboxesGotoReport));
-								else if(completedJobs==10)
+								else if(outputKind==10)
 									workerThread=new Thread(new ThreadStart(ExtractMboxesSingleDialog));
 
 								// This chain is independent of the one above. The job numbers do
 								// not overlap, so at most one thread is assigned.
-								if(completedJobs==11)
+								if(outputKind==11)
 									workerThread=new Thread(new ThreadStart(ConvertMailboxesMode2));
-								else if(completedJobs==12)
+								else if(outputKind==12)
 									workerThread=new Thread(new ThreadStart(ConvertMailboxesMode19));
-								else if(completedJobs==16)
+								else if(outputKind==16)
 									workerThread=new Thread(new ThreadStart(ConvertMailboxesMode5));
-								else if(completedJobs==18)
+								else if(outputKind==18)
 								{
 									// Job 18 writes its archive to a dated file next to the output
 									// folder. The output path itself gets a suffix and is created
@@ -502,9 +502,9 @@ namespace WelneLix
 
 									workerThread=new Thread(new ThreadStart(ArchiveAsTarGz));
 								}
-								else if(completedJobs==19)
+								else if(outputKind==19)
 									workerThread=new Thread(new ThreadStart(ConvertMailboxesMode16));
-								else if(completedJobs==20 || completedJobs==21)
+								else if(outputKind==20 || outputKind==21)
 								{
 									accountCombo.Enabled=false;
 									accountCombo.Visible=false;
@@ -539,9 +539,9 @@ namespace WelneLix
 
 									workerThread=new Thread(new ThreadStart(ConvertToMboxrd));
 								}
-								else if(completedJobs==22)
+								else if(outputKind==22)
 									workerThread=new Thread(new ThreadStart(ExportPackageAndArchive));
-								else if(completedJobs==23)
+								else if(outputKind==23)
 									workerThread=new Thread(new ThreadStart(ConvertAllMboxFiles));
 
 								// Controls are locked only when a job thread was assigned, so they
@@ -558,9 +558,9 @@ namespace WelneLix
 							}
 							else if(notesFormName==Resources.StringLookup.Get(7637))
 							{
-								if(completedJobs==0)
+								if(outputKind==0)
 									workerThread=new Thread(new ThreadStart(RunConversion3));
-								else if(completedJobs==17)
+								else if(outputKind==17)
 									workerThread=new Thread(new ThreadStart(RunConversion));
 
 								if(workerThread!=null)

@@ -633,14 +633,14 @@ namespace WelneLix
 			{
 				exportButton.Enabled = false;
 				mainTabs.SelectedIndex = 0;
-				// completedJobs chooses the action: 24 starts the worker thread, 25 or 26 start
+				// outputKind chooses the action: 24 starts the worker thread, 25 or 26 start
 				// the Exchange thread, and any other value starts a conversion only when the
 				// anonymous option is visible and checked.
-				if (completedJobs == 24)
+				if (outputKind == 24)
 				{
 					StartWorkerThread();
 				}
-				else if (completedJobs == 25 || completedJobs == 26)
+				else if (outputKind == 25 || outputKind == 26)
 				{
 					StartExchangeThread();
 				}
@@ -669,7 +669,7 @@ namespace WelneLix
 			accountLabel.Visible = true;
 			credentialsTextBox.Visible = true;
 			// Mode 24 needs no password, so its fields are hidden.
-			if (completedJobs == 24)
+			if (outputKind == 24)
 			{
 				passwordLabel2.Visible = false;
 				passwordTextBox.Visible = false;

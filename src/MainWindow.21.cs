@@ -17,7 +17,7 @@ namespace WelneLix
                     ResetFormControls();
                 }
                 this.actionButton.Text = Resources.StringLookup.Get(4859);
-                if (completedJobs == 24 || completedJobs == 25 || completedJobs == 26)
+                if (outputKind == 24 || outputKind == 25 || outputKind == 26)
                 {
                     if (this.allMailboxesCheckBox.Checked)
                     {

@@ -34,8 +34,8 @@ namespace WelneLix
 					passwordTextBox.Visible=false;
 					accountLabel.Visible=false;
 					passwordLabel2.Visible=false;
-					// The host and port fields are shown or hidden only when completedJobs is 27.
-					if(completedJobs==27)
+					// The host and port fields are shown or hidden only when outputKind is 27.
+					if(outputKind==27)
 					{
 						fileNameTextBox.Visible=false;
 						domainTextBox.Visible=false;
@@ -43,7 +43,7 @@ namespace WelneLix
 						domainLabel.Visible = false;
 					}
 					
-					BatchModeTarget frmBatchTarget=new BatchModeTarget(completedJobs);
+					BatchModeTarget frmBatchTarget=new BatchModeTarget(outputKind);
                     try
                     {
                         frmBatchTarget.strMessageBoxCaption = messageBoxCaption;
@@ -56,7 +56,7 @@ namespace WelneLix
 						anonymousCheckBox.Checked=false;
 					else
 					{
-						if(completedJobs==27)
+						if(outputKind==27)
 						{
 							fileNameTextBox.Text=frmBatchTarget.strHost;
 							domainTextBox.Text=frmBatchTarget.strPortNo;
@@ -82,7 +82,7 @@ namespace WelneLix
 					passwordTextBox.Visible=true;
 					accountLabel.Visible=true;
 					passwordLabel2.Visible=true;
-					if(completedJobs==27)
+					if(outputKind==27)
 					{
 						fileNameTextBox.Visible=true;
 						domainTextBox.Visible=true;
@@ -106,11 +106,11 @@ namespace WelneLix
 				// again. With Checked false it returns at once, so the box acts like a button:
 				// each tick opens the dialog once and the box never stays ticked.
 				searchMailsCheckBox.Checked = false;
-				SearchMails objsreachmail = new SearchMails(contacts, completedJobs);
+				SearchMails objsreachmail = new SearchMails(contacts, outputKind);
                 try
                 {
                     objsreachmail.strMessageBoxCaption = messageBoxCaption;
-                    objsreachmail.iListViewSelectedIndex = completedJobs;
+                    objsreachmail.iListViewSelectedIndex = outputKind;
                 }
                 catch { }
 				objsreachmail.ShowDialog();
@@ -300,8 +300,8 @@ namespace WelneLix
 				authDetailLabel.Visible = true;
 				authInfoLabel.Visible = true;
 			
-				// The detail label's text depends on whether completedJobs is 28.
-				if(completedJobs==28)
+				// The detail label's text depends on whether outputKind is 28.
+				if(outputKind==28)
 					authDetailLabel.Text="IP Address";
 				else
 					authDetailLabel.Text="Profile Mailbox";

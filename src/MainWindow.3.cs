@@ -46,8 +46,8 @@ namespace WelneLix
             // The selected format index drives every branch below. Index 0 and index 17 write a
             // single output file on the Desktop, and the other indexes use credentials or a local
             // mail store.
-            completedJobs = folderComboBox.SelectedIndex;
-            if (completedJobs == 0)
+            outputKind = folderComboBox.SelectedIndex;
+            if (outputKind == 0)
             {
                 outputPathLabel.Visible = true;
                 outputPathTextBox.Visible = true;
@@ -117,10 +117,10 @@ namespace WelneLix
                 // These selections share the credential layout: the output path controls are
                 // hidden and the account and password fields are shown. Each case first sets its
                 // own labels and options.
-                if (completedJobs == 13 || completedJobs == 14 || completedJobs == 15 || completedJobs == 24 || completedJobs == 25
-                        || completedJobs == 26 || completedJobs == 27 || completedJobs == 28 || completedJobs == 29 || completedJobs == 30)
+                if (outputKind == 13 || outputKind == 14 || outputKind == 15 || outputKind == 24 || outputKind == 25
+                        || outputKind == 26 || outputKind == 27 || outputKind == 28 || outputKind == 29 || outputKind == 30)
                 {
-                    if (completedJobs == 13)
+                    if (outputKind == 13)
                     {
                         authInfoLabel.Visible = true;
                         authDetailLabel.Visible = true;
@@ -154,9 +154,9 @@ namespace WelneLix
                             authInfoLabel.Text = StringLookup.Get(18295);
                         }
                     }
-                    else if (completedJobs == 14)
+                    else if (outputKind == 14)
                         accountLabel.Text = StringLookup.Get(11346);
-                    else if (completedJobs == 15)
+                    else if (outputKind == 15)
                     {
                         authInfoLabel.Visible = true;
                         authDetailLabel.Visible = true;
@@ -172,7 +172,7 @@ namespace WelneLix
                         else
                             formatComboBox.Enabled = false;
                     }
-                    else if (completedJobs == 24)
+                    else if (outputKind == 24)
                     {
                         resultsTab.Text = StringLookup.Get(18917);
                         optionsGroup.Text = StringLookup.Get(18948);
@@ -199,7 +199,7 @@ namespace WelneLix
                         showLogCheckBox.Checked = true;
                         autoStartCheckBox.Checked = false;
                     }
-                    else if (completedJobs == 25)
+                    else if (outputKind == 25)
                     {
                         resultsTab.Text = StringLookup.Get(18917);
                         optionsGroup.Text = StringLookup.Get(18948);
@@ -222,7 +222,7 @@ namespace WelneLix
                         showLogCheckBox.Checked = true;
                         autoStartCheckBox.Checked = false;
                     }
-                    else if (completedJobs == 26)
+                    else if (outputKind == 26)
                     {
                         resultsTab.Text = StringLookup.Get(18917);
                         optionsGroup.Text = StringLookup.Get(18948);
@@ -245,7 +245,7 @@ namespace WelneLix
                         showLogCheckBox.Checked = true;
                         autoStartCheckBox.Checked = false;
                     }
-                    else if (completedJobs == 27)
+                    else if (outputKind == 27)
                     {
                         accountLabel.Text = StringLookup.Get(19260);
                         compressCheckBox.Visible = true;
@@ -259,7 +259,7 @@ namespace WelneLix
                         anonymousCheckBox.Visible = true;
                         versionInfoLabel.Visible = true;
                     }
-                    else if (completedJobs == 28)
+                    else if (outputKind == 28)
                     {
                         authInfoLabel.Visible = true;
                         authDetailLabel.Visible = true;
@@ -291,7 +291,7 @@ namespace WelneLix
                             authInfoLabel.Text = StringLookup.Get(18295);
                         }
                     }
-                    else if (completedJobs == 29)
+                    else if (outputKind == 29)
                     {
                         accountLabel.Text = StringLookup.Get(19465);
                         compressCheckBox.Visible = true;
@@ -303,7 +303,7 @@ namespace WelneLix
                         else
                             formatComboBox.Enabled = false;
                     }
-                    else if (completedJobs == 30)
+                    else if (outputKind == 30)
                     {
                         accountLabel.Text = StringLookup.Get(19510);
                         compressCheckBox.Visible = true;
@@ -324,7 +324,7 @@ namespace WelneLix
                     // For 14, 24, 25 and 26 the auth option is always hidden. For the others it is
                     // shown only while createIndexCheckBox is unchecked, matching the password
                     // fields below.
-                    if (completedJobs != 14 && completedJobs != 24 && completedJobs != 25 && completedJobs != 26)
+                    if (outputKind != 14 && outputKind != 24 && outputKind != 25 && outputKind != 26)
                     {
                         if (!createIndexCheckBox.Checked)
                             authOptionCheckBox.Visible = true;
@@ -339,7 +339,7 @@ namespace WelneLix
                     // For 24 the password fields are always hidden. For the other selections in
                     // this group they are shown only when createIndexCheckBox is unchecked;
                     // otherwise they keep the visibility set earlier.
-                    if (completedJobs == 24)
+                    if (outputKind == 24)
                     {
                         passwordLabel2.Visible = false;
                         passwordTextBox.Visible = false;
@@ -356,11 +356,11 @@ namespace WelneLix
                     // In this group the output path box is hidden, and it holds only the timestamp
                     // text, not a path.
                     outputPathTextBox.Text = fileTitle;
-                    if (completedJobs == 24)
+                    if (outputKind == 24)
                     {
                         allMailboxesCheckBox.Enabled = true;
                     }
-                    else if (completedJobs == 25 || completedJobs == 26)
+                    else if (outputKind == 25 || outputKind == 26)
                     {
                         hostLabel.Visible = true;
                         hostLabel.Text = StringLookup.Get(19547);
@@ -369,7 +369,7 @@ namespace WelneLix
                         domainTextBox.Visible = false;
                         allMailboxesCheckBox.Enabled = true;
                     }
-                    else if (completedJobs == 27)
+                    else if (outputKind == 27)
                     {
                         hostLabel.Visible = true;
                         hostLabel.Text = StringLookup.Get(19574);
@@ -385,7 +385,7 @@ namespace WelneLix
                         domainTextBox.Visible = false;
                     }
                 }
-                else if (completedJobs == 17)
+                else if (outputKind == 17)
                 {
                     outputPathLabel.Visible = true;
                     outputPathTextBox.Visible = true;
@@ -431,7 +431,7 @@ namespace WelneLix
                     domainLabel.Visible = false;
                     fileNameTextBox.Visible = false;
                     domainTextBox.Visible = false;
-                    if (completedJobs == 20)
+                    if (outputKind == 20)
                     {
                         selectAllCheckBox.Visible = false;
                         isMboxSelected = false;
@@ -501,7 +501,7 @@ namespace WelneLix
                         {
                             isMboxSelected = true;
                             // The subfolder suffix is appended only after a profile is chosen. Its
-                            // existence is not checked here, unlike the completedJobs == 21
+                            // existence is not checked here, unlike the outputKind == 21
                             // branch.
                             profileDirectory += StringLookup.Get(19931);
                             notesFilePath = profileDirectory;
@@ -512,7 +512,7 @@ namespace WelneLix
                             MessageBox.Show(StringLookup.Get(19970), messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         }
                     }
-                    else if (completedJobs == 21)
+                    else if (outputKind == 21)
                     {
                         selectAllCheckBox.Visible = false;
                         isMboxSelected = false;
@@ -540,7 +540,7 @@ namespace WelneLix
                     {
                         // Values 20 and 21 can't reach this list, since they are handled by the
                         // branches above. Only 5, 12 and 18 hide the account picker here.
-                        if (completedJobs == 5 || completedJobs == 12 || completedJobs == 18 || completedJobs == 20 || completedJobs == 21)
+                        if (outputKind == 5 || outputKind == 12 || outputKind == 18 || outputKind == 20 || outputKind == 21)
                         {
                             accountCombo.Enabled = false;
                             accountCombo.Visible = false;
@@ -556,7 +556,7 @@ namespace WelneLix
                         }
                         // Runs after the list above, so for 19 the select-all box is hidden even
                         // though the account picker stays visible.
-                        if (completedJobs == 19)
+                        if (outputKind == 19)
                             selectAllCheckBox.Visible = false;
                         // With select-all checked, the output goes to the parent of
                         // strSourceDirectory and browsing is turned off. For example, a source of
@@ -579,7 +579,7 @@ namespace WelneLix
                             // Selection 22 gets its own separator and trailing extension. Every
                             // other selection gets the base name, plus the timestamp only when
                             // baseFileName equals the lookup 5447 default.
-                            if (completedJobs == 22)
+                            if (outputKind == 22)
                             {
                                 if (baseFileName != StringLookup.Get(5447))
                                     outputPath = outputPath + StringLookup.Get(7541) + baseFileName + StringLookup.Get(20147);

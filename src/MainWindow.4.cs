@@ -2,7 +2,7 @@
  * Worker threads report progress through these form methods, which run all control updates on the
  * UI thread. Each method checks InvokeRequired and, when called from another thread, calls itself
  * again through the form's Invoke. ShowProgress drives the mapping step. Code 0 clears the grid,
- * the destination list and the context menu, then sets the column header from completedJobs. Code
+ * the destination list and the context menu, then sets the column header from outputKind. Code
  * 1 adds one row per contactNames entry, fills accountMenu with destination names and preselects a
  * destination for each row by substring matching. The other methods set status texts, tree node
  * icons and expansion, the busy label and the output path box, and ApplyLicenses registers each
@@ -78,14 +78,14 @@ namespace WelneLix
 							mappingGrid.Rows.Clear();
 							displayItems.Clear();
 							accountMenu.Items.Clear();
-							// The label depends on completedJobs: 24 gives the GSuite header, 25
+							// The label depends on outputKind: 24 gives the GSuite header, 25
 							// or 26 the Exchange header, and any other value relabels the column,
 							// the tab and the options group for Gmail.
-							if (completedJobs == 24)
+							if (outputKind == 24)
 							{
 								mappingGrid.Columns[1].HeaderText = "GSuite Users";
 							}
-							else if (completedJobs == 25 || completedJobs == 26)
+							else if (outputKind == 25 || outputKind == 26)
 							{
 								mappingGrid.Columns[1].HeaderText = "Exchange Users";
 							}
@@ -99,9 +99,9 @@ namespace WelneLix
 						}
 						else if (iProgressValue == 1)
 						{
-							// Code 1 finishes the load; for completedJobs 24 to 26 the
+							// Code 1 finishes the load; for outputKind 24 to 26 the
 							// destinations come from contacts, otherwise from failedFiles.
-							if (completedJobs == 24 || completedJobs == 25 || completedJobs == 26)
+							if (outputKind == 24 || outputKind == 25 || outputKind == 26)
 							{
 								List<string> Userstr = new List<string>();
 								List<string> Passstr = new List<string>();
@@ -111,11 +111,11 @@ namespace WelneLix
 								// is 2.
 								if (contacts.Length >= 100)
 								{
-									SearchMails frm = new SearchMails(contacts, completedJobs);
+									SearchMails frm = new SearchMails(contacts, outputKind);
 									try
 									{
 										frm.strMessageBoxCaption = messageBoxCaption;
-										frm.iListViewSelectedIndex = completedJobs;
+										frm.iListViewSelectedIndex = outputKind;
 									}
 									catch
 									{
@@ -569,14 +569,14 @@ namespace WelneLix
 				}
 				else
 				{
-					// In the first block, codes -1 and -2 show a prompt chosen by completedJobs
+					// In the first block, codes -1 and -2 show a prompt chosen by outputKind
 					// and hide the bar, -3 shows a wait message, and any other value shows the bar
 					// and moves it only when positive.
 					if (iProgressValue == -1)
 					{
 						statusLabel2.Visible = true;
-						// With completedJobs 22 a looked-up string replaces the literal prompt.
-						if (this.completedJobs == 22)
+						// With outputKind 22 a looked-up string replaces the literal prompt.
+						if (this.outputKind == 22)
 							statusLabel2.Text = StringLookup.Get(20740);
 						else
 							statusLabel2.Text = "Check Mailboxes to start migration.";
@@ -585,9 +585,9 @@ namespace WelneLix
 					else if (iProgressValue == -2)
 					{
 						statusLabel2.Visible = true;
-						if (this.completedJobs == 22)
+						if (this.outputKind == 22)
 							statusLabel2.Text = "Check Exchange Mails Mailboxes to start migration.";
-						else if (this.completedJobs == 23)
+						else if (this.outputKind == 23)
 							statusLabel2.Text = "Check Exchange Public Folder Mailboxes to start migration.";
 						else
 							statusLabel2.Text = "Check Exchange Admin Mailboxes to start migration.";
@@ -628,7 +628,7 @@ namespace WelneLix
 					if (iProgressValue == -1)
 					{
 						statusLabel2.Visible = true;
-						if (this.completedJobs == 22)
+						if (this.outputKind == 22)
 							statusLabel2.Text = StringLookup.Get(20740);
 						else
 							statusLabel2.Text = "Check Mailboxes to start migration.";
@@ -637,9 +637,9 @@ namespace WelneLix
 					else if (iProgressValue == -2)
 					{
 						statusLabel2.Visible = true;
-						if (this.completedJobs == 22)
+						if (this.outputKind == 22)
 							statusLabel2.Text = "Check Exchange Mails Mailboxes to start migration.";
-						else if (this.completedJobs == 23)
+						else if (this.outputKind == 23)
 							statusLabel2.Text = "Check Exchange Public Folder Mailboxes to start migration.";
 						else
 							statusLabel2.Text = "Check Exchange Admin Mailboxes to start migration.";

@@ -38,7 +38,7 @@ namespace WelneLix
                     cancelRequested = false;
                     folderComboBox.Enabled = true;
 
-                    if ((this.completedJobs == 24 || this.completedJobs == 25) || this.completedJobs == 26)
+                    if ((this.outputKind == 24 || this.outputKind == 25) || this.outputKind == 26)
                     {
                         if (this.allMailboxesCheckBox.Checked)
                         {
@@ -48,7 +48,7 @@ namespace WelneLix
 
                     // For these job values the account picker is hidden and disabled. Every other
                     // value shows it and enables it.
-                    if (this.completedJobs == 0 || this.completedJobs == 5 || this.completedJobs == 12 || this.completedJobs == 17 || this.completedJobs == 18 || this.completedJobs == 20 || this.completedJobs == 21 || this.completedJobs == 22 || this.completedJobs == 23)
+                    if (this.outputKind == 0 || this.outputKind == 5 || this.outputKind == 12 || this.outputKind == 17 || this.outputKind == 18 || this.outputKind == 20 || this.outputKind == 21 || this.outputKind == 22 || this.outputKind == 23)
                     {
                         accountCombo.Enabled = false;
                         accountCombo.Visible = false;
@@ -63,7 +63,7 @@ namespace WelneLix
 
                     // These job values switch the form to server credential entry. Any previous
                     // client is disposed and cleared first, so the next connect starts fresh.
-                    if ((this.completedJobs == 13) || (this.completedJobs == 14) || (this.completedJobs == 15) || (this.completedJobs == 24) || (this.completedJobs == 25) || (this.completedJobs == 26) || (this.completedJobs == 27) || (this.completedJobs == 28) || (this.completedJobs == 29) || (this.completedJobs == 30))
+                    if ((this.outputKind == 13) || (this.outputKind == 14) || (this.outputKind == 15) || (this.outputKind == 24) || (this.outputKind == 25) || (this.outputKind == 26) || (this.outputKind == 27) || (this.outputKind == 28) || (this.outputKind == 29) || (this.outputKind == 30))
                     {
                         try
                         {
@@ -90,7 +90,7 @@ namespace WelneLix
                         // Job 24 hides the password field. For the other jobs it is shown only
                         // when createIndexCheckBox is unchecked. When that box is checked, the
                         // field keeps whatever visibility it already had.
-                        if ((this.completedJobs == 24))
+                        if ((this.outputKind == 24))
                         {
                             passwordLabel2.Visible = false;
                             passwordTextBox.Visible = false;
@@ -119,7 +119,7 @@ namespace WelneLix
                         passwordTextBox.Visible = false;
                         accountLabel.Visible = false;
                         passwordLabel2.Visible = false;
-                        if (this.completedJobs == 27)
+                        if (this.outputKind == 27)
                         {
                             fileNameTextBox.Visible = false;
                             domainTextBox.Visible = false;
@@ -176,10 +176,10 @@ namespace WelneLix
         /// </summary>
         public void Office365Option()
         {
-            string message = "Please enter valid Office 365 UserName" + (completedJobs == 14 ? " / Password." : ".");
+            string message = "Please enter valid Office 365 UserName" + (outputKind == 14 ? " / Password." : ".");
             try
             {
-                if (credentialsTextBox.Text.Trim() == string.Empty || (completedJobs == 14 && passwordTextBox.Text.Trim() == string.Empty))
+                if (credentialsTextBox.Text.Trim() == string.Empty || (outputKind == 14 && passwordTextBox.Text.Trim() == string.Empty))
                 {
                     MessageBox.Show(message, this.messageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     this.ResetControls();
@@ -193,7 +193,7 @@ namespace WelneLix
                 string[] scopes = new string[] { "https://outlook.office365.com/.default" };
                 authApplication = Microsoft.Identity.Client.PublicClientApplicationBuilder.Create("YOUR_CLIENT_ID").WithTenantId(defaultTenantId).Build();
                 Microsoft.Identity.Client.AuthenticationResult result;
-                if (completedJobs == 14)
+                if (outputKind == 14)
                     result = authApplication.AcquireTokenByUsernamePassword(scopes, credentialsTextBox.Text, passwordTextBox.Text).ExecuteAsync().Result;
                 else
                     result = authApplication.AcquireTokenInteractive(scopes).WithLoginHint(credentialsTextBox.Text).ExecuteAsync().Result;

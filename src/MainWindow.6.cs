@@ -12,7 +12,7 @@ namespace WelneLix
         {
             // Only job kinds 13 and 28 take this branch, and only when createIndexCheckBox is
             // ticked; every other case goes on to the folder check or the IMAP login below.
-            if ((completedJobs == 13 || completedJobs == 28)
+            if ((outputKind == 13 || outputKind == 28)
                 && createIndexCheckBox.Checked)
             {
                 try
@@ -27,9 +27,9 @@ namespace WelneLix
                     if (credentialsTextBox.Text.Trim() == string.Empty)
                     {
                         message = string.Empty;
-                        if (completedJobs == 13)
+                        if (outputKind == 13)
                             message = Resources.StringLookup.Get(25049);
-                        else if (completedJobs == 28)
+                        else if (outputKind == 28)
                             message = Resources.StringLookup.Get(27830);
                         buttons = MessageBoxButtons.OK;
                         MessageBox.Show(message,
@@ -122,17 +122,17 @@ namespace WelneLix
                             passwordTextBox.Text.Trim() == string.Empty)
                         {
                             validationMessage = string.Empty;
-                            if (completedJobs == 13)
+                            if (outputKind == 13)
                                 validationMessage = Resources.StringLookup.Get(25049);
-                            else if (completedJobs == 28)
+                            else if (outputKind == 28)
                                 validationMessage = Resources.StringLookup.Get(25239);
-                            else if (completedJobs == 15)
+                            else if (outputKind == 15)
                                 validationMessage = Resources.StringLookup.Get(25144);
-                            else if (completedJobs == 29)
+                            else if (outputKind == 29)
                                 validationMessage = Resources.StringLookup.Get(25338);
-                            else if (completedJobs == 30)
+                            else if (outputKind == 30)
                                 validationMessage = Resources.StringLookup.Get(25441);
-                            else if (completedJobs == 27)
+                            else if (outputKind == 27)
                                 validationMessage = Resources.StringLookup.Get(25556);
                             validationButtons = MessageBoxButtons.OK;
                             MessageBox.Show(validationMessage, messageBoxCaption, validationButtons, MessageBoxIcon.Exclamation);
@@ -151,35 +151,35 @@ namespace WelneLix
                             // Each job kind fixes its own host, port and login suffix. Kinds 29
                             // and 30 use an empty suffix. Kind 27 reads the host and port from two
                             // text boxes instead.
-                            if (completedJobs == 13 || completedJobs == 28)
+                            if (outputKind == 13 || outputKind == 28)
                             {
                                 domainSuffix = Resources.StringLookup.Get(25793);
                                 host =
                                     Resources.StringLookup.Get(25814);
                                 imapPort = 993;
                             }
-                            else if (completedJobs == 15)
+                            else if (outputKind == 15)
                             {
                                 domainSuffix = Resources.StringLookup.Get(25843);
                                 host =
                                     Resources.StringLookup.Get(25864);
                                 imapPort = 993;
                             }
-                            else if (completedJobs == 29)
+                            else if (outputKind == 29)
                             {
                                 domainSuffix = "";
                                 host =
                                     Resources.StringLookup.Get(25903);
                                 imapPort = 993;
                             }
-                            else if (completedJobs == 30)
+                            else if (outputKind == 30)
                             {
                                 domainSuffix = "";
                                 host =
                                     Resources.StringLookup.Get(25960);
                                 imapPort = 993;
                             }
-                            else if (completedJobs == 27)
+                            else if (outputKind == 27)
                             {
                                 // Kind 27 stops with a warning when either box is empty. The host
                                 // box is checked first, so a single message covers the first
@@ -259,13 +259,13 @@ namespace WelneLix
                         {
                             // The retry changes hosts only for kinds 29 and 30. The other kinds
                             // retry against the same host with the same settings.
-                            if (completedJobs == 29)
+                            if (outputKind == 29)
                             {
                                 host =
                                     Resources.StringLookup.Get(27773);
                                 imapPort = 993;
                             }
-                            else if (completedJobs == 30)
+                            else if (outputKind == 30)
                             {
                                 host =
                                     Resources.StringLookup.Get(26145);
@@ -307,11 +307,11 @@ namespace WelneLix
                             {
                                 // Kind 30 gets a third attempt against another host. Every other
                                 // kind reports the error and stops.
-                                if (!(completedJobs == 30))
+                                if (!(outputKind == 30))
                                 {
                                     MessageBoxButtons errorButtons = MessageBoxButtons.OK;
-                                    if (completedJobs == 13 ||
-                                        completedJobs == 28)
+                                    if (outputKind == 13 ||
+                                        outputKind == 28)
                                     {
                                         string errorMessage = Resources.StringLookup.Get(26271);
                                         MessageBox.Show(errorMessage, messageBoxCaption, errorButtons,
@@ -320,15 +320,15 @@ namespace WelneLix
                                         // Kind 15 gets a different one.
                                         Process helpProcess = Process.Start(Resources.StringLookup.Get(26737));
                                     }
-                                    else if (completedJobs == 15)
+                                    else if (outputKind == 15)
                                     {
                                         MessageBox.Show(
                                             Resources.StringLookup.Get(26836),
                                             messageBoxCaption, errorButtons, MessageBoxIcon.Exclamation);
                                         Process helpProcess = Process.Start(Resources.StringLookup.Get(27342));
                                     }
-                                    else if (!(completedJobs != 29 && completedJobs != 30) ||
-                                             completedJobs == 27)
+                                    else if (!(outputKind != 29 && outputKind != 30) ||
+                                             outputKind == 27)
                                         MessageBox.Show(
                                             Resources.StringLookup.Get(27463),
                                             messageBoxCaption, errorButtons, MessageBoxIcon.Exclamation);
@@ -376,23 +376,23 @@ namespace WelneLix
                                 catch
                                 {
                                     MessageBoxButtons fallbackButtons = MessageBoxButtons.OK;
-                                    if (completedJobs == 13 ||
-                                        completedJobs == 28)
+                                    if (outputKind == 13 ||
+                                        outputKind == 28)
                                     {
                                         string fallbackMessage = Resources.StringLookup.Get(26271);
                                         MessageBox.Show(fallbackMessage, messageBoxCaption,
                                             fallbackButtons, MessageBoxIcon.Exclamation);
                                         Process helpProcess = Process.Start(Resources.StringLookup.Get(26737));
                                     }
-                                    else if (completedJobs == 15)
+                                    else if (outputKind == 15)
                                     {
                                         MessageBox.Show(
                                             Resources.StringLookup.Get(26836),
                                             messageBoxCaption, fallbackButtons, MessageBoxIcon.Exclamation);
                                         Process helpProcess = Process.Start(Resources.StringLookup.Get(27342));
                                     }
-                                    else if (!(completedJobs != 29 && completedJobs != 30) ||
-                                             completedJobs == 27)
+                                    else if (!(outputKind != 29 && outputKind != 30) ||
+                                             outputKind == 27)
                                     {
                                         MessageBox.Show(
                                             Resources.StringLookup.Get(27463),
@@ -517,9 +517,9 @@ namespace WelneLix
         {
             try
             {
-                if (completedJobs == 13 || completedJobs == 15 ||
-                    completedJobs == 27 || completedJobs == 28 ||
-                    completedJobs == 29 || completedJobs == 30)
+                if (outputKind == 13 || outputKind == 15 ||
+                    outputKind == 27 || outputKind == 28 ||
+                    outputKind == 29 || outputKind == 30)
                 {
                     if (!authOptionCheckBox.Checked)
                         GmailOption();
@@ -528,9 +528,9 @@ namespace WelneLix
                 }
                 else
                 {
-                    if (completedJobs == 14 || completedJobs == 24)
+                    if (outputKind == 14 || outputKind == 24)
                         Office365Option();
-                    else if (completedJobs == 25 || completedJobs == 26)
+                    else if (outputKind == 25 || outputKind == 26)
                         ExchangeServerOption();
                 }
             }
@@ -545,7 +545,7 @@ namespace WelneLix
             System.DateTime now;
             // Kinds 0 and 17 pick a single output file. Every other kind picks a folder and gets a
             // new subfolder created in it.
-            if (completedJobs != 0 && !(completedJobs == 17))
+            if (outputKind != 0 && !(outputKind == 17))
             {
                 if (folderBrowser.ShowDialog() == DialogResult.OK)
                 {
@@ -561,7 +561,7 @@ namespace WelneLix
                     // For kinds 20 and 21 an empty file is created at the target path, and a
                     // sibling directory named with an extra suffix becomes the output path.
                     // Dispose releases the handle that File.Create returns.
-                    if (completedJobs == 20 || completedJobs == 21)
+                    if (outputKind == 20 || outputKind == 21)
                     {
                         currentMboxPath = targetPath;
                         File.Create(currentMboxPath).Dispose();
@@ -577,13 +577,13 @@ namespace WelneLix
                     }
                     // notesFilePath is only set for kinds 20 and 21, and it always matches the
                     // directory that was just shown.
-                    if (completedJobs == 20 || completedJobs == 21)
+                    if (outputKind == 20 || outputKind == 21)
                     {
                         notesFilePath = outputPathTextBox.Text;
                     }
                 }
             }
-            else if (completedJobs == 0)
+            else if (outputKind == 0)
             {
                 now = DateTime.Now;
                 string fileTimestamp = now.ToString(Resources.StringLookup.Get(5886));
@@ -602,7 +602,7 @@ namespace WelneLix
                     notesFormName = Resources.StringLookup.Get(7637);
                 }
             }
-            else if (completedJobs == 17)
+            else if (outputKind == 17)
             {
                 now = DateTime.Now;
                 string fileTimestamp = now.ToString(Resources.StringLookup.Get(5886));

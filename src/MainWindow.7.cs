@@ -36,7 +36,7 @@ namespace WelneLix
 				accountIndex = 0;
 				accountCombo.SelectedIndex = 0;
 				folderComboBox.SelectedIndex = 0;
-				completedJobs = 0;
+				outputKind = 0;
 				outputPathTextBox.Text = (System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop));
 				outputFileDialog.InitialDirectory = outputPathTextBox.Text;
 				notesFormName = StringLookup.Get(7637);

@@ -143,7 +143,7 @@ namespace WelneLix
                     {
                         // Job kinds 13 and 28 with the index option ticked do not open an IMAP
                         // session here; they pass only a folder path to ReadFolderStructure.
-                        if ((completedJobs == 13 || completedJobs == 28) && createIndexCheckBox.Checked)
+                        if ((outputKind == 13 || outputKind == 28) && createIndexCheckBox.Checked)
                         {
                             string folderPath = string.Empty;
 
@@ -170,7 +170,7 @@ namespace WelneLix
                             {
                                 if(compressCheckBox.Checked == false)
                                 {
-                                    if (completedJobs != 29)
+                                    if (outputKind != 29)
                                     {
                                         // Once a parent folder has been created for the run, this
                                         // separator inside the file name is replaced first so the
@@ -268,7 +268,7 @@ namespace WelneLix
                                     {
                                         if(compressCheckBox.Checked == false)
                                         {
-                                            if (completedJobs != 29)
+                                            if (outputKind != 29)
                                             {
                                                 folderPath = folderPath + StringLookup.GetString(24856) + originalName;
                                                 // Tries to create the target under the output path.
@@ -328,18 +328,18 @@ namespace WelneLix
                                     else
                                     {
                                         MessageBoxButtons buttons = MessageBoxButtons.OK;
-                                        if ((completedJobs == 13) || (completedJobs == 28))
+                                        if ((outputKind == 13) || (outputKind == 28))
                                         {
                                             strLog = StringLookup.GetString(26271);
                                             MessageBox.Show(strLog, messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
                                             System.Diagnostics.Process.Start(StringLookup.GetString(26737));
                                         }
-                                        else if (completedJobs == 15)
+                                        else if (outputKind == 15)
                                         {
                                             MessageBox.Show(StringLookup.GetString(26836), messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
                                             System.Diagnostics.Process.Start(StringLookup.GetString(27342));
                                         }
-                                        else if ((completedJobs == 29) || (completedJobs == 30) || (completedJobs == 27))
+                                        else if ((outputKind == 29) || (outputKind == 30) || (outputKind == 27))
                                         {
                                             MessageBox.Show(StringLookup.GetString(27463), messageBoxCaption, buttons, MessageBoxIcon.Exclamation);
                                         }
@@ -385,7 +385,7 @@ namespace WelneLix
                                 {
                                     if (compressCheckBox.Checked == false)
                                     {
-                                        if (completedJobs != 29)
+                                        if (outputKind != 29)
                                         {
                                             if (folderCreated)
                                             {
@@ -433,7 +433,7 @@ namespace WelneLix
 
                                             if (compressCheckBox.Checked == false)
                                             {
-                                                if (completedJobs != 29)
+                                                if (outputKind != 29)
                                                 {
                                                     if (folderCreated)
                                                     {
@@ -519,17 +519,17 @@ namespace WelneLix
                         strLog = StringLookup.GetString(28361);
                     else
                         strLog = StringLookup.GetString(28400);
-                    if (completedJobs == 13)
+                    if (outputKind == 13)
                         strLog += StringLookup.GetString(29116) + folderName;
-                    else if (completedJobs == 28)
+                    else if (outputKind == 28)
                         strLog += StringLookup.GetString(29280) + folderName;
-                    else if (completedJobs == 15)
+                    else if (outputKind == 15)
                         strLog += StringLookup.GetString(29448) + folderName;
-                    else if (completedJobs == 29)
+                    else if (outputKind == 29)
                         strLog += StringLookup.GetString(29612) + folderName;
-                    else if (completedJobs == 30)
+                    else if (outputKind == 30)
                         strLog += StringLookup.GetString(29784) + folderName;
-                    else if (completedJobs == 27)
+                    else if (outputKind == 27)
                         strLog += StringLookup.GetString(29968) + folderName;
                 }
                 else
@@ -539,23 +539,23 @@ namespace WelneLix
                     else
                         strLog = StringLookup.GetString(28400);
 
-                    if (completedJobs == 13) strLog += StringLookup.GetString(30120) + folderName;
-                    else if (completedJobs == 28) strLog += StringLookup.GetString(30252) + folderName;
-                    else if (completedJobs == 15) strLog += StringLookup.GetString(30388) + folderName;
-                    else if (completedJobs == 29) strLog += StringLookup.GetString(30520) + folderName;
-                    else if (completedJobs == 30) strLog += StringLookup.GetString(30660) + folderName;
-                    else if (completedJobs == 27) strLog += StringLookup.GetString(30812) + folderName;
+                    if (outputKind == 13) strLog += StringLookup.GetString(30120) + folderName;
+                    else if (outputKind == 28) strLog += StringLookup.GetString(30252) + folderName;
+                    else if (outputKind == 15) strLog += StringLookup.GetString(30388) + folderName;
+                    else if (outputKind == 29) strLog += StringLookup.GetString(30520) + folderName;
+                    else if (outputKind == 30) strLog += StringLookup.GetString(30660) + folderName;
+                    else if (outputKind == 27) strLog += StringLookup.GetString(30812) + folderName;
                 }
 
                 try
                 {
                     string logMessage = string.Empty;
-                    if (completedJobs == 13) logMessage = StringLookup.GetString(30931) + folderName;
-                    else if (completedJobs == 28) logMessage = StringLookup.GetString(30962) + folderName;
-                    else if (completedJobs == 15) logMessage = StringLookup.GetString(30997) + folderName;
-                    else if (completedJobs == 29) logMessage = StringLookup.GetString(31028) + folderName;
-                    else if (completedJobs == 30) logMessage = StringLookup.GetString(31067) + folderName;
-                    else if (completedJobs == 27) logMessage = StringLookup.GetString(31118) + folderName;
+                    if (outputKind == 13) logMessage = StringLookup.GetString(30931) + folderName;
+                    else if (outputKind == 28) logMessage = StringLookup.GetString(30962) + folderName;
+                    else if (outputKind == 15) logMessage = StringLookup.GetString(30997) + folderName;
+                    else if (outputKind == 29) logMessage = StringLookup.GetString(31028) + folderName;
+                    else if (outputKind == 30) logMessage = StringLookup.GetString(31067) + folderName;
+                    else if (outputKind == 27) logMessage = StringLookup.GetString(31118) + folderName;
                     txtLogMessage(logMessage);
 
                     try

@@ -3,7 +3,7 @@
  * uses. The caller passes the name by reference, and the form field processedCount picks the
  * format. One branch per format runs two else-if chains over strings from StringLookup.Get. The
  * first chain can replace the caller's string with a standard form. The second chain reads that
- * result, lower-cased, and picks the suffix to return. completedJobs only matters in the ninth
+ * result, lower-cased, and picks the suffix to return. outputKind only matters in the ninth
  * branch, where it chooses between two standard forms.
  */
 using System;
@@ -405,15 +405,15 @@ namespace WelneLix
             {
                 // Format 9 breaks the pattern of branches 1 to 8. Several slots replace the name
                 // with strings other than the shared standard forms, and three slots choose
-                // between two replacements based on completedJobs. The second chain below still
+                // between two replacements based on outputKind. The second chain below still
                 // tests the shared forms plus extra alternates, so whether a replaced value yields
                 // a result depends on how those strings end.
                 if (ccFile.EndsWith(StringLookup.Get(33010)))
                 {
-                    // completedJobs is read here but never written in this method. A count of
+                    // outputKind is read here but never written in this method. A count of
                     // exactly 15 picks form 33767, and any other value, including 0 or a larger
                     // count, picks form 33778.
-                    if (completedJobs == 15)
+                    if (outputKind == 15)
                         ccFile = StringLookup.Get(33767);
                     else
                         ccFile = StringLookup.Get(33778);
@@ -424,9 +424,9 @@ namespace WelneLix
                     ccFile = StringLookup.Get(33805);
                 else if (ccFile.EndsWith(StringLookup.Get(33083)))
                 {
-                    // Same completedJobs test as the first slot: 15 gives form 33818, and anything
+                    // Same outputKind test as the first slot: 15 gives form 33818, and anything
                     // else gives 33829.
-                    if (completedJobs == 15)
+                    if (outputKind == 15)
                         ccFile = StringLookup.Get(33818);
                     else
                         ccFile = StringLookup.Get(33829);
@@ -434,9 +434,9 @@ namespace WelneLix
                 else if (ccFile.EndsWith(StringLookup.Get(33842)) || ccFile.EndsWith(StringLookup.Get(33861)))
                 {
                     // Two different endings, 33842 and 33861, lead to the same replacement, which
-                    // depends on completedJobs. Only 33842 is handed back by the second chain, so
+                    // depends on outputKind. Only 33842 is handed back by the second chain, so
                     // a name that came in ending in 33861 returns 33842 when it matches.
-                    if (completedJobs == 15)
+                    if (outputKind == 15)
                         ccFile = StringLookup.Get(33878);
                     else
                         ccFile = StringLookup.Get(33887);

@@ -50,7 +50,7 @@ namespace WelneLix
 		public List<string> ListSelectedPath;
 
 		private int accountIndex;
-		private int completedJobs;
+		private int outputKind;
 
 		public string strSourceDirectory;
 

@@ -7,7 +7,7 @@ namespace WelneLix
     public partial class MainWindow : System.Windows.Forms.Form
     {
         /// <summary>
-        /// Validates the entered login against the provider chosen by completedJobs, then starts
+        /// Validates the entered login against the provider chosen by outputKind, then starts
         /// the transfer. Jobs 13 and 28 share one server, 15, 29 and 30 each have their own, and 27
         /// uses the host and port the user typed. Only job 30 has fallback servers. On any failure
         /// it tells the user, unchecks anonymousCheckBox, resets the controls and returns without
@@ -20,19 +20,19 @@ namespace WelneLix
                 if (credentialsTextBox.Text.Trim() == string.Empty || passwordTextBox.Text.Trim() == string.Empty)
                 {
                     string strHostMessage = string.Empty;
-                    // The prompt depends on the provider. A completedJobs value not listed here
+                    // The prompt depends on the provider. A outputKind value not listed here
                     // shows a box with empty text.
-                    if (completedJobs == 13)
+                    if (outputKind == 13)
                         strHostMessage = StringLookup.mkString(25049);
-                    else if (completedJobs == 15)
+                    else if (outputKind == 15)
                         strHostMessage = StringLookup.mkString(25144);
-                    else if (completedJobs == 28)
+                    else if (outputKind == 28)
                         strHostMessage = StringLookup.mkString(25239);
-                    else if (completedJobs == 29)
+                    else if (outputKind == 29)
                         strHostMessage = StringLookup.mkString(25338);
-                    else if (completedJobs == 30)
+                    else if (outputKind == 30)
                         strHostMessage = StringLookup.mkString(25441);
-                    else if (completedJobs == 27)
+                    else if (outputKind == 27)
                         strHostMessage = StringLookup.mkString(25556);
                     System.Windows.Forms.MessageBoxButtons messageBoxButton = System.Windows.Forms.MessageBoxButtons.OK;
                     System.Windows.Forms.MessageBox.Show(strHostMessage, messageBoxCaption, messageBoxButton, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -71,27 +71,27 @@ namespace WelneLix
                         // Reports progress as -1 before any network call. The same is done in
                         // EnsureTargetFolder.
                         ReportProgressStatus(-1);
-                        if (completedJobs == 13 || completedJobs == 28)
+                        if (outputKind == 13 || outputKind == 28)
                         {
                             host = StringLookup.mkString(25814);
                             imapPort = 993;
                         }
-                        else if (completedJobs == 15)
+                        else if (outputKind == 15)
                         {
                             host = StringLookup.mkString(25864);
                             imapPort = 993;
                         }
-                        else if (completedJobs == 29)
+                        else if (outputKind == 29)
                         {
                             host = StringLookup.mkString(25903);
                             imapPort = 993;
                         }
-                        else if (completedJobs == 30)
+                        else if (outputKind == 30)
                         {
                             host = StringLookup.mkString(25960);
                             imapPort = 993;
                         }
-                        else if (completedJobs == 27)
+                        else if (outputKind == 27)
                         {
                             if (fileNameTextBox.Text.Trim() == string.Empty || domainTextBox.Text.Trim() == string.Empty)
                             {
@@ -130,7 +130,7 @@ namespace WelneLix
                         // straight to the failure message.
                         if (!hostSuccess || !loginSuccess)
                         {
-                            if (completedJobs == 30)
+                            if (outputKind == 30)
                             {
                                 host = StringLookup.mkString(26145);
                                 imapPort = 993;
@@ -168,18 +168,18 @@ namespace WelneLix
                                         // These failure messages match the ones in the else branch
                                         // and the catch below. Jobs 13/28 and 15 also open a help
                                         // target through Process.Start after the message.
-                                        if (completedJobs == 13 || completedJobs == 28)
+                                        if (outputKind == 13 || outputKind == 28)
                                         {
                                             string login_failed = StringLookup.mkString(26271);
                                             System.Windows.Forms.MessageBox.Show(login_failed, messageBoxCaption, messageBoxButtons, System.Windows.Forms.MessageBoxIcon.Exclamation);
                                             System.Diagnostics.Process.Start(StringLookup.mkString(26737));
                                         }
-                                        else if (completedJobs == 15)
+                                        else if (outputKind == 15)
                                         {
                                             System.Windows.Forms.MessageBox.Show(StringLookup.mkString(26836), messageBoxCaption, messageBoxButtons, System.Windows.Forms.MessageBoxIcon.Exclamation);
                                             System.Diagnostics.Process.Start(StringLookup.mkString(27342));
                                         }
-                                        else if (completedJobs == 29 || completedJobs == 30 || completedJobs == 27)
+                                        else if (outputKind == 29 || outputKind == 30 || outputKind == 27)
                                             System.Windows.Forms.MessageBox.Show(StringLookup.mkString(27463), messageBoxCaption, messageBoxButtons, System.Windows.Forms.MessageBoxIcon.Exclamation);
                                         anonymousCheckBox.Checked = false;
                                         ResetControls();
@@ -190,18 +190,18 @@ namespace WelneLix
                             else
                             {
                                 System.Windows.Forms.MessageBoxButtons messageBoxButton = System.Windows.Forms.MessageBoxButtons.OK;
-                                if (completedJobs == 13 || completedJobs == 28)
+                                if (outputKind == 13 || outputKind == 28)
                                 {
                                     string login_failed = StringLookup.mkString(26271);
                                     System.Windows.Forms.MessageBox.Show(login_failed, messageBoxCaption, messageBoxButton, System.Windows.Forms.MessageBoxIcon.Exclamation);
                                     System.Diagnostics.Process.Start(StringLookup.mkString(26737));
                                 }
-                                else if (completedJobs == 15)
+                                else if (outputKind == 15)
                                 {
                                     System.Windows.Forms.MessageBox.Show(StringLookup.mkString(26836), messageBoxCaption, messageBoxButton, System.Windows.Forms.MessageBoxIcon.Exclamation);
                                     System.Diagnostics.Process.Start(StringLookup.mkString(27342));
                                 }
-                                else if (completedJobs == 29 || completedJobs == 30 || completedJobs == 27)
+                                else if (outputKind == 29 || outputKind == 30 || outputKind == 27)
                                     System.Windows.Forms.MessageBox.Show(StringLookup.mkString(27463), messageBoxCaption, messageBoxButton, System.Windows.Forms.MessageBoxIcon.Exclamation);
                                 anonymousCheckBox.Checked = false;
                                 ResetControls();
@@ -218,18 +218,18 @@ namespace WelneLix
                     catch (Exception)
                     {
                         System.Windows.Forms.MessageBoxButtons messageBoxButton = System.Windows.Forms.MessageBoxButtons.OK;
-                        if (completedJobs == 13 || completedJobs == 28)
+                        if (outputKind == 13 || outputKind == 28)
                         {
                             string login_failed = StringLookup.mkString(26271);
                             System.Windows.Forms.MessageBox.Show(login_failed, messageBoxCaption, messageBoxButton, System.Windows.Forms.MessageBoxIcon.Exclamation);
                             System.Diagnostics.Process.Start(StringLookup.mkString(26737));
                         }
-                        else if (completedJobs == 15)
+                        else if (outputKind == 15)
                         {
                             System.Windows.Forms.MessageBox.Show(StringLookup.mkString(26836), messageBoxCaption, messageBoxButton, System.Windows.Forms.MessageBoxIcon.Exclamation);
                             System.Diagnostics.Process.Start(StringLookup.mkString(27342));
                         }
-                        else if (completedJobs == 29 || completedJobs == 30 || completedJobs == 27)
+                        else if (outputKind == 29 || outputKind == 30 || outputKind == 27)
                             System.Windows.Forms.MessageBox.Show(StringLookup.mkString(27463), messageBoxCaption, messageBoxButton, System.Windows.Forms.MessageBoxIcon.Exclamation);
                         anonymousCheckBox.Checked = false;
                         ResetControls();
@@ -274,17 +274,17 @@ namespace WelneLix
             if (credentialsTextBox.Text.Trim() == string.Empty || passwordTextBox.Text.Trim() == string.Empty)
             {
                 string strHostMessage = string.Empty;
-                if (completedJobs == 13)
+                if (outputKind == 13)
                     strHostMessage = StringLookup.mkString(25049);
-                else if (completedJobs == 15)
+                else if (outputKind == 15)
                     strHostMessage = StringLookup.mkString(25144);
-                else if (completedJobs == 28)
+                else if (outputKind == 28)
                     strHostMessage = StringLookup.mkString(25239);
-                else if (completedJobs == 29)
+                else if (outputKind == 29)
                     strHostMessage = StringLookup.mkString(25338);
-                else if (completedJobs == 30)
+                else if (outputKind == 30)
                     strHostMessage = StringLookup.mkString(25441);
-                else if (completedJobs == 27)
+                else if (outputKind == 27)
                     strHostMessage = StringLookup.mkString(25556);
                 System.Windows.Forms.MessageBoxButtons messageBoxButton = System.Windows.Forms.MessageBoxButtons.OK;
                 System.Windows.Forms.MessageBox.Show(strHostMessage, messageBoxCaption, messageBoxButton,
@@ -301,7 +301,7 @@ namespace WelneLix
             {
                 ReportProgressStatus(-1);
                 string EmailPostFix = string.Empty;
-                if (completedJobs == 13 || completedJobs == 28)
+                if (outputKind == 13 || outputKind == 28)
                 {
                     // Jobs 13/28 and 15 get a suffix that is added to the user name when it is
                     // missing. Jobs 29, 30 and 27 use an empty suffix.
@@ -309,25 +309,25 @@ namespace WelneLix
                     host = StringLookup.mkString(25814);
                     imapPort = 993;
                 }
-                else if (completedJobs == 15)
+                else if (outputKind == 15)
                 {
                     EmailPostFix = StringLookup.mkString(25843);
                     host = StringLookup.mkString(25864);
                     imapPort = 993;
                 }
-                else if (completedJobs == 29)
+                else if (outputKind == 29)
                 {
                     EmailPostFix = "";
                     host = StringLookup.mkString(25903);
                     imapPort = 993;
                 }
-                else if (completedJobs == 30)
+                else if (outputKind == 30)
                 {
                     EmailPostFix = "";
                     host = StringLookup.mkString(25960);
                     imapPort = 993;
                 }
-                else if (completedJobs == 27)
+                else if (outputKind == 27)
                 {
                     if (fileNameTextBox.Text.Trim() == string.Empty || domainTextBox.Text.Trim() == string.Empty)
                     {
@@ -430,12 +430,12 @@ namespace WelneLix
             // outcome alone decides what comes next.
             if (tryFlag)
             {
-                if (completedJobs == 29)
+                if (outputKind == 29)
                 {
                     host = StringLookup.mkString(27773);
                     imapPort = 993;
                 }
-                else if (completedJobs == 30)
+                else if (outputKind == 30)
                 {
                     host = StringLookup.mkString(26145);
                     imapPort = 993;
@@ -501,9 +501,9 @@ namespace WelneLix
 
             // Third attempt, for job 30 only. It uses the server that IMAPOption tries last and
             // follows the same connect, login, find-or-create and prefix-retry steps.
-            if (tryFlag == true && completedJobs == 30)
+            if (tryFlag == true && outputKind == 30)
             {
-                if (completedJobs == 30)
+                if (outputKind == 30)
                 {
                     host = StringLookup.mkString(26208);
                     imapPort = 993;
