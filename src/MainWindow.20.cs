@@ -545,7 +545,7 @@ namespace WelneLix
 		}
 		private void OnComboSelectionChanged(object sender, EventArgs e)
 		{
-			folderLevel = dateFormatComboBox.SelectedIndex;
+			pstSplitIndex = dateFormatComboBox.SelectedIndex;
 		}
 		private void OnCheckBoxChanged(object sender, EventArgs e)
 		{
@@ -566,7 +566,7 @@ namespace WelneLix
 		}
 		private void OnSecondComboChanged(object sender, EventArgs e)
 		{
-			processedCount = formatComboBox.SelectedIndex;
+			formatIndex = formatComboBox.SelectedIndex;
 		}
 		private void OnSecondCheckBoxChanged(object sender, EventArgs e)
 		{

@@ -28,7 +28,7 @@ namespace WelneLix
         }
         private void OnFormatIndexChanged(object sender, EventArgs e)
         {
-            processedCount = formatComboBox.SelectedIndex;
+            formatIndex = formatComboBox.SelectedIndex;
         }
         private void OnMergeCheckedChanged(object sender, EventArgs e)
         {

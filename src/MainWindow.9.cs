@@ -1,6 +1,6 @@
 /*
  * Normalizes a file-name suffix for one of nine output formats and returns the suffix that format
- * uses. The caller passes the name by reference, and the form field processedCount picks the
+ * uses. The caller passes the name by reference, and the form field formatIndex picks the
  * format. One branch per format runs two else-if chains over strings from StringLookup.Get. The
  * first chain can replace the caller's string with a standard form. The second chain reads that
  * result, lower-cased, and picks the suffix to return. outputKind only matters in the ninth
@@ -19,7 +19,7 @@ namespace WelneLix
         /// made by the first pass is visible to the caller, and the second pass sees the replaced
         /// value. The returned string is separate from ccFile and stays empty when nothing in the
         /// second pass matches. A null ccFile throws at the first EndsWith call inside any branch
-        /// that runs. With processedCount outside 1 to 9, no branch runs, ccFile is left untouched
+        /// that runs. With formatIndex outside 1 to 9, no branch runs, ccFile is left untouched
         /// and the empty result comes back.
         /// </summary>
         private string SwapFileExtension(ref string ccFile)
@@ -28,10 +28,10 @@ namespace WelneLix
             // so an unmatched name or unhandled format returns it unchanged.
             string err2 = string.Empty;
 
-            // processedCount is read as a format selector, and each value from 1 to 9 owns one
+            // formatIndex is read as a format selector, and each value from 1 to 9 owns one
             // branch. Only one branch runs per call. Adding a format means adding a whole branch
             // with both chains, keeping the slot order of the other branches so the pairs line up.
-            if (processedCount == 1)
+            if (formatIndex == 1)
             {
                 // First pass for format 1. The chain tests the original ccFile case-sensitively
                 // against nine keys, and the first match replaces the whole string, not just its
@@ -82,7 +82,7 @@ namespace WelneLix
                 else if (ccFile.ToLower().EndsWith(StringLookup.Get(33285)))
                     err2 = StringLookup.Get(33268);
             }
-            else if (processedCount == 2)
+            else if (formatIndex == 2)
             {
                 // Format 2 keeps the nine slots in the same order as format 1 but uses its own
                 // keys. Only the keys change, and every replacement still points at the same nine
@@ -130,7 +130,7 @@ namespace WelneLix
                 else if (ccFile.ToLower().EndsWith(StringLookup.Get(33285)))
                     err2 = StringLookup.Get(33351);
             }
-            else if (processedCount == 3)
+            else if (formatIndex == 3)
             {
                 // Format 3 first pass. It follows the same slot order, with key 33362 in the first
                 // slot. Key 32424 in the seventh slot is reused by branches 5 and 6 in the same
@@ -176,7 +176,7 @@ namespace WelneLix
                 else if (ccFile.ToLower().EndsWith(StringLookup.Get(33285)))
                     err2 = StringLookup.Get(33453);
             }
-            else if (processedCount == 4)
+            else if (formatIndex == 4)
             {
                 // Format 4 first pass. It uses the same shared standard forms, and its
                 // seventh-slot key 32588 is reused by branch 7, which ties those two formats to
@@ -222,7 +222,7 @@ namespace WelneLix
                 else if (ccFile.ToLower().EndsWith(StringLookup.Get(33285)))
                     err2 = StringLookup.Get(33518);
             }
-            else if (processedCount == 5)
+            else if (formatIndex == 5)
             {
                 // Format 5 first pass. Its sixth-slot key 32690 is shared with branch 6 and its
                 // seventh-slot key 32424 with branches 3 and 6, so formats 5 and 6 differ only in
@@ -267,7 +267,7 @@ namespace WelneLix
                 else if (ccFile.ToLower().EndsWith(StringLookup.Get(33285)))
                     err2 = StringLookup.Get(33563);
             }
-            else if (processedCount == 6)
+            else if (formatIndex == 6)
             {
                 // Format 6 first pass. It reuses keys 32690 and 32424 in slots six and seven, so a
                 // name with those endings is replaced by the same standard forms as under format
@@ -313,7 +313,7 @@ namespace WelneLix
                 else if (ccFile.ToLower().EndsWith(StringLookup.Get(33285)))
                     err2 = StringLookup.Get(33638);
             }
-            else if (processedCount == 7)
+            else if (formatIndex == 7)
             {
                 // Format 7 first pass. It follows the same nine-slot pattern, and its seventh-slot
                 // key 32588 is shared with format 4.
@@ -357,7 +357,7 @@ namespace WelneLix
                 else if (ccFile.ToLower().EndsWith(StringLookup.Get(33285)))
                     err2 = StringLookup.Get(33697);
             }
-            else if (processedCount == 8)
+            else if (formatIndex == 8)
             {
                 // Format 8 first pass. This is the last branch that maps onto the shared standard
                 // forms one for one, and all nine of its keys are used by no other branch here.
@@ -401,7 +401,7 @@ namespace WelneLix
                 else if (ccFile.ToLower().EndsWith(StringLookup.Get(33285)))
                     err2 = StringLookup.Get(33742);
             }
-            else if (processedCount == 9)
+            else if (formatIndex == 9)
             {
                 // Format 9 breaks the pattern of branches 1 to 8. Several slots replace the name
                 // with strings other than the shared standard forms, and three slots choose

@@ -63,7 +63,7 @@ namespace WelneLix
 							pstFolderKey = item.Key;
 							pstFolder = item.Key == sourceName || flatStore != null ? folderInfo : PstFolderChain(folderInfo, item.Key);
 						}
-						if (dateOptionCheckBox.Checked && folderLevel == 6)
+						if (dateOptionCheckBox.Checked && pstSplitIndex == 6)
 						{
 							if (mailMessage.Date.Year != pstYear)
 							{

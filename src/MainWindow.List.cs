@@ -517,21 +517,21 @@ namespace WelneLix
                 long nFileSizeonSystem = tfileinfo.Length;
 
 
-                // The default cap is 2147483648 bytes, which is 2 GiB. A folderLevel of 1 to 5
-                // raises it to 5, 10, 20, 30 or 40 GiB. Any other folderLevel keeps the 2 GiB cap.
+                // The default cap is 2147483648 bytes, which is 2 GiB. A pstSplitIndex of 1 to 5
+                // raises it to 5, 10, 20, 30 or 40 GiB. Any other pstSplitIndex keeps the 2 GiB cap.
                 long nFileSizeReal = 2147483648;
 
-                if (folderLevel == 0)
+                if (pstSplitIndex == 0)
                     nFileSizeReal = 2147483648;
-                else if (folderLevel == 1)
+                else if (pstSplitIndex == 1)
                     nFileSizeReal = (long)5 * 1024 * 1024 * 1024;///5 GB
-                else if (folderLevel == 2)
+                else if (pstSplitIndex == 2)
                     nFileSizeReal = (long)10 * 1024 * 1024 * 1024;///10 GB
-                else if (folderLevel == 3)
+                else if (pstSplitIndex == 3)
                     nFileSizeReal = (long)20 * 1024 * 1024 * 1024;///20 GB
-                else if (folderLevel == 4)
+                else if (pstSplitIndex == 4)
                     nFileSizeReal = (long)30 * 1024 * 1024 * 1024;///30 GB
-                else if (folderLevel == 5)
+                else if (pstSplitIndex == 5)
                     nFileSizeReal = (long)40 * 1024 * 1024 * 1024;///40 GB
 
                 // The split happens only once the file is strictly larger than the cap. The check

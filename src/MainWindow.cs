@@ -8,7 +8,7 @@ namespace WelneLix
 	{
 		private Google.Apis.Auth.OAuth2.UserCredential googleUserCredential;
 
-		private int processedCount;
+		private int formatIndex;
 
 		private Aspose.Email.PersonalInfo.Contact[] contacts;
 
@@ -21,7 +21,7 @@ namespace WelneLix
 
 		private System.Windows.Forms.TreeNode currentTreeNode;
 
-		private int folderLevel;
+		private int pstSplitIndex;
 
 		private Aspose.Email.Storage.Pst.FolderInfo lastFolder;
 

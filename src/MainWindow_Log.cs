@@ -610,13 +610,13 @@ namespace WelneLix
 
 
         /// <summary>
-        /// Fills the report column labels according to processedCount, from 1 to 9. Any other value
+        /// Fills the report column labels according to formatIndex, from 1 to 9. Any other value
         /// leaves every ref argument unchanged. strDate is set only for 1, so for the other values
         /// it keeps the caller's value.
         /// </summary>
         private void SetFolderLabels(ref string strSubject, ref string strFrom, ref string strTo, ref string strCc, ref string strDate, ref string strSize, ref string strError)
         {
-            if (processedCount == 1)
+            if (formatIndex == 1)
             {
                 strSubject = "Subject";
                 strFrom = "From";
@@ -626,7 +626,7 @@ namespace WelneLix
                 strSize = "Size";
                 strError = "Error";
             }
-            else if (processedCount == 2)
+            else if (formatIndex == 2)
             {
                 strSubject = "Onderwerp";
                 strFrom = "Van";
@@ -635,7 +635,7 @@ namespace WelneLix
                 strSize = "Grootte";
                 strError = "Fout";
             }
-            else if (processedCount == 3)
+            else if (formatIndex == 3)
             {
                 strSubject = "Objet";
                 strFrom = "De";
@@ -644,7 +644,7 @@ namespace WelneLix
                 strSize = "Taille";
                 strError = "Erreur";
             }
-            else if (processedCount == 4)
+            else if (formatIndex == 4)
             {
                 strSubject = "Onderwerp";
                 strFrom = "Van";
@@ -653,7 +653,7 @@ namespace WelneLix
                 strSize = "Afmeting";
                 strError = "Fout";
             }
-            else if (processedCount == 5)
+            else if (formatIndex == 5)
             {
                 strSubject = "Betreff";
                 strFrom = "Senden von";
@@ -664,7 +664,7 @@ namespace WelneLix
                 strSize = "Taille";
                 strError = "Fehler";
             }
-            else if (processedCount == 6)
+            else if (formatIndex == 6)
             {
                 strSubject = "Assunto";
                 strFrom = "De";
@@ -673,7 +673,7 @@ namespace WelneLix
                 strSize = "Taille";
                 strError = "Fehler";
             }
-            else if (processedCount == 7)
+            else if (formatIndex == 7)
             {
                 strSubject = "Tema";
                 strFrom = "Från";
@@ -682,7 +682,7 @@ namespace WelneLix
                 strSize = "Afmeting";
                 strError = "Fel";
             }
-            else if (processedCount == 8)
+            else if (formatIndex == 8)
             {
                 strSubject = "Predmet";
                 strFrom = "Uredu od strane";
@@ -691,7 +691,7 @@ namespace WelneLix
                 strSize = "Dimenzije";
                 strError = "Greška";
             }
-            else if (processedCount == 9)
+            else if (formatIndex == 9)
             {
                 strSubject = "主题";
                 strFrom = "发件人";
