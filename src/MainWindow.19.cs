@@ -659,22 +659,22 @@ namespace WelneLix
 		}
 
 		/// <summary>
-		/// The first call makes the root node whatever treeNodes is, and selects it; every later
-		/// call adds under treeNodes, which must not be null.
+		/// The first call makes the root node whatever parentNode is, and selects it; every later
+		/// call adds under parentNode, which must not be null.
 		/// </summary>
-		public void Add1(System.Windows.Forms.TreeNode treeNodes, string strSource, int iImage, int yImage)
+		public void AddTreeNode(System.Windows.Forms.TreeNode parentNode, string strSource, int iImage, int iSelectedImage)
 		{
 			loginLabel.Text = strSource + " is being loaded...";
 			if(folderTree.Nodes.Count == 0)
 			{
-				currentTreeNode = folderTree.Nodes.Add(strSource, strSource, iImage, yImage);
+				currentTreeNode = folderTree.Nodes.Add(strSource, strSource, iImage, iSelectedImage);
 				folderTree.SelectedNode = folderTree.Nodes[0];
 				currentTreeNode.Checked = true;
 				folderTree.Focus();
 			}
 			else
 			{
-				currentTreeNode = treeNodes.Nodes.Add(strSource, strSource, iImage, yImage);
+				currentTreeNode = parentNode.Nodes.Add(strSource, strSource, iImage, iSelectedImage);
 				// Every new node starts checked except "Deleted Items", and the match is exact and
 				// case-sensitive.
 				if(strSource != "Deleted Items")

@@ -36,10 +36,10 @@ namespace WelneLix
 						{
 							strName = strTemp.ToString().Substring(index1 + 1);
 						}
-						this.folderTree.Invoke(new Add(Add1), new object[] { tn, strName, 23, 23 });
-						// Add1 is invoked on the UI thread and leaves the node it created in
+						this.folderTree.Invoke(new AddTreeNodeHandler(AddTreeNode), new object[] { tn, strName, 23, 23 });
+						// AddTreeNode is invoked on the UI thread and leaves the node it created in
 						// currentTreeNode, so this must be read right after the Invoke returns and
-						// before any other Add1 call.
+						// before any other AddTreeNode call.
 						TreeNode tnTemp = currentTreeNode;
 						bool bFile = OpenSourceFile(tnTemp, strTemp, true);
 						if (bFile)
@@ -78,7 +78,7 @@ namespace WelneLix
 							{
 								strName = strTemp.ToString().Substring(index1 + 1);
 							}
-							this.folderTree.Invoke(new Add(Add1), new object[] { tn, strName, 23, 23 });
+							this.folderTree.Invoke(new AddTreeNodeHandler(AddTreeNode), new object[] { tn, strName, 23, 23 });
 							TreeNode tnTemp = currentTreeNode;
 							bool bFile = OpenSourceFile(tnTemp, strTemp, true);
 							if (bFile)
@@ -163,7 +163,7 @@ namespace WelneLix
 						}
 						if (bScanFolder)
 						{
-							this.folderTree.Invoke(new Add(Add1), new object[] { tn, strName, 22, 22 });
+							this.folderTree.Invoke(new AddTreeNodeHandler(AddTreeNode), new object[] { tn, strName, 22, 22 });
 							TreeNode tnTemp = currentTreeNode;
 							// The recursion uses the node just created, so the tree mirrors the
 							// folder nesting.
@@ -245,7 +245,7 @@ namespace WelneLix
 					System.Windows.Forms.TreeNode tnTemp = null;
 					if (!tn.Nodes.ContainsKey(strName))
 					{
-						this.folderTree.Invoke(new Add(Add1), new object[] { tn, strName, iTreeImageIndex, iTreeImageIndex });
+						this.folderTree.Invoke(new AddTreeNodeHandler(AddTreeNode), new object[] { tn, strName, iTreeImageIndex, iTreeImageIndex });
 						tnTemp = currentTreeNode;
 						// The "strSourceDirectory" marker node is added without expanding its
 						// parent.
@@ -307,10 +307,10 @@ namespace WelneLix
 				// in searchTextBox is scanned instead of using chosen files.
 				if (!isExportComplete)
 				{
-					this.folderTree.Invoke(new Add(Add1), new object[] { null, 
+					this.folderTree.Invoke(new AddTreeNodeHandler(AddTreeNode), new object[] { null, 
 						System.Environment.MachineName, 21, 21 });
 					TreeNode tn = currentTreeNode;
-					this.folderTree.Invoke(new Add(Add1), new object[] { tn, 
+					this.folderTree.Invoke(new AddTreeNodeHandler(AddTreeNode), new object[] { tn, 
 						strSourceDirectory, 0, 0 });
 					tn = currentTreeNode;
 					ScanDirectory(searchTextBox.Text, tn);
@@ -329,10 +329,10 @@ namespace WelneLix
 							// All selected files come from one dialog folder, so the first file's
 							// directory stands for all of them.
 							strSourceDirectory = strTemp[0].ToString().Substring(0, istrAt1);
-							this.folderTree.Invoke(new Add(Add1), new object[] { null, 
+							this.folderTree.Invoke(new AddTreeNodeHandler(AddTreeNode), new object[] { null, 
 								System.Environment.MachineName, 21, 21 });
 							TreeNode tn = currentTreeNode;
-							this.folderTree.Invoke(new Add(Add1), new object[] { tn, 
+							this.folderTree.Invoke(new AddTreeNodeHandler(AddTreeNode), new object[] { tn, 
 								strSourceDirectory, 0, 0 });
 							tn = currentTreeNode;
 
@@ -353,7 +353,7 @@ namespace WelneLix
 									if (strExtension == ".nsf")
 										strDbName = strDbName.Replace(".nsf", "");
 								}
-								this.folderTree.Invoke(new Add(Add1), new object[] { tn, 
+								this.folderTree.Invoke(new AddTreeNodeHandler(AddTreeNode), new object[] { tn, 
 									strDbName, 23, 23 });
 								TreeNode tnTemp = currentTreeNode;
 								bool bFilePresent = OpenSourceFile(tnTemp, fileName, true);

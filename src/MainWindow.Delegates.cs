@@ -3,7 +3,7 @@ using System.Windows.Forms;
 namespace WelneLix
 {
 	// The delegate types that the Invoke calls name, each with the signature of the method it wraps.
-	public delegate void Add(TreeNode treeNodes, string strSource, int iImage, int iSelectedImage);
+	public delegate void AddTreeNodeHandler(TreeNode parentNode, string strSource, int iImage, int iSelectedImage);
 	public delegate void RefreshTreeDelegate();
 	public delegate void UpdateProgressHandler(int iProgressValue);
 	public delegate void SetNodeIconHandler(TreeNode node);
