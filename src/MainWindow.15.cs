@@ -142,9 +142,9 @@ namespace WelneLix
                                 // rest becomes a "\\"-separated subfolder under the matching
                                 // well-known folder. Example: "Inbox/Work/2020" with prefix
                                 // "Inbox" gives "Work\\2020" under InboxUri.
-                                if (dpath.IndexOf(com.BzipFileToConvertPath + "/", StringComparison.OrdinalIgnoreCase) != -1)
+                                if (dpath.IndexOf(WellKnownFolders.FileToConvertPath + "/", StringComparison.OrdinalIgnoreCase) != -1)
                                 {
-                                    dpath = dpath.Replace(com.BzipFileToConvertPath + "/", "");
+                                    dpath = dpath.Replace(WellKnownFolders.FileToConvertPath + "/", "");
                                     string folder = dpath.Replace("/", @"\");
                                     Client.FolderExists(mailboxInfo.NotesUri, folder, out folderInfo);
                                     // The test is on folderInfo, not the returned bool, so the
@@ -152,97 +152,97 @@ namespace WelneLix
                                     if (folderInfo == null)
                                         folderInfo = Client.CreateFolder(mailboxInfo.NotesUri, folder);
                                 }
-                                else if (dpath.IndexOf(com.BzipTaskPath + "/", StringComparison.OrdinalIgnoreCase) != -1)
+                                else if (dpath.IndexOf(WellKnownFolders.TaskPath + "/", StringComparison.OrdinalIgnoreCase) != -1)
                                 {
-                                    dpath = dpath.Replace(com.BzipTaskPath + "/", "");
+                                    dpath = dpath.Replace(WellKnownFolders.TaskPath + "/", "");
                                     string folder = dpath.Replace("/", @"\");
                                     Client.FolderExists(mailboxInfo.TasksUri, folder, out folderInfo);
                                     if (folderInfo == null)
                                         folderInfo = Client.CreateFolder(mailboxInfo.TasksUri, folder);
                                 }
-                                else if (dpath.IndexOf(com.BzipInboxPath + "/", StringComparison.OrdinalIgnoreCase) != -1 || dpath.IndexOf(inbox + "/", StringComparison.OrdinalIgnoreCase) != -1)
+                                else if (dpath.IndexOf(WellKnownFolders.InboxPath + "/", StringComparison.OrdinalIgnoreCase) != -1 || dpath.IndexOf(inbox + "/", StringComparison.OrdinalIgnoreCase) != -1)
                                 {
-                                    // The label prefix is removed before the com prefix, so a path
+                                    // The label prefix is removed before the well-known folder prefix, so a path
                                     // carrying both loses both.
                                     if (dpath.IndexOf(inbox + "/", StringComparison.OrdinalIgnoreCase) != -1)
                                     {
                                         dpath = dpath.Replace(inbox + "/", "");
                                     }
-                                    dpath = dpath.Replace(com.BzipInboxPath + "/", "");
+                                    dpath = dpath.Replace(WellKnownFolders.InboxPath + "/", "");
                                     string folder = dpath.Replace("/", @"\");
                                     Client.FolderExists(mailboxInfo.InboxUri, folder, out folderInfo);
                                     if (folderInfo == null)
                                         folderInfo = Client.CreateFolder(mailboxInfo.InboxUri, folder);
                                 }
-                                else if (dpath.IndexOf(com.BzipDeletedItemsPath + "/", StringComparison.OrdinalIgnoreCase) != -1 || dpath.IndexOf(deleted + "/", StringComparison.OrdinalIgnoreCase) != -1)
+                                else if (dpath.IndexOf(WellKnownFolders.DeletedItemsPath + "/", StringComparison.OrdinalIgnoreCase) != -1 || dpath.IndexOf(deleted + "/", StringComparison.OrdinalIgnoreCase) != -1)
                                 {
                                     if (dpath.IndexOf(deleted + "/", StringComparison.OrdinalIgnoreCase) != -1)
                                     {
                                         dpath = dpath.Replace(deleted + "/", "");
                                     }
-                                    dpath = dpath.Replace(com.BzipDeletedItemsPath + "/", "");
+                                    dpath = dpath.Replace(WellKnownFolders.DeletedItemsPath + "/", "");
                                     string folder = dpath.Replace("/", @"\");
                                     Client.FolderExists(mailboxInfo.DeletedItemsUri, folder, out folderInfo);
                                     if (folderInfo == null)
                                         folderInfo = Client.CreateFolder(mailboxInfo.DeletedItemsUri, folder);
                                 }
-                                else if (dpath.IndexOf(com.BzipDraftsPath + "/", StringComparison.OrdinalIgnoreCase) != -1 || dpath.IndexOf(drafts + "/", StringComparison.OrdinalIgnoreCase) != -1)
+                                else if (dpath.IndexOf(WellKnownFolders.DraftsPath + "/", StringComparison.OrdinalIgnoreCase) != -1 || dpath.IndexOf(drafts + "/", StringComparison.OrdinalIgnoreCase) != -1)
                                 {
                                     if (dpath.IndexOf(drafts + "/", StringComparison.OrdinalIgnoreCase) != -1)
                                     {
                                         dpath = dpath.Replace(drafts + "/", "");
                                     }
-                                    dpath = dpath.Replace(com.BzipDraftsPath + "/", "");
+                                    dpath = dpath.Replace(WellKnownFolders.DraftsPath + "/", "");
                                     string folder = dpath.Replace("/", @"\");
                                     Client.FolderExists(mailboxInfo.DraftsUri, folder, out folderInfo);
                                     if (folderInfo == null)
                                         folderInfo = Client.CreateFolder(mailboxInfo.DraftsUri, folder);
                                 }
-                                else if (dpath.IndexOf(com.BzipSentItemsPath + "/", StringComparison.OrdinalIgnoreCase) != -1 || dpath.IndexOf("sent items" + "/", StringComparison.OrdinalIgnoreCase) != -1 || dpath.IndexOf(sent + "/", StringComparison.OrdinalIgnoreCase) != -1)
+                                else if (dpath.IndexOf(WellKnownFolders.SentItemsPath + "/", StringComparison.OrdinalIgnoreCase) != -1 || dpath.IndexOf("sent items" + "/", StringComparison.OrdinalIgnoreCase) != -1 || dpath.IndexOf(sent + "/", StringComparison.OrdinalIgnoreCase) != -1)
                                 {
                                     if (dpath.IndexOf(sent + "/", StringComparison.OrdinalIgnoreCase) != -1)
                                     {
                                         dpath = dpath.Replace(sent + "/", "");
                                     }
-                                    dpath = dpath.Replace(com.BzipSentItemsPath + "/", "");
+                                    dpath = dpath.Replace(WellKnownFolders.SentItemsPath + "/", "");
                                     string folder = dpath.Replace("/", @"\");
                                     Client.FolderExists(mailboxInfo.SentItemsUri, folder, out folderInfo);
                                     if (folderInfo == null)
                                         folderInfo = Client.CreateFolder(mailboxInfo.SentItemsUri, folder);
                                 }
-                                else if (dpath.IndexOf(com.BzipOutboxPath + "/", StringComparison.OrdinalIgnoreCase) != -1)
+                                else if (dpath.IndexOf(WellKnownFolders.OutboxPath + "/", StringComparison.OrdinalIgnoreCase) != -1)
                                 {
-                                    dpath = dpath.Replace(com.BzipOutboxPath + "/", "");
+                                    dpath = dpath.Replace(WellKnownFolders.OutboxPath + "/", "");
                                     string folder = dpath.Replace("/", @"\");
                                     Client.FolderExists(mailboxInfo.OutboxUri, folder, out folderInfo);
                                     if (folderInfo == null)
                                         folderInfo = Client.CreateFolder(mailboxInfo.OutboxUri, folder);
                                 }
-                                else if (dpath.IndexOf(com.BzipJournalPath + "/", StringComparison.OrdinalIgnoreCase) != -1)
+                                else if (dpath.IndexOf(WellKnownFolders.JournalPath + "/", StringComparison.OrdinalIgnoreCase) != -1)
                                 {
-                                    dpath = dpath.Replace(com.BzipJournalPath + "/", "");
+                                    dpath = dpath.Replace(WellKnownFolders.JournalPath + "/", "");
                                     string folder = dpath.Replace("/", @"\");
                                     Client.FolderExists(mailboxInfo.JournalUri, folder, out folderInfo);
                                     if (folderInfo == null)
                                         folderInfo = Client.CreateFolder(mailboxInfo.JournalUri, folder);
                                 }
-                                else if (dpath.IndexOf(com.BzipCalendarPath + "/", StringComparison.OrdinalIgnoreCase) != -1 || dpath.IndexOf(calendar + "/", StringComparison.OrdinalIgnoreCase) != -1)
+                                else if (dpath.IndexOf(WellKnownFolders.CalendarPath + "/", StringComparison.OrdinalIgnoreCase) != -1 || dpath.IndexOf(calendar + "/", StringComparison.OrdinalIgnoreCase) != -1)
                                 {
                                     int index = dpath.IndexOf(calendar + "/", StringComparison.OrdinalIgnoreCase);
                                     if (index != -1)
                                     {
                                         dpath = dpath.Remove(index, calendar.Length + 1);
                                     }
-                                    index = dpath.IndexOf(com.BzipCalendarPath + "/", StringComparison.OrdinalIgnoreCase);
+                                    index = dpath.IndexOf(WellKnownFolders.CalendarPath + "/", StringComparison.OrdinalIgnoreCase);
                                     if (index != -1)
                                     {
                                         // The fixed 9 removes nine characters at the match, not
-                                        // the length of com.BzipCalendarPath plus the slash; the
+                                        // the length of WellKnownFolders.CalendarPath plus the slash; the
                                         // Replace on the next line then removes any remaining
                                         // occurrence.
                                         dpath = dpath.Remove(index, 9);
                                     }
-                                    dpath = dpath.Replace(com.BzipCalendarPath + "/", "");
+                                    dpath = dpath.Replace(WellKnownFolders.CalendarPath + "/", "");
                                     string folder = dpath.Replace("/", @"\");
                                     Client.FolderExists(mailboxInfo.CalendarUri, folder, out folderInfo);
                                     if (folderInfo == null)
@@ -255,14 +255,14 @@ namespace WelneLix
                                         Client.UseSlashAsFolderSeparator = true;
                                     }
                                 }
-                                else if (dpath.IndexOf(com.BzipContactsPath + "/", StringComparison.OrdinalIgnoreCase) != -1 || dpath.IndexOf(contacts + "/", StringComparison.OrdinalIgnoreCase) != -1)
+                                else if (dpath.IndexOf(WellKnownFolders.ContactsPath + "/", StringComparison.OrdinalIgnoreCase) != -1 || dpath.IndexOf(contacts + "/", StringComparison.OrdinalIgnoreCase) != -1)
                                 {
                                     int index = dpath.IndexOf(contacts + "/", StringComparison.OrdinalIgnoreCase);
                                     if (index != -1)
                                     {
                                         dpath = dpath.Remove(index, contacts.Length + 1);
                                     }
-                                    index = dpath.IndexOf(com.BzipContactsPath + "/", StringComparison.OrdinalIgnoreCase);
+                                    index = dpath.IndexOf(WellKnownFolders.ContactsPath + "/", StringComparison.OrdinalIgnoreCase);
                                     if (index != -1)
                                     {
                                         // Same fixed 9-character removal as the calendar branch;
@@ -270,7 +270,7 @@ namespace WelneLix
                                         // the prefix.
                                         dpath = dpath.Remove(index, 9);
                                     }
-                                    dpath = dpath.Replace(com.BzipContactsPath + "/", "");
+                                    dpath = dpath.Replace(WellKnownFolders.ContactsPath + "/", "");
                                     string folder = dpath.Replace("/", @"\");
                                     Client.FolderExists(mailboxInfo.ContactsUri, folder, out folderInfo);
                                     if (folderInfo == null)

@@ -1,17 +1,17 @@
 namespace WelneLix
 {
 	// The well-known folder names that a source folder path may start with.
-	static class com
+	static class WellKnownFolders
 	{
-		public const string BzipFileToConvertPath = "Mailbox";
-		public const string BzipInboxPath = "Inbox";
-		public const string BzipDeletedItemsPath = "Deleted Items";
-		public const string BzipDraftsPath = "Drafts";
-		public const string BzipSentItemsPath = "Sent Items";
-		public const string BzipOutboxPath = "Outbox";
-		public const string BzipJournalPath = "Journal";
-		public const string BzipTaskPath = "Tasks";
-		public const string BzipCalendarPath = "Calendar";
-		public const string BzipContactsPath = "Contacts";
+		public const string FileToConvertPath = "Mailbox";
+		public const string InboxPath = "Inbox";
+		public const string DeletedItemsPath = "Deleted Items";
+		public const string DraftsPath = "Drafts";
+		public const string SentItemsPath = "Sent Items";
+		public const string OutboxPath = "Outbox";
+		public const string JournalPath = "Journal";
+		public const string TaskPath = "Tasks";
+		public const string CalendarPath = "Calendar";
+		public const string ContactsPath = "Contacts";
 	}
 }
