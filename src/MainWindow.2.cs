@@ -60,7 +60,7 @@ namespace WelneLix
 					{
 					}
 
-					pathList=ShowSelectedPaths(folderTree.Nodes);
+					pathList=GetCheckedPaths(folderTree.Nodes);
 
 					//There should be atleast one folder selected
 					if(pathList.Count==0)

@@ -142,11 +142,11 @@ namespace WelneLix
                         }
                     }
                     // The export starts only for a selected file node with no real children, or
-                    // for a node in ignoredNodes, and only when ConniectionInfoParsing returns
+                    // for a node in ignoredNodes, and only when CanLoadSourceFile returns
                     // true.
                     if ((searchIndex == -1 && found && iNodeLength <= 0) || FolderExist)
                     {
-                        bool infoFlag = ConniectionInfoParsing(folderTree.SelectedNode, returnValue, true);
+                        bool infoFlag = CanLoadSourceFile(folderTree.SelectedNode, returnValue, true);
                         if (infoFlag)
                         {
                             credentialsGroup.Visible = true;

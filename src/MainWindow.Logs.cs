@@ -58,7 +58,7 @@ namespace WelneLix
 		/// <summary>
 		/// The server is busy with another job or throttling: wait before the retry.
 		/// </summary>
-		private void fnWaiting()
+		private void WaitBeforeRetry()
 		{
 			System.Threading.Thread.Sleep(30000);
 		}

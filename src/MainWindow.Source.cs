@@ -52,14 +52,14 @@ namespace WelneLix
 		/// <summary>
 		/// The paths of the checked nodes below the machine's root node, joined with '\'.
 		/// </summary>
-		private List<string> ShowSelectedPaths(TreeNodeCollection nodes)
+		private List<string> GetCheckedPaths(TreeNodeCollection nodes)
 		{
 			List<string> paths = new List<string>();
 			foreach (TreeNode node in nodes)
 			{
 				if (node.Checked && node.Level > 0)
 					paths.Add(node.FullPath.Substring(node.FullPath.IndexOf(folderTree.PathSeparator) + folderTree.PathSeparator.Length));
-				paths.AddRange(ShowSelectedPaths(node.Nodes));
+				paths.AddRange(GetCheckedPaths(node.Nodes));
 			}
 			return paths;
 		}
@@ -67,7 +67,7 @@ namespace WelneLix
 		/// <summary>
 		/// True when the selected node's file is a source whose folders can be loaded under it.
 		/// </summary>
-		private bool ConniectionInfoParsing(TreeNode node, string strFilePath, bool bCheckOnly)
+		private bool CanLoadSourceFile(TreeNode node, string strFilePath, bool bCheckOnly)
 		{
 			return node != null && File.Exists(strFilePath) && OpenSourceFile(node, strFilePath, !bCheckOnly);
 		}

@@ -146,11 +146,11 @@ namespace WelneLix
                                             {
                                                 // Only a "job in progress" error, or a throttling
                                                 // error while outputKind equals 24, goes to
-                                                // fnWaiting. Every other failure waits a fixed 5000
+                                                // WaitBeforeRetry. Every other failure waits a fixed 5000
                                                 // ms before the single retry.
                                                 if (exc.Message.IndexOf("The request failed. Operation cannot be performed as another job is in progress") != -1 || (exc.Message.IndexOf("Failed due to throttling error") != -1 && outputKind == 24))
                                                 {
-                                                    fnWaiting();
+                                                    WaitBeforeRetry();
                                                 }
                                                 else
                                                 {
