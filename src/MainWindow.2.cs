@@ -559,9 +559,9 @@ namespace WelneLix
 							else if(notesFormName==Resources.StringLookup.Get(7637))
 							{
 								if(outputKind==0)
-									workerThread=new Thread(new ThreadStart(RunConversion3));
+									workerThread=new Thread(new ThreadStart(RunPstConversion));
 								else if(outputKind==17)
-									workerThread=new Thread(new ThreadStart(RunConversion));
+									workerThread=new Thread(new ThreadStart(RunNotesConversion));
 
 								if(workerThread!=null)
 								{

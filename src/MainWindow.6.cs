@@ -443,7 +443,7 @@ namespace WelneLix
                     // Starting it last means the worker never runs while the form still accepts
                     // input.
                     workerThread =
-                        new System.Threading.Thread(new System.Threading.ThreadStart(RunConversion2));
+                        new System.Threading.Thread(new System.Threading.ThreadStart(RunMailboxUpload));
                     if (workerThread != null)
                     {
                         actionButton.Text =
@@ -471,7 +471,7 @@ namespace WelneLix
 
         /// <summary>
         /// This does the same work as StartConversion but has its own delegate type. Both start
-        /// RunConversion2.
+        /// RunMailboxUpload.
         /// </summary>
         private void StartConversionWorker()
         {
@@ -481,7 +481,7 @@ namespace WelneLix
                 {
                     actionButton.Enabled = true;
                     workerThread =
-                        new System.Threading.Thread(new System.Threading.ThreadStart(RunConversion2));
+                        new System.Threading.Thread(new System.Threading.ThreadStart(RunMailboxUpload));
                     if (workerThread != null)
                     {
                         actionButton.Text =

@@ -245,7 +245,7 @@ namespace WelneLix
 		/// template. A failure while creating or filling one database shows a message and ends the
 		/// whole run; later files are not attempted.
 		/// </summary>
-		private void RunConversion()
+		private void RunNotesConversion()
 		{
 			try
 			{ 

@@ -15,7 +15,7 @@ namespace WelneLix
         /// exception escaping the per-file block stops the whole run after a message box and
         /// ResetControls.
         /// </summary>
-        private void RunConversion2()
+        private void RunMailboxUpload()
         {
             try
             {

@@ -9,7 +9,7 @@ namespace WelneLix
 {
     public partial class MainWindow : Form
     {
-        private void RunConversion3()
+        private void RunPstConversion()
         {
             try
             {

@@ -9,7 +9,7 @@ namespace WelneLix
 	public partial class MainWindow
 	{
 		/// <summary>
-		/// Mode 21: appends the message into the folder destPath that RunConversion2 made for the source
+		/// Mode 21: appends the message into the folder destPath that RunMailboxUpload made for the source
 		/// file (an empty destPath, with compression on, means the inbox), through whichever IMAP client
 		/// is given; with none given and a Gmail service signed in, inserts it under the label destPath.
 		/// A folder of a PST goes into a subfolder (a nested label) of that name, made when missing.

@@ -14,7 +14,7 @@ namespace WelneLix.Tests
 		{
 			string data = Mail.TempFolder();
 			Environment.SetEnvironmentVariable("WELNELIX_NOTES_DATA", data);
-			// The mail template RunConversion opens, named from lookups and the client's version, made for the try.
+			// The mail template RunNotesConversion opens, named from lookups and the client's version, made for the try.
 			string version = new Domino.NotesSession().NotesVersion.Substring(0, 3);
 			File.WriteAllText(Path.Combine(data, StringLookup.Get(28203) + version + StringLookup.Get(28212)), "<database />");
 			// The output box holds a file path, as the kind's file dialog gives it.

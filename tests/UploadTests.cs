@@ -37,7 +37,7 @@ namespace WelneLix.Tests
 			return ui;
 		}
 
-		// Calls the handler and waits for the job. ResetControls clears workerThread before RunConversion2
+		// Calls the handler and waits for the job. ResetControls clears workerThread before RunMailboxUpload
 		// shows its summary (and tries to open the log), so Ui.WaitForJob can end early: the thread is
 		// kept while it runs and joined.
 		private static void Run(Ui ui, string handler)
