@@ -563,7 +563,7 @@ namespace WelneLix
 				{
 					try
 					{
-						Directory.Delete(searchFilter, true);
+						Directory.Delete(tempRootFolder, true);
 					}
 					catch
 					{

@@ -276,13 +276,13 @@ namespace WelneLix
 			}
 		}
 		/// <summary>
-		/// Recreates an empty "libs" folder under searchFilter, then builds the tree: a machine
+		/// Recreates an empty "libs" folder under tempRootFolder, then builds the tree: a machine
 		/// root, a source-directory node, then the scanned folder or the files picked in the
 		/// dialog.
 		/// </summary>
 		public void FillTree()
 		{
-			string tmpPSTFolder = searchFilter;
+			string tmpPSTFolder = tempRootFolder;
 			tmpPSTFolder += "libs";
 			//Creat a temporary directory to store the PST file
 			try
@@ -303,9 +303,9 @@ namespace WelneLix
 			try
 			{
 				ignoredNodes.Clear();
-				// isExportComplete is set by the browse dialog. When it is false, the folder typed
+				// useChosenFiles is set by the browse dialog. When it is false, the folder typed
 				// in searchTextBox is scanned instead of using chosen files.
-				if (!isExportComplete)
+				if (!useChosenFiles)
 				{
 					this.folderTree.Invoke(new AddTreeNodeHandler(AddTreeNode), new object[] { null, 
 						System.Environment.MachineName, 21, 21 });
@@ -511,7 +511,7 @@ namespace WelneLix
 				// read again from importFileDialog when the tree is filled.
 				if (dr != DialogResult.Cancel)
 				{
-					isExportComplete = true;
+					useChosenFiles = true;
 					string[] strTemp = importFileDialog.FileNames;
 					int len = strTemp.Length;
 					if (len > 0)

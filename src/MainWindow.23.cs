@@ -62,14 +62,14 @@ namespace WelneLix
 							domainTextBox.Text=frmBatchTarget.strPortNo;
 						}
 
-					failedFiles = frmBatchTarget.strSourceEmailID;
-					completedFiles = frmBatchTarget.strSourcePwd;
+					batchEmailIds = frmBatchTarget.strSourceEmailID;
+					batchPasswords = frmBatchTarget.strSourcePwd;
 
 
 					// The first batch entry fills the visible account and password fields before
 					// moving to the next step.
-					credentialsTextBox.Text = failedFiles[0];
-					passwordTextBox.Text = completedFiles[0];
+					credentialsTextBox.Text = batchEmailIds[0];
+					passwordTextBox.Text = batchPasswords[0];
 
 					NextStepClicked(sender,e);
 

@@ -100,7 +100,7 @@ namespace WelneLix
 						else if (iProgressValue == 1)
 						{
 							// Code 1 finishes the load; for outputKind 24 to 26 the
-							// destinations come from contacts, otherwise from failedFiles.
+							// destinations come from contacts, otherwise from batchEmailIds.
 							if (outputKind == 24 || outputKind == 25 || outputKind == 26)
 							{
 								List<string> Userstr = new List<string>();
@@ -280,7 +280,7 @@ namespace WelneLix
 							else
 							{
 								// This path builds the same tab, rows and menu, but takes the
-								// destinations from failedFiles.
+								// destinations from batchEmailIds.
 								this.mainTabs.TabPages.Remove(resultsTab);
 								this.mainTabs.TabPages.Insert(2, resultsTab);
 								statusLabel2.Visible = false;
@@ -306,11 +306,11 @@ namespace WelneLix
 								}
 
 								ToolStripMenuItem t = null;
-								for (int i = 0; i < failedFiles.Count; ++i)
+								for (int i = 0; i < batchEmailIds.Count; ++i)
 								{
 									try
 									{
-										t = (ToolStripMenuItem)this.accountMenu.Items.Add(failedFiles[i]);
+										t = (ToolStripMenuItem)this.accountMenu.Items.Add(batchEmailIds[i]);
 										t.Click += new System.EventHandler(this.OnContextMenuItemClick);
 									}
 									catch
@@ -323,14 +323,14 @@ namespace WelneLix
 									try
 									{
 										String strSourceName = contactNames[i];
-										for (int j = 0; j < failedFiles.Count; ++j)
+										for (int j = 0; j < batchEmailIds.Count; ++j)
 										{
 											try
 											{
 												// strSourceName is reset on every pass because the fallback
 												// below shortens it.
 												strSourceName = contactNames[i];
-												string strTarget = failedFiles[j];
+												string strTarget = batchEmailIds[j];
 
 												// A full-name match breaks the loop, so the first
 												// such destination is kept.

@@ -80,18 +80,18 @@ namespace WelneLix
                                 try
                                 {
                                     Boolean boolFound = false;
-                                    // failedFiles and completedFiles are used here as parallel
+                                    // batchEmailIds and batchPasswords are used here as parallel
                                     // lists holding the user name and password for each mapped
                                     // entry; index j must be valid in both or the catch below
                                     // swallows the error and the previous credentials stay in
                                     // force.
-                                    for (int j = 0; j < failedFiles.Count; j++)
+                                    for (int j = 0; j < batchEmailIds.Count; j++)
                                     {
-                                        if (strFolderName == failedFiles[j])
+                                        if (strFolderName == batchEmailIds[j])
                                         {
                                             boolFound = true;
-                                            imapUser = failedFiles[j];
-                                            imapPassword = completedFiles[j];
+                                            imapUser = batchEmailIds[j];
+                                            imapPassword = batchPasswords[j];
                                             break;
                                         }
                                     }

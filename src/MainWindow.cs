@@ -214,7 +214,7 @@ namespace WelneLix
 		private System.Windows.Forms.CheckBox flattenFoldersCheckBox;
 		private System.Windows.Forms.CheckBox createIndexCheckBox;
 
-		private string searchFilter = string.Empty;
+		private string tempRootFolder = string.Empty;
 		private string baseFileName = Resources.StringLookup.GetString(5447);
 		private int clientKind = 0;
 		/// <summary>
@@ -246,8 +246,8 @@ namespace WelneLix
 		private bool isCancelRequested = false;
 		private bool isPaused = false;
 		private List<string> pendingFiles = new List<string>();
-		private List<string> failedFiles = new List<string>();
-		private List<string> completedFiles = new List<string>();
+		private List<string> batchEmailIds = new List<string>();
+		private List<string> batchPasswords = new List<string>();
 		private string lastErrorMessage = string.Empty;
 		private int lastErrorCode = -1;
 		private int progressCount = 0;
@@ -270,7 +270,7 @@ namespace WelneLix
 		private string certificatePath = null;
 		private string lastFolderPath = string.Empty;
 		private List<FolderInfoClass> folderInfoList = new List<FolderInfoClass>();
-		private bool isExportComplete = false;
+		private bool useChosenFiles = false;
 		private int exportedItemCount = 0;
 		private Aspose.Email.Storage.Pst.PersonalStorage currentStorage = null;
 		private string currentMboxPath = string.Empty;

@@ -40,8 +40,8 @@ namespace WelneLix
                 if (folderSelectDialog.ShowDialog(Handle))
                 {
                     searchTextBox.Text = folderSelectDialog.FileName;
-                    // A new source folder means any earlier export result no longer applies.
-                    isExportComplete = false;
+                    // A new source folder replaces any files chosen earlier.
+                    useChosenFiles = false;
                     strSourceDirectory = folderSelectDialog.FileName;
                 }
             }
