@@ -80,10 +80,10 @@ namespace WelneLix
             int matchingCriterias = 0;
             
             try {
-                // hasAttachmentCheckBox gates the subject test. The criterion is counted before
+                // subjectFilterCheckBox gates the subject test. The criterion is counted before
                 // anything is checked, so an empty subject or empty filter text still counts as a
                 // failed criterion.
-                if(hasAttachmentCheckBox.Checked) {
+                if(subjectFilterCheckBox.Checked) {
                     totalCriterias++;
                     // Reserved characters become underscores in the subject and in the filter
                     // text before comparing. For example, the filter "re:" against the subject
@@ -115,9 +115,9 @@ namespace WelneLix
             }
 
             try {
-                // useProxyCheckBox gates the sender test against proxyTextBox, using the same
+                // senderFilterCheckBox gates the sender test against senderFilterTextBox, using the same
                 // character substitution and substring rule as the subject.
-                if (useProxyCheckBox.Checked) {
+                if (senderFilterCheckBox.Checked) {
                     totalCriterias++;
                     if (messageSender.Length > 0) {
                         messageSender = messageSender.Replace(":", "_");
@@ -133,7 +133,7 @@ namespace WelneLix
                         messageSender = messageSender.Replace("\n", "_");
                     }
 
-                    String filterFromContains = proxyTextBox.Text.ToString();
+                    String filterFromContains = senderFilterTextBox.Text.ToString();
                     SanitizeFileName(ref filterFromContains);
                     if (messageSender.Length > 0 && filterFromContains.Length > 0) {
                         if (messageSender.ToLower().IndexOf(filterFromContains.ToLower(), 0) != -1) {
@@ -145,9 +145,9 @@ namespace WelneLix
             }
             
             try {
-                // unreadOnlyCheckBox gates the recipient test against timeoutTextBox, using the
+                // recipientFilterCheckBox gates the recipient test against recipientFilterTextBox, using the
                 // same substitution and substring rule.
-                if (unreadOnlyCheckBox.Checked) {
+                if (recipientFilterCheckBox.Checked) {
                     totalCriterias++;
                     if (messageTo.Length > 0) {
                         messageTo = messageTo.Replace(":", "_");
@@ -163,7 +163,7 @@ namespace WelneLix
                         messageTo = messageTo.Replace("\n", "_");
                     }
 
-                    String filterToContains = timeoutTextBox.Text.ToString();
+                    String filterToContains = recipientFilterTextBox.Text.ToString();
                     SanitizeFileName(ref filterToContains);
                     if (messageTo.Length > 0 && filterToContains.Length > 0) {
                         if (messageTo.ToLower().IndexOf(filterToContains.ToLower(), 0) != -1) {
@@ -176,12 +176,10 @@ namespace WelneLix
             }
 
             try {
-                if (logOnErrorCheckBox.Checked) {
+                if (dateFilterCheckBox.Checked) {
                     totalCriterias++;
-                    // DtFrom is taken from toDatePicker and DtTo from fromDatePicker, exactly as
-                    // written.
-                    DateTime fromDateTime = toDatePicker.Value;
-                    DateTime toDateTime= fromDatePicker.Value;
+                    DateTime fromDateTime = fromDatePicker.Value;
+                    DateTime toDateTime= toDatePicker.Value;
 
                     // Times are dropped so that only calendar days are compared.
                     DateTime DtFrom = new DateTime(fromDateTime.Year, fromDateTime.Month, fromDateTime.Day);

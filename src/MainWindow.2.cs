@@ -252,7 +252,7 @@ namespace WelneLix
 						// with a warning.
 						if(customPathCheckBox.Checked)
 						{
-							if(hasAttachmentCheckBox.Checked)
+							if(subjectFilterCheckBox.Checked)
 							{
 								if(subjectFilterTextBox.Text.Length==0)
 								{
@@ -268,9 +268,9 @@ namespace WelneLix
 									return;
 								}
 							}
-							if (useProxyCheckBox.Checked)
+							if (senderFilterCheckBox.Checked)
 							{
-								if (proxyTextBox.Text.Length == 0)
+								if (senderFilterTextBox.Text.Length == 0)
 								{
 									string strMessage = (Resources.StringLookup.Get(5539));
 
@@ -283,9 +283,9 @@ namespace WelneLix
 									return;
 								}
 							}
-							if (unreadOnlyCheckBox.Checked)
+							if (recipientFilterCheckBox.Checked)
 							{
-								if (timeoutTextBox.Text.Length == 0)
+								if (recipientFilterTextBox.Text.Length == 0)
 								{
 									string strMessage = (Resources.StringLookup.Get(5608));
 

@@ -24,7 +24,7 @@ namespace WelneLix
 			optionsGroup = new GroupBox(); credentialsGroup = new GroupBox();
 			rtfOutput = new RichTextBox(); folderTree = new TreeView(); mappingGrid = new DataGridView();
 			progressBar = new ProgressBar();
-			fromDatePicker = new DateTimePicker(); toDatePicker = new DateTimePicker();
+			toDatePicker = new DateTimePicker(); fromDatePicker = new DateTimePicker();
 			folderComboBox = new ComboBox(); accountCombo = new ComboBox(); formatComboBox = new ComboBox(); dateFormatComboBox = new ComboBox();
 			mboxRadioButton = new RadioButton(); emlRadioButton = new RadioButton();
 			websiteLink = new LinkLabel(); supportLink = new LinkLabel(); purchaseLink = new LinkLabel();
@@ -201,18 +201,18 @@ namespace WelneLix
 			// Settings tab: message filters and the output name.
 			settingsPanel.Dock = DockStyle.Fill; settingsTab.Controls.Add(settingsPanel);
 			Put(settingsPanel, customPathCheckBox = new CheckBox(), 20, 16, 400, 22, "Use the settings below");
-			Put(settingsPanel, hasAttachmentCheckBox = new CheckBox(), 20, 48, 150, 22, "Subject contains:");
+			Put(settingsPanel, subjectFilterCheckBox = new CheckBox(), 20, 48, 150, 22, "Subject contains:");
 			Put(settingsPanel, subjectFilterTextBox = new TextBox(), 180, 48, 300, 22, null);
-			Put(settingsPanel, useProxyCheckBox = new CheckBox(), 20, 78, 150, 22, "Sender contains:");
-			Put(settingsPanel, proxyTextBox = new TextBox(), 180, 78, 300, 22, null);
+			Put(settingsPanel, senderFilterCheckBox = new CheckBox(), 20, 78, 150, 22, "Sender contains:");
+			Put(settingsPanel, senderFilterTextBox = new TextBox(), 180, 78, 300, 22, null);
 			Put(settingsPanel, proxyLabel = new Label(), 490, 81, 100, 20, "").Visible = false;
-			Put(settingsPanel, unreadOnlyCheckBox = new CheckBox(), 20, 108, 150, 22, "Recipient contains:");
-			Put(settingsPanel, timeoutTextBox = new TextBox(), 180, 108, 300, 22, null);
+			Put(settingsPanel, recipientFilterCheckBox = new CheckBox(), 20, 108, 150, 22, "Recipient contains:");
+			Put(settingsPanel, recipientFilterTextBox = new TextBox(), 180, 108, 300, 22, null);
 			Put(settingsPanel, timeoutLabel = new Label(), 490, 111, 100, 20, "").Visible = false;
-			Put(settingsPanel, logOnErrorCheckBox = new CheckBox(), 20, 138, 150, 22, "Date from:");
-			Put(settingsPanel, toDatePicker, 180, 138, 130, 22, null).Format = DateTimePickerFormat.Short;
+			Put(settingsPanel, dateFilterCheckBox = new CheckBox(), 20, 138, 150, 22, "Date from:");
+			Put(settingsPanel, fromDatePicker, 180, 138, 130, 22, null).Format = DateTimePickerFormat.Short;
 			Put(settingsPanel, certificateLabel = new Label(), 318, 141, 30, 20, "to:");
-			Put(settingsPanel, fromDatePicker, 350, 138, 130, 22, null).Format = DateTimePickerFormat.Short;
+			Put(settingsPanel, toDatePicker, 350, 138, 130, 22, null).Format = DateTimePickerFormat.Short;
 			Put(settingsPanel, useSslCheckBox = new CheckBox(), 20, 168, 150, 22, "Port:");
 			Put(settingsPanel, portTextBox = new TextBox(), 180, 168, 80, 22, null);
 			Put(settingsPanel, debugCheckBox = new CheckBox(), 20, 198, 150, 22, "Output name:");

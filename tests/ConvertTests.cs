@@ -135,7 +135,7 @@ namespace WelneLix.Tests
 			using (Ui ui = Convert(1, output, u => u.Do(() =>
 			{
 				u.Control<CheckBox>("customPathCheckBox").Checked = useSettings;
-				u.Control<CheckBox>("hasAttachmentCheckBox").Checked = true;
+				u.Control<CheckBox>("subjectFilterCheckBox").Checked = true;
 				u.Control<TextBox>("subjectFilterTextBox").Text = "two";
 			})))
 			{
