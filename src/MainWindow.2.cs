@@ -80,7 +80,7 @@ namespace WelneLix
 					// Both lists are rebuilt from scratch each time this page is left. Going back
 					// and forth therefore never adds entries twice.
 					srcMboxFiles.Clear();
-					contactNames.Clear();
+					sourceMailboxNames.Clear();
 
 					strSourceDirectory=searchTextBox.Text;					
 
@@ -158,7 +158,7 @@ namespace WelneLix
 
 									foundmatch=false;
 
-									for(int i2=0;i2<contactNames.Count;i2++)
+									for(int i2=0;i2<sourceMailboxNames.Count;i2++)
 									{
 										try
 										{
@@ -166,7 +166,7 @@ namespace WelneLix
 											// already in the list, ignoring case. With "Inbox"
 											// listed, "Inbox2" is skipped, so the result depends
 											// on selection order.
-											if(strFileName.IndexOf(contactNames[i2], 0, strFileName.Length,StringComparison.OrdinalIgnoreCase) == 0)
+											if(strFileName.IndexOf(sourceMailboxNames[i2], 0, strFileName.Length,StringComparison.OrdinalIgnoreCase) == 0)
 											{
 												foundmatch=true;
 												break;
@@ -179,7 +179,7 @@ namespace WelneLix
 
 									if(!foundmatch)
 									{
-										contactNames.Add(strFileName);
+										sourceMailboxNames.Add(strFileName);
 									}
 								}						
 							}
@@ -614,7 +614,7 @@ namespace WelneLix
 					if(rootNode!=null) rootNode.Nodes.Clear();			
 					if(folderTree!=null) folderTree.Nodes.Clear();
 
-				 	contactNames.Clear();
+				 	sourceMailboxNames.Clear();
 				
 					credentialsGroup.Visible=true;
 					actionButton2.Visible=true;

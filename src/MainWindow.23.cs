@@ -121,7 +121,7 @@ namespace WelneLix
 				{
 					// Grid rows, pick items and menu entries are cleared before refilling, so
 					// repeated selections do not stack. Row p below then lines up with
-					// contactNames[p].
+					// sourceMailboxNames[p].
 					mappingGrid.Rows.Clear();
 					displayItems.Clear();
 					accountMenu.Items.Clear();
@@ -193,12 +193,12 @@ namespace WelneLix
 		  
 			exportButton.Enabled = true;
 
-			for(int p=0;p < contactNames.Count;p++)    
+			for(int p=0;p < sourceMailboxNames.Count;p++)    
 			{
 				try
 				{
 					mappingGrid.Rows.Add();   
-					this.mappingGrid.Rows[p].Cells[0].Value = contactNames[p];   
+					this.mappingGrid.Rows[p].Cells[0].Value = sourceMailboxNames[p];   
 					this.mappingGrid.Rows[p].Cells[1].Value = "Select Account";     
 					mappingGrid.Rows[p].Cells[2].Value = "Start";  
 				}
@@ -217,21 +217,21 @@ namespace WelneLix
 			}
 
 			// select the matching mailbox for each user automatically
-			for(int i = 0; i < contactNames.Count; i++ )    
+			for(int i = 0; i < sourceMailboxNames.Count; i++ )    
 			{
 				try
 				{
-					String strheaderuser= contactNames[i];
+					String strheaderuser= sourceMailboxNames[i];
 					for(int j=0;j < displayItems.Count;j++)    
 					{
 						try
 						{
-						if(displayItems[j].Contains(contactNames[i]))
+						if(displayItems[j].Contains(sourceMailboxNames[i]))
 						{
 							this.mappingGrid.Rows[i].Cells[1].Value = displayItems[j];   
 							break;
 						}
-						else if(displayItems[j].IndexOf(contactNames[i],0,StringComparison.OrdinalIgnoreCase)!=-1)
+						else if(displayItems[j].IndexOf(sourceMailboxNames[i],0,StringComparison.OrdinalIgnoreCase)!=-1)
 						{
 							this.mappingGrid.Rows[i].Cells[1].Value = displayItems[j];   
 							break;

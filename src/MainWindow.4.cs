@@ -3,7 +3,7 @@
  * UI thread. Each method checks InvokeRequired and, when called from another thread, calls itself
  * again through the form's Invoke. ShowProgress drives the mapping step. Code 0 clears the grid,
  * the destination list and the context menu, then sets the column header from outputKind. Code
- * 1 adds one row per contactNames entry, fills accountMenu with destination names and preselects a
+ * 1 adds one row per sourceMailboxNames entry, fills accountMenu with destination names and preselects a
  * destination for each row by substring matching. The other methods set status texts, tree node
  * icons and expansion, the busy label and the output path box, and ApplyLicenses registers each
  * component and then sets default connection values.
@@ -188,14 +188,14 @@ namespace WelneLix
 								progressBar.Visible = false;
 								this.mainTabs.SelectedIndex = 2;
 								exportButton.Enabled = true;
-								// Rows are added in order so that row i holds contactNames[i]; the
+								// Rows are added in order so that row i holds sourceMailboxNames[i]; the
 								// matching loop below depends on this pairing.
-								for (int i = 0; i < contactNames.Count; ++i)
+								for (int i = 0; i < sourceMailboxNames.Count; ++i)
 								{
 									try
 									{
 										mappingGrid.Rows.Add();
-										mappingGrid.Rows[i].Cells[0].Value = contactNames[i];
+										mappingGrid.Rows[i].Cells[0].Value = sourceMailboxNames[i];
 										mappingGrid.Rows[i].Cells[1].Value = "Select User";
 										mappingGrid.Rows[i].Cells[2].Value = "--";
 									}
@@ -224,11 +224,11 @@ namespace WelneLix
 								// the part before '@', or before the first '.' when there is no
 								// '@'. A full-name match breaks the loop, so the first such
 								// destination is kept; of the part matches, the last one wins.
-								for (int i = 0; i < contactNames.Count; ++i)
+								for (int i = 0; i < sourceMailboxNames.Count; ++i)
 								{
 									try
 									{
-										string strSourceName = contactNames[i];
+										string strSourceName = sourceMailboxNames[i];
 										for (int j = 0; j < displayItems.Count; ++j)
 										{
 											try
@@ -289,12 +289,12 @@ namespace WelneLix
 								this.mainTabs.SelectedIndex = 2;
 								exportButton.Enabled = true;
 
-								for (int i = 0; i < contactNames.Count; ++i)
+								for (int i = 0; i < sourceMailboxNames.Count; ++i)
 								{
 									try
 									{
 										int rowCount = mappingGrid.Rows.Add();
-										mappingGrid.Rows[i].Cells[0].Value = contactNames[i];
+										mappingGrid.Rows[i].Cells[0].Value = sourceMailboxNames[i];
 										mappingGrid.Rows[i].Cells[1].Value = "Select User";
 										mappingGrid.Rows[i].Cells[2].Value = "--";
 
@@ -318,18 +318,18 @@ namespace WelneLix
 									}
 								}
 
-								for (int i = 0; i < contactNames.Count; ++i)
+								for (int i = 0; i < sourceMailboxNames.Count; ++i)
 								{
 									try
 									{
-										String strSourceName = contactNames[i];
+										String strSourceName = sourceMailboxNames[i];
 										for (int j = 0; j < batchEmailIds.Count; ++j)
 										{
 											try
 											{
 												// strSourceName is reset on every pass because the fallback
 												// below shortens it.
-												strSourceName = contactNames[i];
+												strSourceName = sourceMailboxNames[i];
 												string strTarget = batchEmailIds[j];
 
 												// A full-name match breaks the loop, so the first

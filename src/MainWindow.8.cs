@@ -57,14 +57,14 @@ namespace WelneLix
                                 continue;
                             }
 
-                            // contactNames and displayItems are parallel lists; the match is
+                            // sourceMailboxNames and displayItems are parallel lists; the match is
                             // case-insensitive and the first match wins. With no match
                             // strFolderName stays empty.
-                            for (int j = 0; j < contactNames.Count; j++)
+                            for (int j = 0; j < sourceMailboxNames.Count; j++)
                             {
                                 try
                                 {
-                                    String folder = contactNames[j];
+                                    String folder = sourceMailboxNames[j];
                                     if (path.ToLower().Equals(folder.ToLower()))
                                     {
                                         strFolderName = displayItems[j];

@@ -241,7 +241,7 @@ namespace WelneLix
 		private string exchangeDomain = string.Empty;
 		private string lastSetting = string.Empty;
 		private Aspose.Email.Storage.Mbox.MboxrdStorageWriter mboxWriter = null;
-		private List<string> contactNames = new List<string>();
+		private List<string> sourceMailboxNames = new List<string>();
 		private List<string> displayItems = new List<string>();
 		private bool isCancelRequested = false;
 		private bool isPaused = false;

@@ -104,7 +104,7 @@ namespace WelneLix
                                     {
                                         strSourceFile = strSourceFile.Substring(0, iSubFolder);
                                     }
-                                    for (int j = 0; j < contactNames.Count; j++)
+                                    for (int j = 0; j < sourceMailboxNames.Count; j++)
                                     {
                                         try
                                         {
@@ -113,13 +113,13 @@ namespace WelneLix
                                             // with the folder name, ignoring case. For example,
                                             // folder "jsmith" matches contact "jsmith.old", and
                                             // folder "jsmith2" matches contact "jsmith". The first
-                                            // hit wins, so the order of contactNames decides
+                                            // hit wins, so the order of sourceMailboxNames decides
                                             // between close names. Any exception from this test
                                             // only skips that contact.
-                                            if (strSourceFile.IndexOf(contactNames[j], 0, strSourceFile.Length, StringComparison.OrdinalIgnoreCase) == 0 || contactNames[j].IndexOf(strSourceFile, 0, strSourceFile.Length, StringComparison.OrdinalIgnoreCase) == 0)
+                                            if (strSourceFile.IndexOf(sourceMailboxNames[j], 0, strSourceFile.Length, StringComparison.OrdinalIgnoreCase) == 0 || sourceMailboxNames[j].IndexOf(strSourceFile, 0, strSourceFile.Length, StringComparison.OrdinalIgnoreCase) == 0)
                                             {
                                                 // displayItems is read at the same index as
-                                                // contactNames, so the two lists must stay aligned.
+                                                // sourceMailboxNames, so the two lists must stay aligned.
                                                 // An item reads "name   (address)" or, when picked,
                                                 // "name  ( 'address' )"; the address alone is used
                                                 // for impersonation and mailbox lookup.
@@ -419,11 +419,11 @@ namespace WelneLix
                                     {
                                         strSourceFile = strSourceFile.Substring(0, iSubFolder);
                                     }
-                                    for (int j = 0; j < contactNames.Count; j++)
+                                    for (int j = 0; j < sourceMailboxNames.Count; j++)
                                     {
                                         try
                                         {
-                                            if (strSourceFile.IndexOf(contactNames[j], 0, strSourceFile.Length, StringComparison.OrdinalIgnoreCase) == 0 || contactNames[j].IndexOf(strSourceFile, 0, strSourceFile.Length, StringComparison.OrdinalIgnoreCase) == 0)
+                                            if (strSourceFile.IndexOf(sourceMailboxNames[j], 0, strSourceFile.Length, StringComparison.OrdinalIgnoreCase) == 0 || sourceMailboxNames[j].IndexOf(strSourceFile, 0, strSourceFile.Length, StringComparison.OrdinalIgnoreCase) == 0)
                                             {
                                                 strServerName = displayItems[j].Substring(displayItems[j].LastIndexOf('(') + 1).TrimEnd(')').Trim(' ', '\'');
                                                 break;
