@@ -543,16 +543,16 @@ namespace WelneLix
 			else
 				isCancelled = false;
 		}
-		private void OnComboSelectionChanged(object sender, EventArgs e)
+		private void OnPstSplitChanged(object sender, EventArgs e)
 		{
-			pstSplitIndex = dateFormatComboBox.SelectedIndex;
+			pstSplitIndex = pstSplitComboBox.SelectedIndex;
 		}
-		private void OnCheckBoxChanged(object sender, EventArgs e)
+		private void OnSplitPstCheckedChanged(object sender, EventArgs e)
 		{
-			if (dateOptionCheckBox.Checked)
-				dateFormatComboBox.Enabled = true;
+			if (splitPstCheckBox.Checked)
+				pstSplitComboBox.Enabled = true;
 			else
-				dateFormatComboBox.Enabled = false;
+				pstSplitComboBox.Enabled = false;
 		}
 		private void OnPlaceholderClick(object sender, EventArgs e)
 		{
@@ -568,7 +568,7 @@ namespace WelneLix
 		{
 			formatIndex = formatComboBox.SelectedIndex;
 		}
-		private void OnSecondCheckBoxChanged(object sender, EventArgs e)
+		private void OnNormalizeNamesCheckedChanged(object sender, EventArgs e)
 		{
 			if (normalizeNamesCheckBox.Checked)
 				formatComboBox.Enabled = true;

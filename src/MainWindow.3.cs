@@ -91,11 +91,11 @@ namespace WelneLix
                 // Desktop, separator, name, extension.
                 outputPathTextBox.Text = outputPathTextBox.Text + StringLookup.Get(7541) + fileNameValue + StringLookup.Get(18130);
                 headerOptionCheckBox.Visible = true;
-                dateOptionCheckBox.Visible = true;
-                dateFormatComboBox.Visible = true;
+                splitPstCheckBox.Visible = true;
+                pstSplitComboBox.Visible = true;
                 headerOptionCheckBox.Enabled = true;
-                dateOptionCheckBox.Enabled = true;
-                dateFormatComboBox.Enabled = true;
+                splitPstCheckBox.Enabled = true;
+                pstSplitComboBox.Enabled = true;
                 singleFolderCheckBox.Enabled = false;
             }
             else
@@ -104,11 +104,11 @@ namespace WelneLix
                 filterLabel.Visible = true;
                 singleFolderCheckBox.Enabled = true;
                 headerOptionCheckBox.Visible = false;
-                dateOptionCheckBox.Visible = false;
-                dateFormatComboBox.Visible = false;
+                splitPstCheckBox.Visible = false;
+                pstSplitComboBox.Visible = false;
                 headerOptionCheckBox.Enabled = false;
-                dateOptionCheckBox.Enabled = false;
-                dateFormatComboBox.Enabled = false;
+                splitPstCheckBox.Enabled = false;
+                pstSplitComboBox.Enabled = false;
                 normalizeNamesCheckBox.Visible = false;
                 formatComboBox.Visible = false;
                 normalizeNamesCheckBox.Enabled = false;

@@ -51,11 +51,11 @@ namespace WelneLix
 				outputPathTextBox.Text = outputPathTextBox.Text + StringLookup.Get(7541) + strpath + StringLookup.Get(18130);
 
 				headerOptionCheckBox.Visible = true;
-				dateOptionCheckBox.Visible = true;
-				dateFormatComboBox.Visible = true;
+				splitPstCheckBox.Visible = true;
+				pstSplitComboBox.Visible = true;
 				headerOptionCheckBox.Enabled = true;
-				dateOptionCheckBox.Enabled = true;
-				dateFormatComboBox.Enabled = true;
+				splitPstCheckBox.Enabled = true;
+				pstSplitComboBox.Enabled = true;
 				singleFolderCheckBox.Enabled = false;
 				
 				// Each RemoveAt shifts the following items down by one, so repeating the same
@@ -93,7 +93,7 @@ namespace WelneLix
 				}
 			}
 			catch{}
-			dateFormatComboBox.SelectedIndex = 0;
+			pstSplitComboBox.SelectedIndex = 0;
 			return true;
 		}
 

@@ -63,7 +63,7 @@ namespace WelneLix
 							pstFolderKey = item.Key;
 							pstFolder = item.Key == sourceName || flatStore != null ? folderInfo : PstFolderChain(folderInfo, item.Key);
 						}
-						if (dateOptionCheckBox.Checked && pstSplitIndex == 6)
+						if (splitPstCheckBox.Checked && pstSplitIndex == 6)
 						{
 							if (mailMessage.Date.Year != pstYear)
 							{
@@ -71,7 +71,7 @@ namespace WelneLix
 								CreatePstYearWise(ref pstFolder, string.Empty, item.Key, folderInfo, pstYear);
 							}
 						}
-						else if (dateOptionCheckBox.Checked)
+						else if (splitPstCheckBox.Checked)
 							CheckPstSize(ref pstFolder, string.Empty, item.Key);
 						pstFolder.AddMessage(mapiMessage);
 						break;

@@ -280,7 +280,7 @@ namespace WelneLix
                 // Per-file and year-split runs write into a folder named after the output path
                 // without its extension, so the message shows that folder instead of a single
                 // file.
-                if (headerOptionCheckBox.Checked || dateOptionCheckBox.Checked)
+                if (headerOptionCheckBox.Checked || splitPstCheckBox.Checked)
                 {
                     currentPSTWriteFilenameDirectory = currentPSTWriteFilenameDirectory.Substring(0, currentPSTWriteFilenameDirectory.Length - 4);
                     currentPSTWriteFilenameDirectory += StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34195);

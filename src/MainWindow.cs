@@ -144,9 +144,9 @@ namespace WelneLix
 		private System.Windows.Forms.Button actionButton2;
 		private System.Windows.Forms.Label loginLabel;
 		private System.Windows.Forms.ProgressBar loginProgressBar;
-		private System.Windows.Forms.CheckBox dateOptionCheckBox;
+		private System.Windows.Forms.CheckBox splitPstCheckBox;
 		private System.Windows.Forms.CheckBox singleFolderCheckBox;
-		private System.Windows.Forms.ComboBox dateFormatComboBox;
+		private System.Windows.Forms.ComboBox pstSplitComboBox;
 		private System.Windows.Forms.CheckBox headerOptionCheckBox;
 		private System.Windows.Forms.CheckBox sourceCheckBox;
 		private System.Windows.Forms.Label outputPathLabel2;

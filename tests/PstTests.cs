@@ -74,8 +74,8 @@ namespace WelneLix.Tests
 			string folder = Mail.TempFolder();
 			using (ConvertTests.Convert(0, Path.Combine(folder, "out.pst"), u => u.Do(() =>
 			{
-				u.Control<CheckBox>("dateOptionCheckBox").Checked = true;
-				u.Control<ComboBox>("dateFormatComboBox").SelectedIndex = 6;
+				u.Control<CheckBox>("splitPstCheckBox").Checked = true;
+				u.Control<ComboBox>("pstSplitComboBox").SelectedIndex = 6;
 			})))
 			{
 				string[] stores = Directory.GetFiles(folder).Where(f => f.Contains("2020") || f.Contains("2021")).OrderBy(f => f).ToArray();
