@@ -600,9 +600,9 @@ namespace WelneLix
 		/// </summary>
 		void HandleSourceFolderCheckedChanged(object sender, System.EventArgs e)
 		{
-			if(selectAllCheckBox.Visible)
+			if(saveBesideSourceCheckBox.Visible)
 			{
-				if(selectAllCheckBox.Checked)
+				if(saveBesideSourceCheckBox.Checked)
 				{
 					int index = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
 					if(index != -1)

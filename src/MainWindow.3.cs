@@ -30,7 +30,7 @@ namespace WelneLix
             createIndexCheckBox.Visible = false;
             createIndexCheckBox.Checked = false;
             browseButton2.Enabled = true;
-            selectAllCheckBox.Checked = false;
+            saveBesideSourceCheckBox.Checked = false;
             compressCheckBox.Visible = false;
             authOptionCheckBox.Visible = false;
             showLogCheckBox.Visible = false;
@@ -69,7 +69,7 @@ namespace WelneLix
                     formatComboBox.Enabled = true;
                 else
                     formatComboBox.Enabled = false;
-                selectAllCheckBox.Visible = false;
+                saveBesideSourceCheckBox.Visible = false;
                 accountCombo.Enabled = false;
                 accountCombo.Visible = false;
                 filterLabel.Visible = false;
@@ -317,7 +317,7 @@ namespace WelneLix
                     }
 
                     notesFormName = StringLookup.Get(7547);
-                    selectAllCheckBox.Visible = false;
+                    saveBesideSourceCheckBox.Visible = false;
                     accountCombo.Enabled = false;
                     accountCombo.Visible = false;
                     filterLabel.Visible = false;
@@ -398,7 +398,7 @@ namespace WelneLix
                     domainLabel.Visible = false;
                     fileNameTextBox.Visible = false;
                     domainTextBox.Visible = false;
-                    selectAllCheckBox.Visible = false;
+                    saveBesideSourceCheckBox.Visible = false;
                     accountCombo.Enabled = false;
                     outputPathTextBox.Text = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
                     outputFileDialog.InitialDirectory = outputPathTextBox.Text;
@@ -433,7 +433,7 @@ namespace WelneLix
                     domainTextBox.Visible = false;
                     if (outputKind == 20)
                     {
-                        selectAllCheckBox.Visible = false;
+                        saveBesideSourceCheckBox.Visible = false;
                         isMboxSelected = false;
                         accountCombo.Enabled = false;
                         accountCombo.Visible = false;
@@ -514,7 +514,7 @@ namespace WelneLix
                     }
                     else if (outputKind == 21)
                     {
-                        selectAllCheckBox.Visible = false;
+                        saveBesideSourceCheckBox.Visible = false;
                         isMboxSelected = false;
                         accountCombo.Enabled = false;
                         accountCombo.Visible = false;
@@ -545,24 +545,24 @@ namespace WelneLix
                             accountCombo.Enabled = false;
                             accountCombo.Visible = false;
                             filterLabel.Visible = false;
-                            selectAllCheckBox.Visible = false;
+                            saveBesideSourceCheckBox.Visible = false;
                         }
                         else
                         {
                             accountCombo.Enabled = true;
                             accountCombo.Visible = true;
                             filterLabel.Visible = true;
-                            selectAllCheckBox.Visible = true;
+                            saveBesideSourceCheckBox.Visible = true;
                         }
                         // Runs after the list above, so for 19 the select-all box is hidden even
                         // though the account picker stays visible.
                         if (outputKind == 19)
-                            selectAllCheckBox.Visible = false;
+                            saveBesideSourceCheckBox.Visible = false;
                         // With select-all checked, the output goes to the parent of
                         // strSourceDirectory and browsing is turned off. For example, a source of
                         // C:\mail\box gives C:\mail. With no backslash in it, the whole value is
                         // used.
-                        if (selectAllCheckBox.Checked)
+                        if (saveBesideSourceCheckBox.Checked)
                         {
                             int lastSeparator = strSourceDirectory.LastIndexOf(Path.DirectorySeparatorChar);
                             if (lastSeparator != -1)

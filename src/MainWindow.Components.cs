@@ -153,7 +153,7 @@ namespace WelneLix
 			pstSplitComboBox.Enabled = false;
 			pstSplitComboBox.SelectedIndexChanged += OnPstSplitChanged;
 			Put(optionsGroup, singleFolderCheckBox = new CheckBox(), 10, 68, 240, 22, "All into one folder");
-			Put(optionsGroup, selectAllCheckBox = new CheckBox(), 10, 92, 240, 22, "Save beside the source folder").CheckedChanged += HandleSourceFolderCheckedChanged;
+			Put(optionsGroup, saveBesideSourceCheckBox = new CheckBox(), 10, 92, 240, 22, "Save beside the source folder").CheckedChanged += HandleSourceFolderCheckedChanged;
 			Put(optionsGroup, flattenFoldersCheckBox = new CheckBox(), 10, 116, 240, 22, "One file per source (all)").CheckedChanged += OnSelectAllChanged;
 			Put(optionsGroup, normalizeNamesCheckBox = new CheckBox(), 10, 140, 130, 22, "Rename folders:").CheckedChanged += OnNormalizeNamesCheckedChanged;
 			Put(optionsGroup, formatComboBox, 142, 140, 100, 22, null).DropDownStyle = ComboBoxStyle.DropDownList;

@@ -131,7 +131,7 @@ namespace WelneLix
 		private System.Windows.Forms.Label treeLabel;
 		private System.Windows.Forms.Label mailboxLabel;
 		private System.Windows.Forms.Label serverLabel;
-		private System.Windows.Forms.CheckBox selectAllCheckBox;
+		private System.Windows.Forms.CheckBox saveBesideSourceCheckBox;
 		private System.Windows.Forms.Button backButton;
 		private System.Windows.Forms.Button nextButton;
 		private System.Windows.Forms.Button browseButton;

@@ -150,7 +150,7 @@ namespace WelneLix.Tests
 		public void SaveBesideTheSourceFolderWritesIntoItsParent()
 		{
 			string parent = Mail.TempFolder();
-			using (Ui ui = Convert(1, null, u => u.Do(() => u.Control<CheckBox>("selectAllCheckBox").Checked = true), Mail.SourceFolder(Path.Combine(parent, "box"))))
+			using (Ui ui = Convert(1, null, u => u.Do(() => u.Control<CheckBox>("saveBesideSourceCheckBox").Checked = true), Mail.SourceFolder(Path.Combine(parent, "box"))))
 			{
 				Assert.Equal(4, Files(parent, "*.eml").Length);
 			}
