@@ -31,7 +31,7 @@ namespace WelneLix
         private string BuildContactRow(MapiContact cank)
         {
             string CSVfilecontent = string.Empty;
-            string stripAccounts = Resources.StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34241);
+            string stripAccounts = Resources.StringLookup.Get(34241);
             try
             {
                 // A value such as a GivenName of Ann becomes "Ann", that is, quote, text, quote,
@@ -165,8 +165,8 @@ namespace WelneLix
                 // from the string lookup, each followed by two empty columns, and two further
                 // empty columns before the e-mail address.
                 CSVfilecontent += c.ToString() + "" + c.ToString() + d.ToString();
-                CSVfilecontent += c.ToString() + Resources.StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34269) + c.ToString() + d.ToString(); CSVfilecontent += d.ToString(); CSVfilecontent += d.ToString();
-                CSVfilecontent += c.ToString() + Resources.StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34269) + c.ToString() + d.ToString(); CSVfilecontent += d.ToString(); CSVfilecontent += d.ToString();
+                CSVfilecontent += c.ToString() + Resources.StringLookup.Get(34269) + c.ToString() + d.ToString(); CSVfilecontent += d.ToString(); CSVfilecontent += d.ToString();
+                CSVfilecontent += c.ToString() + Resources.StringLookup.Get(34269) + c.ToString() + d.ToString(); CSVfilecontent += d.ToString(); CSVfilecontent += d.ToString();
                 CSVfilecontent += d.ToString(); CSVfilecontent += d.ToString();
                 try
                 {
@@ -178,7 +178,7 @@ namespace WelneLix
                 }
                 // Another fixed lookup value and an empty quoted field follow the first e-mail
                 // address, then six empty columns before gender.
-                CSVfilecontent += c.ToString() + Resources.StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34282) + c.ToString() + d.ToString();
+                CSVfilecontent += c.ToString() + Resources.StringLookup.Get(34282) + c.ToString() + d.ToString();
                 CSVfilecontent += c.ToString() + "" + c.ToString() + d.ToString();
                 CSVfilecontent += d.ToString();
                 CSVfilecontent += d.ToString();
@@ -225,7 +225,7 @@ namespace WelneLix
         private string BuildCalendarRow(MapiCalendar cank)
         {
             string CSVfilecontent = string.Empty;
-            string stripAccounts = Resources.StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34241);
+            string stripAccounts = Resources.StringLookup.Get(34241);
             try
             {
                 char c = '"';
@@ -282,9 +282,9 @@ namespace WelneLix
                     bool flag = cank.ReminderSet;
                     if (flag == true)
 
-                        CSVfilecontent += c.ToString() + Resources.StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34257) + c.ToString() + d.ToString();
+                        CSVfilecontent += c.ToString() + Resources.StringLookup.Get(34257) + c.ToString() + d.ToString();
                     else
-                        CSVfilecontent += c.ToString() + Resources.StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34262) + c.ToString() + d.ToString();
+                        CSVfilecontent += c.ToString() + Resources.StringLookup.Get(34262) + c.ToString() + d.ToString();
 
                 }
                 catch
@@ -400,9 +400,9 @@ namespace WelneLix
             {
                 // The header is a lookup string, the current progressCount and two more lookup
                 // strings, joined in that order.
-                string insdata = string.Concat(Resources.StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34291));
+                string insdata = string.Concat(Resources.StringLookup.Get(34291));
                 insdata += this.progressCount;
-                insdata += Resources.StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34248) + Resources.StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34382);
+                insdata += Resources.StringLookup.Get(34248) + Resources.StringLookup.Get(34382);
                 // The text is turned into UTF-8 bytes first because BinaryWriter.Write(byte[])
                 // writes the bytes as they are, while Write(string) would add a length prefix.
                 // GetBytes adds no byte order mark.
@@ -419,7 +419,7 @@ namespace WelneLix
 
                 // The footer is written after the last chunk, so it always follows the copied
                 // content.
-                insdata = Resources.StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34385);
+                insdata = Resources.StringLookup.Get(34385);
                 destinationWriter.Write(System.Text.Encoding.UTF8.GetBytes(insdata));
             }
 

@@ -48,7 +48,7 @@ namespace WelneLix
                         if (nMediaNameIndex != -1)
                         {
                             strFolderReadName = srcMboxFiles[mboxfile].ToString().Substring(nMediaNameIndex + 1);
-                            strFolderReadName = strFolderReadName.Replace(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(28171), "");
+                            strFolderReadName = strFolderReadName.Replace(StringLookup.Get(28171), "");
                         }
 
 
@@ -69,7 +69,7 @@ namespace WelneLix
                             {
                                 System.IO.Directory.CreateDirectory(strreq);
                             }
-                            strreq = strreq + StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(7541) + strFolderReadName + StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(18130);
+                            strreq = strreq + StringLookup.Get(7541) + strFolderReadName + StringLookup.Get(18130);
                             // This tries at most 100 names. Each collision appends the separator
                             // and i to strFolderReadName, and the additions build up over the
                             // tries. For example, "a" becomes "a" plus the separator and "0", then
@@ -79,16 +79,16 @@ namespace WelneLix
                                 // The path is rebuilt from the output text on every pass, so only
                                 // the grown strFolderReadName changes between tries.
                                 strreq = outputPathTextBox.Text.Substring(0, outputPathTextBox.Text.Length - 4);
-                                strreq = strreq + StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(7541) + strFolderReadName + StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(18130);
+                                strreq = strreq + StringLookup.Get(7541) + strFolderReadName + StringLookup.Get(18130);
                                 if (System.IO.File.Exists(strreq))
                                 {
-                                    strFolderReadName = strFolderReadName + StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(15632) + i.ToString();
+                                    strFolderReadName = strFolderReadName + StringLookup.Get(15632) + i.ToString();
                                     continue;
                                 }
                                 break;
                             }
 
-                            string strDisplayName = outputFileDialog.FileName + StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(15632) + strFolderReadName;
+                            string strDisplayName = outputFileDialog.FileName + StringLookup.Get(15632) + strFolderReadName;
 
                             mailboxAddress = strreq;
                             currentPstPath = mailboxAddress;
@@ -114,8 +114,8 @@ namespace WelneLix
                                 if (strSrcFolderName.Length > 4)
                                 {
                                     String extn1 = strSrcFolderName.Substring(strSrcFolderName.Length - 4, 4);
-                                    if (extn1 == StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(7628))
-                                        strSrcFolderName = strSrcFolderName.Replace(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(7628), "");
+                                    if (extn1 == StringLookup.Get(7628))
+                                        strSrcFolderName = strSrcFolderName.Replace(StringLookup.Get(7628), "");
                                 }
 
                                 if (flattenFoldersCheckBox.Checked == false)
@@ -140,7 +140,7 @@ namespace WelneLix
                                 {
                                     try
                                     {
-                                        folderInfo_Read = currentStorage.CreatePredefinedFolder(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(33988), StandardIpmFolder.Inbox);
+                                        folderInfo_Read = currentStorage.CreatePredefinedFolder(StringLookup.Get(33988), StandardIpmFolder.Inbox);
                                     }
                                     catch
                                     {
@@ -158,14 +158,14 @@ namespace WelneLix
                             // the beginning of the string.
                             if (strRelativePath.Length > 4)
                             {
-                                strRelativePath = strRelativePath.Replace(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(33997), "");
-                                strRelativePath = strRelativePath.Replace(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34006), "");
-                                strRelativePath = strRelativePath.Replace(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34015), "");
+                                strRelativePath = strRelativePath.Replace(StringLookup.Get(33997), "");
+                                strRelativePath = strRelativePath.Replace(StringLookup.Get(34006), "");
+                                strRelativePath = strRelativePath.Replace(StringLookup.Get(34015), "");
 
                                 String extn1 = strRelativePath.Substring(strRelativePath.Length - 4, 4);
 
-                                if (extn1 == StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(7628) )
-                                    strRelativePath = strRelativePath.Replace(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(7628), "");
+                                if (extn1 == StringLookup.Get(7628) )
+                                    strRelativePath = strRelativePath.Replace(StringLookup.Get(7628), "");
                             }
                             if (flattenFoldersCheckBox.Checked == false)
                             {
@@ -176,7 +176,7 @@ namespace WelneLix
                                     nIndex1 = srcMboxFiles[mboxfile].ToString().LastIndexOf('\\');
                                 if (nIndex1 != -1)
                                 {
-                                    strRelativePath = strRelativePath.Replace(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34024), StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(7541));
+                                    strRelativePath = strRelativePath.Replace(StringLookup.Get(34024), StringLookup.Get(7541));
 
                                     // Each pass consumes one leading segment of strRelativePath
                                     // and moves folderInfo_Read down one level. The final segment
@@ -187,16 +187,16 @@ namespace WelneLix
                                         if (nIndex1 != -1)
                                         {
                                             string srfldr = strRelativePath.Substring(0, nIndex1);
-                                            srfldr = srfldr.Replace(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(28171), "");
+                                            srfldr = srfldr.Replace(StringLookup.Get(28171), "");
                                             FolderInfo sfolder = folderInfo_Read.GetSubFolder(srfldr);
                                             if (sfolder == null)
                                             {
-                                                if (srfldr.ToLower().EndsWith(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(33212))
-                                                   || srfldr.ToLower().EndsWith(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34035))
-                                                   || srfldr.ToLower().EndsWith(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34054))
-                                                   || srfldr.ToLower().EndsWith(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34093))
-                                                   || srfldr.ToLower().EndsWith(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34134))
-                                                   || srfldr.ToLower().EndsWith(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34153)))
+                                                if (srfldr.ToLower().EndsWith(StringLookup.Get(33212))
+                                                   || srfldr.ToLower().EndsWith(StringLookup.Get(34035))
+                                                   || srfldr.ToLower().EndsWith(StringLookup.Get(34054))
+                                                   || srfldr.ToLower().EndsWith(StringLookup.Get(34093))
+                                                   || srfldr.ToLower().EndsWith(StringLookup.Get(34134))
+                                                   || srfldr.ToLower().EndsWith(StringLookup.Get(34153)))
                                                 {
                                                     // At the store root a contacts folder is made as a
                                                     // predefined Contacts folder. Deeper down it is
@@ -204,7 +204,7 @@ namespace WelneLix
                                                     if (folderInfo_Read == currentStorage.RootFolder)
                                                         folderInfo_Read = currentStorage.CreatePredefinedFolder(srfldr, StandardIpmFolder.Contacts);
                                                     else
-                                                        folderInfo_Read = folderInfo_Read.AddSubFolder(srfldr, StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34172));
+                                                        folderInfo_Read = folderInfo_Read.AddSubFolder(srfldr, StringLookup.Get(34172));
                                                 }
                                                 else
                                                 {
@@ -221,21 +221,21 @@ namespace WelneLix
                                         }
                                         else
                                         {
-                                            strRelativePath = strRelativePath.Replace(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(28171), "");
+                                            strRelativePath = strRelativePath.Replace(StringLookup.Get(28171), "");
                                             FolderInfo sfolder = folderInfo_Read.GetSubFolder(strRelativePath);
                                             if (sfolder == null)
                                             {
-                                                if (strRelativePath.ToLower().EndsWith(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(33212))
-                                                   || strRelativePath.ToLower().EndsWith(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34035))
-                                                   || strRelativePath.ToLower().EndsWith(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34054))
-                                                   || strRelativePath.ToLower().EndsWith(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34093))
-                                                   || strRelativePath.ToLower().EndsWith(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34134))
-                                                   || strRelativePath.ToLower().EndsWith(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34153)))
+                                                if (strRelativePath.ToLower().EndsWith(StringLookup.Get(33212))
+                                                   || strRelativePath.ToLower().EndsWith(StringLookup.Get(34035))
+                                                   || strRelativePath.ToLower().EndsWith(StringLookup.Get(34054))
+                                                   || strRelativePath.ToLower().EndsWith(StringLookup.Get(34093))
+                                                   || strRelativePath.ToLower().EndsWith(StringLookup.Get(34134))
+                                                   || strRelativePath.ToLower().EndsWith(StringLookup.Get(34153)))
                                                 {
                                                     if (folderInfo_Read == currentStorage.RootFolder)
                                                         folderInfo_Read = currentStorage.CreatePredefinedFolder(strRelativePath, StandardIpmFolder.Contacts);
                                                     else
-                                                        folderInfo_Read = folderInfo_Read.AddSubFolder(strRelativePath, StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34172));
+                                                        folderInfo_Read = folderInfo_Read.AddSubFolder(strRelativePath, StringLookup.Get(34172));
                                                 }
                                                 else
                                                 {
@@ -272,9 +272,9 @@ namespace WelneLix
                 string showStringMessage;
 
                 if(cancelRequested)
-                    showStringMessage = StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(28361); 
+                    showStringMessage = StringLookup.Get(28361); 
                 else 
-                    showStringMessage = StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(28400);
+                    showStringMessage = StringLookup.Get(28400);
 
                 string currentPSTWriteFilenameDirectory = outputPathTextBox.Text.Trim();
                 // Per-file and year-split runs write into a folder named after the output path
@@ -283,19 +283,19 @@ namespace WelneLix
                 if (headerOptionCheckBox.Checked || splitPstCheckBox.Checked)
                 {
                     currentPSTWriteFilenameDirectory = currentPSTWriteFilenameDirectory.Substring(0, currentPSTWriteFilenameDirectory.Length - 4);
-                    currentPSTWriteFilenameDirectory += StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34195);
+                    currentPSTWriteFilenameDirectory += StringLookup.Get(34195);
                 }
 
-                showStringMessage +=  StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(28469) + currentPSTWriteFilenameDirectory;
+                showStringMessage +=  StringLookup.Get(28469) + currentPSTWriteFilenameDirectory;
                 try
                 {
-                    String strVerDataCom = StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(28536) + currentPSTWriteFilenameDirectory;
+                    String strVerDataCom = StringLookup.Get(28536) + currentPSTWriteFilenameDirectory;
 
                     UpdateCount(strVerDataCom);
                     if (cancelRequested)
-                        UpdateCount(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(28575) );
+                        UpdateCount(StringLookup.Get(28575) );
                     else
-                        UpdateCount(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(28630));
+                        UpdateCount(StringLookup.Get(28630));
                 }
                 catch
                 {
@@ -331,21 +331,21 @@ namespace WelneLix
 
                 if (outlookNotInstalled)
                 {
-                    showStringMessage = StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(28715);
+                    showStringMessage = StringLookup.Get(28715);
                     TopMostMessageBox.Show(showStringMessage, messageBoxCaption);
                 }
 
-                String strvideopath = strInstallationPath + StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(5857);
+                String strvideopath = strInstallationPath + StringLookup.Get(5857);
 
                 //Show Folder
                 if (System.IO.File.Exists(strvideopath))
-                    System.Diagnostics.Process.Start(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(28967), strvideopath);
+                    System.Diagnostics.Process.Start(StringLookup.Get(28967), strvideopath);
 
                 // The folder is opened only if it exists. An output path with no backslash leaves
                 // strOpenResPath empty, and nothing is opened.
                 if (System.IO.Directory.Exists(strOpenResPath))
                 {
-                    System.Diagnostics.Process.Start(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(28967), strOpenResPath);
+                    System.Diagnostics.Process.Start(StringLookup.Get(28967), strOpenResPath);
                 }
             }
             catch (System.Exception ex)
@@ -377,7 +377,7 @@ namespace WelneLix
                 // The same four-character extension rule applies here. For example, "mail.pst"
                 // with year 2019 becomes "mail" plus the separator, "2019" and the extension.
                 strPrev = strPrev.Remove(strPrev.Length - 4, 4);
-                strPrev = strPrev + StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(7544) + iYear.ToString() + StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(18130) ;
+                strPrev = strPrev + StringLookup.Get(7544) + iYear.ToString() + StringLookup.Get(18130) ;
                 currentPstPath = strPrev;
 
 
@@ -387,7 +387,7 @@ namespace WelneLix
                 {
                     currentStorage = PersonalStorage.Create(strPrev, FileFormatVersion.Unicode);
 
-                    String strDisplayName = currentDisplayName + StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(7544) + iYear.ToString();
+                    String strDisplayName = currentDisplayName + StringLookup.Get(7544) + iYear.ToString();
 
                     currentStorage.Store.ChangeDisplayName(strDisplayName);
 
@@ -396,7 +396,7 @@ namespace WelneLix
                     if (nMediaNameIndex != -1)
                     {
                         strFolderReadName = currentMboxFile.Substring(nMediaNameIndex + 1);
-                        strFolderReadName = strFolderReadName.Replace(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(28171), "");
+                        strFolderReadName = strFolderReadName.Replace(StringLookup.Get(28171), "");
                     }
 
                     try
@@ -421,7 +421,7 @@ namespace WelneLix
                     if (nMediaNameIndex != -1)
                     {
                         strFolderReadName = currentMboxFile.Substring(nMediaNameIndex + 1);
-                        strFolderReadName = strFolderReadName.Replace(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(28171), "");
+                        strFolderReadName = strFolderReadName.Replace(StringLookup.Get(28171), "");
                     }
 
                     try
@@ -474,14 +474,14 @@ namespace WelneLix
                                 // IndexOf(..., 0) == 0 means ContainerClass starts with the given
                                 // class. The new leaf folder takes the same class as the source
                                 // folder, so contact and other typed folders keep their type.
-                                if (folderInfo != null && folderInfo.ContainerClass.IndexOf(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34172), 0) == 0)
+                                if (folderInfo != null && folderInfo.ContainerClass.IndexOf(StringLookup.Get(34172), 0) == 0)
                                 {
-                                    FolderInfo vFolder1 = folderInfo_Write.AddSubFolder(strAgain, StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34172));
+                                    FolderInfo vFolder1 = folderInfo_Write.AddSubFolder(strAgain, StringLookup.Get(34172));
                                     folderInfo_Write = vFolder1;
                                 }
-                                else if (folderInfo != null && folderInfo.ContainerClass.IndexOf(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34210), 0) == 0)
+                                else if (folderInfo != null && folderInfo.ContainerClass.IndexOf(StringLookup.Get(34210), 0) == 0)
                                 {
-                                    FolderInfo vFolder1 = folderInfo_Write.AddSubFolder(strAgain, StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34210));
+                                    FolderInfo vFolder1 = folderInfo_Write.AddSubFolder(strAgain, StringLookup.Get(34210));
                                     folderInfo_Write = vFolder1;
                                 }
                                 else
@@ -549,14 +549,14 @@ namespace WelneLix
                     // in a four-character extension. For example, "C:\out\mail.pst" becomes
                     // "C:\out\mail" before the suffix and extension are added back.
                     strPrev = strPrev.Remove(strPrev.Length - 4, 4);
-                    strPrev = strPrev + StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(7544) + exportedItemCount.ToString() + StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(18130) ;
+                    strPrev = strPrev + StringLookup.Get(7544) + exportedItemCount.ToString() + StringLookup.Get(18130) ;
                     currentPstPath = strPrev;
                     // The old storage is disposed before this point, so from here on every write
                     // goes to the new part file.
                     currentStorage = PersonalStorage.Create(strPrev, FileFormatVersion.Unicode);
 
 
-                    String strDisplayName = currentDisplayName + StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(7544) + exportedItemCount.ToString();
+                    String strDisplayName = currentDisplayName + StringLookup.Get(7544) + exportedItemCount.ToString();
 
                     currentStorage.Store.ChangeDisplayName(strDisplayName);
 
@@ -668,7 +668,7 @@ namespace WelneLix
                 try
                 {
                     String strBody = clientMsg.Body;
-                    strBody = strBody.Replace(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34248), "");
+                    strBody = strBody.Replace(StringLookup.Get(34248), "");
                     // The body is cut to 32500 characters.
                     if (strBody.Length > 32500)
                     {
@@ -686,8 +686,8 @@ namespace WelneLix
                     // From, To and CC are cleaned the same way: one substring is removed and
                     // another is replaced, so the address list fits inside one quoted field.
                     String sFrom = loMsgAsMail.From.ToString();
-                    sFrom = sFrom.Replace(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34248), "");
-                    sFrom = sFrom.Replace(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34251), StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34254));
+                    sFrom = sFrom.Replace(StringLookup.Get(34248), "");
+                    sFrom = sFrom.Replace(StringLookup.Get(34251), StringLookup.Get(34254));
                     strMailData += q1.ToString() + sFrom + q1.ToString() + q2.ToString();
                 }
                 catch
@@ -698,8 +698,8 @@ namespace WelneLix
                 try
                 {
                     String sTo = loMsgAsMail.To.ToString();
-                    sTo = sTo.Replace(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34248), "");
-                    sTo = sTo.Replace(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34251), StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34254));
+                    sTo = sTo.Replace(StringLookup.Get(34248), "");
+                    sTo = sTo.Replace(StringLookup.Get(34251), StringLookup.Get(34254));
                     strMailData += q1.ToString() + sTo + q1.ToString() + q2.ToString();
                 }
                 catch
@@ -710,8 +710,8 @@ namespace WelneLix
                 try
                 {
                     String sCc = loMsgAsMail.CC.ToString();
-                    sCc = sCc.Replace(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34248), "");
-                    sCc = sCc.Replace(StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34251), StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34254));
+                    sCc = sCc.Replace(StringLookup.Get(34248), "");
+                    sCc = sCc.Replace(StringLookup.Get(34251), StringLookup.Get(34254));
                     strMailData += q1.ToString() + sCc + q1.ToString() + q2.ToString();
                 }
                 catch
@@ -738,7 +738,7 @@ namespace WelneLix
                         if (fm1.Length > 0)
                         {
                             sAttach += fm1;
-                            sAttach += StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(34254);
+                            sAttach += StringLookup.Get(34254);
                         }
                     }
                     strMailData += q1.ToString() + sAttach + q1.ToString() + q2.ToString();
@@ -767,12 +767,12 @@ namespace WelneLix
                             {
                                 // Attachments are saved into one sub-directory under strAttachDir.
                                 // It is created on first use.
-                                String strDumpDir = strAttachDir + StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(31147);
+                                String strDumpDir = strAttachDir + StringLookup.Get(31147);
                                 if (!System.IO.Directory.Exists(strDumpDir))
                                 {
                                     System.IO.Directory.CreateDirectory(strDumpDir);
                                 }
-                                string strSavePath = System.IO.Path.GetFullPath(strDumpDir + StringLookup.cb04f25a615f27f664ff6ba3d57d8447c(7541) + fm1);
+                                string strSavePath = System.IO.Path.GetFullPath(strDumpDir + StringLookup.Get(7541) + fm1);
                                 string strDumpRoot = System.IO.Path.GetFullPath(strDumpDir).TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
                                 // Full-path resolution catches names containing ".." or rooted
                                 // paths. Anything that would land outside the dump directory is

@@ -18,10 +18,5 @@ namespace Resources
 		{
 			return Get(id);
 		}
-
-		public static string cb04f25a615f27f664ff6ba3d57d8447c(int id)
-		{
-			return Get(id);
-		}
 	}
 }
