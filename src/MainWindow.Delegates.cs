@@ -11,7 +11,7 @@ namespace WelneLix
 	public delegate void SetBusyVisibleHandler(bool bShow);
 	public delegate void SetProgressStatusHandler(int iProgressValue);
 	public delegate void SetStatusMessageHandler(int iProgressValue);
-	public delegate void SetStatusTextHandler(string strText);
+	public delegate void SetOutputPathTextHandler(string strText);
 	public delegate void ResetControlsInvoker();
 	public delegate void StartWorkerInvoker();
 	public delegate void StartExchangeInvoker();

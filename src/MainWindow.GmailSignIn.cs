@@ -246,7 +246,7 @@ namespace WelneLix
                                 {
                                     folderName = Resources.StringLookup.Get(27760) + folderName;
                                     imapClient.CreateFolder(folderName);
-                                    SetStatusText(folderName);
+                                    SetOutputPathText(folderName);
                                     folderCreated = true;
                                 }
                             }
@@ -297,7 +297,7 @@ namespace WelneLix
                                         folderName = Resources.StringLookup.Get(27760)
                                             + folderName;
                                         imapClient.CreateFolder(folderName);
-                                        SetStatusText(folderName);
+                                        SetOutputPathText(folderName);
                                         folderCreated = true;
                                     }
                                 }
@@ -367,7 +367,7 @@ namespace WelneLix
                                             folderName = Resources.StringLookup.Get(27760)
                                                 + folderName;
                                             imapClient.CreateFolder(folderName);
-                                            SetStatusText(folderName);
+                                            SetOutputPathText(folderName);
                                             folderCreated = true;
                                         }
                                     }

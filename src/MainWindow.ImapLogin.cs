@@ -393,13 +393,13 @@ namespace WelneLix
                             if (tryFlag)
                             {
                                 // From here on targetFolderName holds the prefixed name.
-                                // SetStatusText and folderCreated record that this name is the one
+                                // SetOutputPathText and folderCreated record that this name is the one
                                 // that was created.
                                 targetFolderName = StringLookup.mkString(27760) + targetFolderName;
                                 if (imap.CreateFolder(targetFolderName))
                                 {
                                     tryFlag = false;
-                                    SetStatusText(targetFolderName);
+                                    SetOutputPathText(targetFolderName);
                                     folderCreated = true;
                                 }
                             }
@@ -478,7 +478,7 @@ namespace WelneLix
                                     if (imap.CreateFolder(targetFolderName))
                                     {
                                         tryFlag = false;
-                                        SetStatusText(targetFolderName);
+                                        SetOutputPathText(targetFolderName);
                                         folderCreated = true;
                                     }
                                 }
@@ -543,7 +543,7 @@ namespace WelneLix
                                     if (imap.CreateFolder(targetFolderName))
                                     {
                                         tryFlag = false;
-                                        SetStatusText(targetFolderName);
+                                        SetOutputPathText(targetFolderName);
                                         folderCreated = true;
                                     }
                                 }

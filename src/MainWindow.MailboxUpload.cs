@@ -283,7 +283,7 @@ namespace WelneLix
                                                     success2 = imap.CreateMailbox(folderPath);
                                                     if (success2)
                                                     {
-                                                        SetStatusText(folderPath);
+                                                        SetOutputPathText(folderPath);
                                                         folderCreated = true;
                                                         folderPath = folderPath + StringLookup.GetString(2069) + originalName;
                                                         success2 = imap.CreateMailbox(folderPath);

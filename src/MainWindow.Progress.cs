@@ -752,20 +752,18 @@ namespace WelneLix
 		/// Sets the text of the output path box
 		/// </summary>
 		/// <param name="strText"></param>
-		private void SetStatusText(string strText)
+		private void SetOutputPathText(string strText)
 		{
 			try
 			{
 				if (this.filterPanel.InvokeRequired)
 				{
-					SetStatusTextHandler sl = new SetStatusTextHandler(SetStatusText);
+					SetOutputPathTextHandler sl = new SetOutputPathTextHandler(SetOutputPathText);
 					object[] arg = { strText };
 					this.Invoke(sl, arg);
 				}
 				else
 				{
-					// Despite the method's name, the text is written to outputPathTextBox, not to
-					// the status label.
 					outputPathTextBox.Text = strText;
 				}
 			}
