@@ -103,8 +103,8 @@ namespace WelneLix
 							// destinations come from contacts, otherwise from batchEmailIds.
 							if (outputKind == 24 || outputKind == 25 || outputKind == 26)
 							{
-								List<string> Userstr = new List<string>();
-								List<string> Passstr = new List<string>();
+								List<string> accountsSelected = new List<string>();
+								List<string> userNames = new List<string>();
 
 								// With 100 or more contacts, a SearchMails dialog lets the user
 								// pick accounts, and its lists are read only when iButtonPressed
@@ -124,20 +124,20 @@ namespace WelneLix
 									frm.ShowDialog();
 									if (frm.iButtonPressed == 2)
 									{
-										Passstr = frm.strUserName;
-										Userstr = frm.strAccountsSelected;
+										userNames = frm.strUserName;
+										accountsSelected = frm.strAccountsSelected;
 										// Each item joins strUserName[i] and
 										// strAccountsSelected[i] as "name   (account)"; the loop
 										// runs over strUserName, and an index missing from the
 										// other list is skipped by the catch.
-										for (int i = 0; i < Passstr.Count; i++)
+										for (int i = 0; i < userNames.Count; i++)
 										{
 											try
 											{
-												String str = Userstr[i];
-												String pass = Passstr[i];
-												String userpass = pass + "   (" + str + ")";
-												displayItems.Add(userpass);
+												String strAccount = accountsSelected[i];
+												String strUser = userNames[i];
+												String strEntry = strUser + "   (" + strAccount + ")";
+												displayItems.Add(strEntry);
 											}
 											catch
 											{
@@ -171,8 +171,8 @@ namespace WelneLix
 
 											string[] strArrUSer = str.Split(',');
 
-											string userpass = contacts[i].DisplayName + "   (" + strArrUSer[0] + ")";
-											displayItems.Add(userpass);
+											string strEntry = contacts[i].DisplayName + "   (" + strArrUSer[0] + ")";
+											displayItems.Add(strEntry);
 										}
 										catch
 										{
